@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ScreenUnlockController : MonoBehaviour {
+
+	public int enableLevel;
+
+	public bool active;
+
+    public bool isTutorial;
+
+
+}

@@ -1,0 +1,4 @@
+public class URLResponse : ResponseBase
+{
+    public string URL { get; set; }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class WavePostController : MonoBehaviour
+{
+  public SpriteRenderer _sprite;
+
+  private void Start()
+  {
+    this._sprite.sprite = GameManager.Instance.CurrentChallengeEnemy.PhotoSprite;
+  }
+}

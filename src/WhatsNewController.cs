@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class WhatsNewController : MonoBehaviour
+{
+  public Text _title;
+  public string _tittleString;
+  public Text _msg;
+  public string _msgString;
+  public GameObject _newsItem;
+  public GameObject _grid;
+  public GameObject _gridPage;
+  public GameObject _gridPageIcon;
+  public List<WhatsNewCard> _listWhatsNew;
+  private List<GameObject> _pagesSpawneds;
+  private List<GameObject> _pagesIconsSpawneds;
+  private float _xDistance = 1720f;
+  private float _gapAnimation = 2f;
+  private bool _changePageUP;
+  private bool _changePageDown;
+  private float _xPosition;
+  private float _currentVelocity;
+  private float _realDeltaTime;
+  private float _realTimeLastFrame;
+  private int _pagesActived;
+  private int _pageIndexNow;
+  private bool _endPageChange;
+  private Vector2 firstPressPos;
+  private Vector2 secondPressPos;
+  private Vector2 currentSwipe;
+
+  private void Awake()
+  {
+    this._pagesSpawneds = new List<GameObject>();
+    this._pagesIconsSpawneds = new List<GameObject>();
+    this._pagesActived = Mathf.CeilToInt((float) this._listWhatsNew.Count / 3f);
+    this._pageIndexNow = 0;
+    for (int index = 0; index < this._pagesActived; ++index)
+    {
+      GameObject gameObject1 = Object.Instantiate<GameObject>(this._gridPageIcon);
+      gameObject1.transform.parent = this._gridPage.transform;
+      gameObject1.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+      gameObject1.GetComponent<RectTransform>().localScale = Vector3.one;
+      this._pagesIconsSpawneds.Add(gameObject1);
+      GameObject gameObject2 = Object.Instantiate<GameObject>(this._grid);
+      gameObject2.transform.parent = this.transform;
+      gameObject2.GetComponent<RectTransform>().localScale = Vector3.one;
+      this._pagesSpawneds.Add(gameObject2);
+      if (index == 0)
+      {
+        gameObject1.GetComponent<CanvasGroup>().alpha = 1f;
+        gameObject2.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, -100f);
+      }
+      else
+      {
+        gameObject1.GetComponent<CanvasGroup>().alpha = 0.2f;
+        gameObject2.GetComponent<RectTransform>().anchoredPosition = new Vector2(1720f, -100f);
+      }
+    }
+    for (int index = 0; index < this._listWhatsNew.Count; ++index)
+    {
+      GameObject gameObject = Object.Instantiate<GameObject>(this._newsItem);
+      gameObject.transform.parent = this._pagesSpawneds[Mathf.FloorToInt((float) index / 3f)].transform;
+      gameObject.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+      gameObject.GetComponent<RectTransform>().localScale = Vector3.one;
+      gameObject.GetComponentInChildren<Image>().sprite = this._listWhatsNew[index]._image;
+      gameObject.GetComponentsInChildren<Text>()[0].text = this._listWhatsNew[index]._name;
+      gameObject.GetComponentsInChildren<Text>()[1].text = this._listWhatsNew[index]._msg;
+    }
+  }
+
+  private void Start()
+  {
+  }
+
+  private void Update()
+  {
+    this._realDeltaTime = Time.realtimeSinceStartup - this._realTimeLastFrame;
+    this._realTimeLastFrame = Time.realtimeSinceStartup;
+    this.UpdateMouseSwipe();
+    if (this._changePageUP)
+    {
+      if (this._pageIndexNow + 1 >= this._pagesActived)
+        return;
+      Vector2 localPosition1 = (Vector2) this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition;
+      localPosition1.x = Mathf.SmoothDamp(localPosition1.x, -this._xDistance, ref this._currentVelocity, 0.2f, float.PositiveInfinity, this._realDeltaTime);
+      this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition = (Vector3) localPosition1;
+      this._pagesIconsSpawneds[this._pageIndexNow].GetComponent<CanvasGroup>().alpha = 0.2f;
+      Vector2 localPosition2 = (Vector2) this._pagesSpawneds[this._pageIndexNow + 1].GetComponent<RectTransform>().localPosition;
+      localPosition2.x = Mathf.SmoothDamp(localPosition2.x, 0.0f, ref this._currentVelocity, 0.2f, float.PositiveInfinity, this._realDeltaTime);
+      this._pagesSpawneds[this._pageIndexNow + 1].GetComponent<RectTransform>().localPosition = (Vector3) localPosition2;
+      this._pagesIconsSpawneds[this._pageIndexNow + 1].GetComponent<CanvasGroup>().alpha = 1f;
+      if (this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition.x <= -(this._xDistance - this._gapAnimation) && this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition.x >= -(this._xDistance + this._gapAnimation))
+      {
+        ++this._pageIndexNow;
+        this._changePageUP = false;
+      }
+    }
+    if (!this._changePageDown)
+      return;
+    if (this._pageIndexNow - 1 < 0)
+      return;
+    Vector2 localPosition3 = (Vector2) this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition;
+    localPosition3.x = Mathf.SmoothDamp(localPosition3.x, this._xDistance, ref this._currentVelocity, 0.2f, float.PositiveInfinity, this._realDeltaTime);
+    this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition = (Vector3) localPosition3;
+    this._pagesIconsSpawneds[this._pageIndexNow].GetComponent<CanvasGroup>().alpha = 0.2f;
+    Vector2 localPosition4 = (Vector2) this._pagesSpawneds[this._pageIndexNow - 1].GetComponent<RectTransform>().localPosition;
+    localPosition4.x = Mathf.SmoothDamp(localPosition4.x, 0.0f, ref this._currentVelocity, 0.2f, float.PositiveInfinity, this._realDeltaTime);
+    this._pagesSpawneds[this._pageIndexNow - 1].GetComponent<RectTransform>().localPosition = (Vector3) localPosition4;
+    this._pagesIconsSpawneds[this._pageIndexNow - 1].GetComponent<CanvasGroup>().alpha = 1f;
+    if ((double) this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition.x < (double) this._xDistance - (double) this._gapAnimation || (double) this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition.x > (double) this._xDistance + (double) this._gapAnimation)
+      return;
+    --this._pageIndexNow;
+    this._changePageDown = false;
+  }
+
+  public void UpdateMouseSwipe()
+  {
+    if (Input.GetMouseButtonDown(0))
+      this.firstPressPos = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+    if (!Input.GetMouseButtonUp(0))
+      return;
+    this.secondPressPos = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+    this.currentSwipe = new Vector2(this.secondPressPos.x - this.firstPressPos.x, this.secondPressPos.y - this.firstPressPos.y);
+    this.currentSwipe.Normalize();
+    this.CheckDirection(this.currentSwipe);
+  }
+
+  private void CheckDirection(Vector2 currentSwipe)
+  {
+    if ((double) currentSwipe.y > 0.0 && (double) currentSwipe.x > -0.5 && (double) currentSwipe.x < 0.5)
+      Debug.Log((object) "up swipe");
+    if ((double) currentSwipe.y < 0.0 && (double) currentSwipe.x > -0.5 && (double) currentSwipe.x < 0.5)
+      Debug.Log((object) "down swipe");
+    if ((double) currentSwipe.x < 0.0 && (double) currentSwipe.y > -0.5 && (double) currentSwipe.y < 0.5 && (!this._changePageUP && !this._changePageDown))
+    {
+      Debug.Log((object) "left swipe");
+      this._changePageUP = true;
+    }
+    if ((double) currentSwipe.x <= 0.0 || (double) currentSwipe.y <= -0.5 || ((double) currentSwipe.y >= 0.5 || this._changePageUP) || this._changePageDown)
+      return;
+    Debug.Log((object) "right swipe");
+    this._changePageDown = true;
+  }
+}
