@@ -109,10 +109,10 @@ public class CollisionDetector : MonoBehaviour
 									}
 									else 
 									{
-										// Example: an AnySurfer mission with _enemySurfName All
+										// Example: an AnySurfer mission with _enemySurfName None
 										// counts a hit on any obstacle whose _name is AnySurfer,
 										// whatever its _surferName.
-										if (indexMission._enemySurfName == SurfMission.SurferName.All || indexMission._enemySurfName == collider.gameObject.GetComponent<ObstacleController> ()._surferName) {
+										if (indexMission._enemySurfName == SurfMission.SurferType.None || indexMission._enemySurfName == collider.gameObject.GetComponent<ObstacleController> ()._surferName) {
 
 											if (!indexMission._hasDayTimeLimit) {
 

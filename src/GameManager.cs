@@ -21,7 +21,6 @@ using UTNotifications;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.SocialPlatforms.GameCenter;
 using Analytics;
-using ArabicSupport;
 public class GameManager : MonoBehaviour
 {
 	//SAVE STRING__________________________

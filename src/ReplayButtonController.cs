@@ -1,5 +1,4 @@
 using UnityEngine;
-using RestKit.Utility;
 using I2.Loc;
 
 public class ReplayButtonController : MonoBehaviour {

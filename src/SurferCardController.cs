@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Extensions;
 
 public class SurferCardController : MonoBehaviour
 {

@@ -1530,7 +1530,7 @@ public class SurferController : MonoBehaviour
 
     public void StartPipe()
     {
-        if (this.CurrentBonus != BonusController.BonusType.Barrel)
+        if (this.CurrentBonus != BonusController.BonusType.Pipe)
             return;
 
         _inBonus = true;
@@ -2234,7 +2234,7 @@ public class SurferController : MonoBehaviour
         else
         {
             // pipe
-            if (CurrentBonus == BonusController.BonusType.Barrel && CurrentBonusCount >= 4)
+            if (CurrentBonus == BonusController.BonusType.Pipe && CurrentBonusCount >= 4)
             {
                 StartPipe();
             }

@@ -9,22 +9,22 @@ public class UnityProviderAnalytic : IAnalyticBehavior
     {
         if (!string.IsNullOrEmpty(save.UserGender))
         {
-            Analytics.SetUserGender((Gender)Enum.Parse(typeof(Gender), save.UserGender, true));
+            UnityEngine.Analytics.Analytics.SetUserGender((Gender)Enum.Parse(typeof(Gender), save.UserGender, true));
         }
 
         if (!string.IsNullOrEmpty(save.UserFacebookID))
         {
-            Analytics.SetUserId(save.UserFacebookID);
+            UnityEngine.Analytics.Analytics.SetUserId(save.UserFacebookID);
         }
 
         if (!string.IsNullOrEmpty(save.UserBirthday))
         {
-            Analytics.SetUserBirthYear(DateTime.ParseExact(save.UserBirthday, "MM/dd/yyyy", new CultureInfo("en-US")).Year);
+            UnityEngine.Analytics.Analytics.SetUserBirthYear(DateTime.ParseExact(save.UserBirthday, "MM/dd/yyyy", new CultureInfo("en-US")).Year);
         }
     }
 
     public void Track(string analyticEvent, Dictionary<string, object> parameters = null)
     {
-        Analytics.CustomEvent(analyticEvent, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent(analyticEvent, parameters);
     }
 }

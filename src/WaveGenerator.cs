@@ -275,7 +275,7 @@ public class WaveGenerator : MonoBehaviour
 
                     GameObject newItem = null;
 
-                    if (spawner.Type == SpawnPointController.SpawnPointType.AStaticObstacle)
+                    if (spawner.Type == SpawnPointController.SpawnPointType.StaticObstacle)
                     {
                         // normal static obstacles
 
@@ -358,7 +358,7 @@ public class WaveGenerator : MonoBehaviour
 
                     GameObject newItem = null;
 
-                    if (spawner.Type == SpawnPointController.SpawnPointType.AStaticObstacle)
+                    if (spawner.Type == SpawnPointController.SpawnPointType.StaticObstacle)
                     {
                         // normal static obstacles
 

@@ -1,0 +1,5 @@
+public enum AdvertsingType
+{
+    VIDEO_INTERSTITIAL,
+    REWARDED_VIDEO
+}

@@ -1,0 +1,5 @@
+public enum AdvertsingZone
+{
+    INTERSTITIAL_ZONE,
+    REWARD_ZONE
+}

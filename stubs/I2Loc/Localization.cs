@@ -1,0 +1,129 @@
+// Stand-in for I2 Localization (I2.Loc): terms come from Localization.csv next to the program.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace I2.Loc
+{
+    public static class LocalizationManager
+    {
+        private static List<string> _languages;
+        private static Dictionary<string, string[]> _terms;
+
+        public static string CurrentLanguage { get; set; } = "English";
+
+        // Current language's text, else English, else the term itself.
+        internal static string Translate(string term)
+        {
+            Load();
+            if (term == null || !_terms.TryGetValue(term, out string[] row))
+            {
+                return term;
+            }
+            foreach (string language in new[] { CurrentLanguage, "English" })
+            {
+                int column = _languages.IndexOf(language) + 1;
+                if (column > 0 && column < row.Length && row[column] != "")
+                {
+                    return row[column];
+                }
+            }
+            return term;
+        }
+
+        private static void Load()
+        {
+            if (_terms != null)
+            {
+                return;
+            }
+            _languages = new List<string>();
+            _terms = new Dictionary<string, string[]>();
+            string path = Path.Combine(AppContext.BaseDirectory, "Localization.csv");
+            if (!File.Exists(path))
+            {
+                return;
+            }
+            List<string[]> rows = ParseCsv(File.ReadAllText(path));
+            if (rows.Count == 0)
+            {
+                return;
+            }
+            for (int i = 1; i < rows[0].Length; i++)
+            {
+                _languages.Add(rows[0][i].Trim());
+            }
+            for (int i = 1; i < rows.Count; i++)
+            {
+                if (rows[i][0] != "")
+                {
+                    _terms[rows[i][0]] = rows[i];
+                }
+            }
+        }
+
+        // RFC 4180 style: fields separated by commas, quoted fields may hold commas, quotes ("") and line breaks.
+        private static List<string[]> ParseCsv(string text)
+        {
+            var rows = new List<string[]>();
+            var row = new List<string>();
+            var field = new StringBuilder();
+            bool quoted = false;
+            for (int i = 0; i < text.Length; i++)
+            {
+                char c = text[i];
+                if (quoted)
+                {
+                    if (c != '"')
+                    {
+                        field.Append(c);
+                    }
+                    else if (i + 1 < text.Length && text[i + 1] == '"')
+                    {
+                        field.Append('"');
+                        i++;
+                    }
+                    else
+                    {
+                        quoted = false;
+                    }
+                }
+                else if (c == '"')
+                {
+                    quoted = true;
+                }
+                else if (c == ',')
+                {
+                    row.Add(field.ToString());
+                    field.Clear();
+                }
+                else if (c == '\n')
+                {
+                    row.Add(field.ToString());
+                    field.Clear();
+                    rows.Add(row.ToArray());
+                    row.Clear();
+                }
+                else if (c != '\r')
+                {
+                    field.Append(c);
+                }
+            }
+            if (field.Length > 0 || row.Count > 0)
+            {
+                row.Add(field.ToString());
+                rows.Add(row.ToArray());
+            }
+            return rows;
+        }
+    }
+
+    public static class ScriptLocalization
+    {
+        public static string Get(string Term)
+        {
+            return LocalizationManager.Translate(Term);
+        }
+    }
+}
