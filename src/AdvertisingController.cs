@@ -44,5 +44,6 @@ public class AdvertisingController : MonoBehaviour {
 		this.gameObject.SetActive(false);
 		Time.timeScale = 1;
 		GameManager.Instance.CurrentSurfer.DeathConfirm(0f);
+		GameManager.Instance.CurrentSurfer.HaveContinue = false;
 	}
 }

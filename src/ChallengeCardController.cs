@@ -234,6 +234,7 @@ public class ChallengeCardController : MonoBehaviour
                 Debug.Log("ResponseMessage - " + responseMessage);
                 MultiplayerScreen._loadingOverlay.SetActive(false);
                 GameManager.Instance.CurrentSurfer._uiController.ShowNetworkError();
+                MultiplayerScreen.ClosingCard = false;
             }
         }
         else
@@ -242,6 +243,7 @@ public class ChallengeCardController : MonoBehaviour
 
             MultiplayerScreen._loadingOverlay.SetActive(false);
             GameManager.Instance.CurrentSurfer._uiController.ShowNetworkError();
+            MultiplayerScreen.ClosingCard = false;
 		}
 	}
 

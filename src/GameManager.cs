@@ -519,6 +519,7 @@ public class GameManager : MonoBehaviour
 		}
 
 		//NOTIFICATION
+		_isNotificationsOn = _goSurfSave.IsNotificationsOn;
 		if(_isNotificationsOn)
 		{
 			// The handler is attached before Initialize so a token delivered during initialization
@@ -556,6 +557,8 @@ public class GameManager : MonoBehaviour
 		// Runs last in Start because CheckVersion reads the loaded save's build version and server
 		// URL.
 		CheckVersion();
+		// Last in Start: a provider's Init may throw on the profile's gender or birthday.
+		AnalyticManager.Instance.Init(_goSurfSave);
 	}
 
 	void DidFinishRegisterForRemoteNotificationEvent(string provider, string deviceToken)
@@ -747,12 +750,16 @@ public class GameManager : MonoBehaviour
 			{
 				Debug.Log("ResponseMessage - " + responseMessage);
 				CurrentSurfer._uiController.ShowNetworkError();
+				_isTokenRequested = false;
+				_shouldRequestToken = false;
 			}
 		}
 		else
 		{
 			Debug.Log("WWW Error: " + www.error);
 			CurrentSurfer._uiController.ShowNetworkError();
+			_isTokenRequested = false;
+			_shouldRequestToken = false;
 		}
 	}
 
@@ -789,6 +796,7 @@ public class GameManager : MonoBehaviour
 		{
 			_goSurfSave.CurrentMissionsStatuses.Add(false);
 		}
+		TutorialManager.Instance.Reset();
 		Instance.SaveGame();
 	}
 
@@ -1020,13 +1028,14 @@ public class GameManager : MonoBehaviour
 	//SPECIAL OPPORTINITY
 	public void CheckGiftTime ()
 	{
-		// Called while the game runs to turn the gift on once the network clock reaches the saved
-		// gift date; offline, or with no date yet, the flag is left as it is.
+		// Called while the game runs to turn the gift on, and show its screen, once the network clock
+		// reaches the saved gift date; offline, or with no date yet, the flag is left as it is.
 		if(_isOnline && _goSurfSave.GiftDate != DateTime.MinValue)
 		{
 			if(GetUtcNow() >= _goSurfSave.GiftDate)
 			{
 				_shouldShowGift = true;	
+				CurrentSurfer._uiController.ShowGiftScreen();
 			}
 			else
 			{
@@ -1459,7 +1468,7 @@ public class GameManager : MonoBehaviour
 	{
 		get
 		{
-			// No ads during a tutorial, or while the save has no install date.
+			// No ads during a tutorial; the install date falls back to the save's creation date.
 			if(TutorialManager.Instance.IsTutorialPlaying)
 			{
 				return false;

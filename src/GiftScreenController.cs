@@ -10,6 +10,10 @@ public class GiftScreenController : MonoBehaviour {
 	void OnEnable() {
 		GameManager.Instance.ShouldShowGift = false;
 		_giftValue = GameManager.Instance.GetRandomGift ();
+		// The prize is credited and the next gift scheduled 6 to 23 hours on, as Start schedules the first.
+		GameManager.Instance.GoSurfSave.CurrencyAmount += _giftValue;
+		GameManager.Instance.GoSurfSave.GiftDate = GameManager.Instance.GetUtcNow ().AddHours (Random.Range (6, 24));
+		GameManager.Instance.SaveGame ();
 	}
 	#endregion Unity Methods
 }

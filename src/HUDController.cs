@@ -397,7 +397,7 @@ public class HUDController : MonoBehaviour {
 	public void HideMissionCompleted()
 	{
 		_missionCompletedPanel.GetComponent<ScreenTransitionAnimator>().DisableScreen();
-		Invoke("NotShowingIngameMsgs", _levelUpPanel.GetComponent<ScreenTransitionAnimator>()._outAnimTime);
+		Invoke("NotShowingIngameMsgs", _missionCompletedPanel.GetComponent<ScreenTransitionAnimator>()._outAnimTime);
 	}
 	
 

@@ -6,6 +6,7 @@ public class HomingObstacleController : MonoBehaviour {
 	private SurferController _surfer;
 	private float _currentVerticalVelocity;
 	private bool _soundPlayed;
+	private bool _avoidCounted;
 
 	#region Unity Methods
 	
@@ -24,10 +25,11 @@ public class HomingObstacleController : MonoBehaviour {
 			if (!_soundPlayed) {
 				if(_passingSound != null) {
 					SoundManager.Instance.PlayOneShot(_passingSound);
-					_soundPlayed = true;
 				}
+				_soundPlayed = true;
 			} else {
-				if(transform.position.x - _surfer.transform.position.x > 5f) {
+				if(transform.position.x - _surfer.transform.position.x > 5f && !_avoidCounted) {
+					_avoidCounted = true;
 					int missionsCount = GameManager.Instance.CurrentSurfer.mgroup._missions.Count;
 					for (int i = 0; i < missionsCount; i++) {
 						SurfMission currentMission = GameManager.Instance.CurrentSurfer.mgroup._missions[i];

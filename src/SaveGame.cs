@@ -73,6 +73,6 @@ public class SaveGame
 
     public DateTime? GetInstallDate()
     {
-        return string.IsNullOrEmpty(InstallDate) ? (DateTime?)null : DateTime.Parse(InstallDate);
+        return string.IsNullOrEmpty(InstallDate) ? DateInitialized : DateTime.Parse(InstallDate);
     }
 }

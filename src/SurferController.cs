@@ -663,10 +663,10 @@ public class SurferController : MonoBehaviour
             TutorialManager.Instance.SetItemSequenceGuidedTutorialFinished();
             _autoSurfMode = false;
         }
-        // activate auto surfer in tutorial if it is first time playing
+        // activate auto surfer while the basic tutorial is unfinished or the item sequence has started
         else
         {
-            _autoSurfMode = true;
+            _autoSurfMode = !TutorialManager.Instance.IsBasicTutorialFinished || TutorialManager.Instance.IsItemSequenceTutorialStarted;
             GameObject qteTrack = Instantiate(TutorialManager.Instance.QteTrackPrefab);
             TutorialManager.Instance.QteTrackController = qteTrack.GetComponent<TutorialQteTrackController>();
             GameObject itemSequenceQteTrackPrefab = Instantiate(TutorialManager.Instance.ItemSequenceQteTrackPrefab);
@@ -1135,7 +1135,7 @@ public class SurferController : MonoBehaviour
                             _pipeBrakeActive = false;
                             _breakingWave.UseEnterPipeBoost = false;
 
-                            Physics.gravity = _originalGravity;
+                            SetGravity(GameManager.Instance.GoSurfSave.IsControlInverted);
                             _liftForce = _originalLiftForce;
                             _invertedLiftForce = _originalInvertedLiftForce;
                         }
@@ -1508,7 +1508,7 @@ public class SurferController : MonoBehaviour
             _breakingWave.UseEnterPipeBoost = true;
             EnterPipeMode();
 
-            Physics.gravity = new Vector3(0, _pipeBrakeGravity, 0);
+            Physics.gravity = new Vector3(0, GameManager.Instance.GoSurfSave.IsControlInverted ? _pipeBrakeInvertedGravity : _pipeBrakeGravity, 0);
             _liftForce = _pipeBrakeLiftForce;
             _invertedLiftForce = _pipeBrakeInvertedLiftForce;
             _waveGenerator.CanSpawnEmptyTile = false;

@@ -150,6 +150,7 @@ public class TutorialManager : MonoBehaviour
         {
             //Then destroy this. This enforces our singleton pattern, meaning there can only ever be one instance of a TutorialManager.
             Destroy(gameObject);
+            return;
         }
 
         // Screens and the surfer must be found before any Show method runs. The saved flags are
@@ -292,6 +293,7 @@ public class TutorialManager : MonoBehaviour
         _data._basicScreen6.GetComponentInChildren<Button>().onClick.AddListener(() => { SkipBasicScreen6(_data._basicScreen6); });
         _data._basicScreenFinal.GetComponentInChildren<Button>().onClick.AddListener(() => { SkipBasicScreenFinal(); });
         _data._deathScreen.GetComponentInChildren<Button>().onClick.AddListener(() => { SkipDeathScreen(); });
+        _data._obstacleScreen.GetComponentInChildren<Button>().onClick.AddListener(() => { if (_isInteractive) { _data._obstacleScreen.SetActive(false); Time.timeScale = 1f; _isInteractive = false; } });
         _data._itemSequenceScreen2.GetComponentInChildren<Button>().onClick.AddListener(() => { SkipItemSequenceScreen2(_data._itemSequenceScreen2); });
         _data._itemSequenceScreen3.GetComponentInChildren<Button>().onClick.AddListener(() => { SkipItemSequenceScreen3(_data._itemSequenceScreen3); });
         _data._itemSequenceScreen4.GetComponentInChildren<Button>().onClick.AddListener(() => { SkipItemSequenceScreen4(_data._itemSequenceScreen4); });

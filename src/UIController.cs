@@ -1160,6 +1160,8 @@ public class UIController : MonoBehaviour
 			} else {
 				if (_surfer.TravelledDistance > GameManager.Instance.CurrentChallengeEnemy.Score) {
 					_challengeVictoryDeathScreen.SetActive (true);
+				} else if (_surfer.TravelledDistance == GameManager.Instance.CurrentChallengeEnemy.Score) {
+					_challengeDrawDeathScreen.SetActive (true);
 				} else {
 					_challengeDefeatDeathScreen.SetActive (true);
 				}

@@ -82,7 +82,10 @@ public class WhatsNewController : MonoBehaviour
     if (this._changePageUP)
     {
       if (this._pageIndexNow + 1 >= this._pagesActived)
+      {
+        this._changePageUP = false;
         return;
+      }
       Vector2 localPosition1 = (Vector2) this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition;
       localPosition1.x = Mathf.SmoothDamp(localPosition1.x, -this._xDistance, ref this._currentVelocity, 0.2f, float.PositiveInfinity, this._realDeltaTime);
       this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition = (Vector3) localPosition1;
@@ -100,7 +103,10 @@ public class WhatsNewController : MonoBehaviour
     if (!this._changePageDown)
       return;
     if (this._pageIndexNow - 1 < 0)
+    {
+      this._changePageDown = false;
       return;
+    }
     Vector2 localPosition3 = (Vector2) this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition;
     localPosition3.x = Mathf.SmoothDamp(localPosition3.x, this._xDistance, ref this._currentVelocity, 0.2f, float.PositiveInfinity, this._realDeltaTime);
     this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition = (Vector3) localPosition3;

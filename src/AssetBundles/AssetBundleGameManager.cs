@@ -68,7 +68,8 @@ namespace AssetBundles
 
                 if (www.error != null)
                 {
-                    assetErrors.Add(keyName, www.error);
+                    assetErrors[keyName] = www.error;
+                    yield break;
                 }
 
                 var abRef = new AssetBundleRef(url, version, www);
