@@ -19,6 +19,8 @@ public static partial class GameHost
         if (!_registered)
         {
             SceneManager.Register(BootScene, 0, Scenes.BuildBoot);
+            SceneManager.Register("trailer", 0, () => Scenes.BuildBoot(loader => loader.AddComponent<TrailerDiversoController>()));
+            SceneManager.Register("loading", 0, () => Scenes.BuildBoot(loader => loader.AddComponent<LoadingScreenController>()));
             SceneManager.Register("game", 1, Scenes.BuildGame);
             SceneManager.Register("empty", 2, () => { });
             SceneManager.Register("emptyMultiplayer", 3, () => { });

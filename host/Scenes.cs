@@ -23,6 +23,12 @@ public static partial class Scenes
     // Scene 0: the persistent managers and the loader that takes the player on to "game".
     public static void BuildBoot()
     {
+        BuildBoot(loader => loader.AddComponent<AssetBundleGameDownloaderManager>().assetBundlesVersion = Prefabs.SurferBundles());
+    }
+
+    // The boot scene's variants: the same managers with another loader (the trailer, the loading screen).
+    public static void BuildBoot(System.Action<GameObject> addLoader)
+    {
         var gameManagerObject = Make("GameManager");
         var gameManager = gameManagerObject.AddComponent<GameManager>();
         gameManager._surfersList = new List<GameObject>(Prefabs.Surfers());
@@ -47,8 +53,8 @@ public static partial class Scenes
         soundManager._pipeOceanSound = pipeOcean.GetComponent<AudioSource>();
         var flurry = Make("FlurryController");
         flurry.AddComponent<FlurryController>();
-        var loader = Make("AssetBundleGameDownloaderManager");
-        loader.AddComponent<AssetBundleGameDownloaderManager>().assetBundlesVersion = Prefabs.SurferBundles();
+        var loader = Make("Loader");
+        addLoader(loader);
 
         foreach (var go in new[] { gameManagerObject, bgm, ocean, pipeOcean, sound, flurry, loader })
         {

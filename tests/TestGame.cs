@@ -38,6 +38,9 @@ public sealed class TestGame : IDisposable
     public void Dispose()
     {
         EngineHost.Reset();
-        Directory.Delete(DataDir, true);
+        if (Directory.Exists(DataDir))
+        {
+            Directory.Delete(DataDir, true);
+        }
     }
 }

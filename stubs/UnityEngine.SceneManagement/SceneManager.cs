@@ -69,10 +69,9 @@ namespace UnityEngine.SceneManagement
                         EngineHost.DestroyNow(go);
                     }
                 }
-                Time.LevelLoaded();
                 load.Scene.Build();
                 load.Operation._isDone = true;
-                EngineHost.ForEachLive(mb => mb.gameObject.activeInHierarchy, "OnLevelWasLoaded", load.Scene.BuildIndex);
+                EngineHost.SendToActive("OnLevelWasLoaded", load.Scene.BuildIndex);
             }
         }
 

@@ -56,8 +56,8 @@ namespace UnityEngine
 
     public sealed class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
+        public static int width { get; set; } = 1920;
+        public static int height { get; set; } = 1080;
     }
 
     public class PlayerPrefs

@@ -26,6 +26,7 @@ namespace UnityEngine
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         private static readonly List<(Object obj, float due)> _destroys = new List<(Object, float)>();
         private static readonly List<MonoBehaviour> _visible = new List<MonoBehaviour>();
+        private static readonly List<MonoBehaviour> _starts = new List<MonoBehaviour>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> _methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         public static TextWriter LogWriter { get; set; } = Console.Out;
@@ -36,9 +37,15 @@ namespace UnityEngine
 
         public static void KeyUp(string key) => Input.QueueKeyUp(key);
 
+        // A prefab root is kept out of the world: no messages, lookups or scene unloads reach it.
         public static void MakePrefab(GameObject go)
         {
             go._isPrefab = true;
+            foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>())
+            {
+                mb._onEnabled = false;
+                Forget(mb);
+            }
         }
 
         public static void Reset()
@@ -53,6 +60,7 @@ namespace UnityEngine
             _coroutines.Clear();
             _destroys.Clear();
             _visible.Clear();
+            _starts.Clear();
             Time.ResetClock();
             Physics.ResetState();
             Input.ResetState();
@@ -75,23 +83,32 @@ namespace UnityEngine
             RunStarts();
             while (Time.BeginFixedStep())
             {
-                ForEachLive(mb => mb._onEnabled && mb._started, "FixedUpdate");
+                SendAll(LiveBehaviours(), "FixedUpdate");
                 Physics.Simulate(Time.fixedDeltaTime);
                 Time.EndFixedStep();
             }
             RunStarts();
-            ForEachLive(mb => mb._onEnabled && mb._started, "Update");
+            List<MonoBehaviour> live = LiveBehaviours();
+            SendAll(live, "Update");
             RunInvokes();
             RunCoroutines();
-            ForEachLive(mb => mb._onEnabled && mb._started, "LateUpdate");
-            foreach (MonoBehaviour mb in _visible.ToArray())
+            SendAll(live, "LateUpdate");
+            MonoBehaviour[] visible = _visible.ToArray();
+            _visible.Clear();
+            foreach (MonoBehaviour mb in visible)
             {
                 if (mb._onEnabled)
                 {
                     Send(mb, "OnBecameVisible");
                 }
             }
-            _visible.Clear();
+            RunDestroys();
+            SceneManager.RunPendingLoads();
+            RunDestroys();
+        }
+
+        private static void RunDestroys()
+        {
             foreach (var d in _destroys.ToArray())
             {
                 if (d.due <= Time.time && _destroys.Remove(d))
@@ -99,15 +116,16 @@ namespace UnityEngine
                     DestroyNow(d.obj);
                 }
             }
-            SceneManager.RunPendingLoads();
         }
 
         public static void Quit()
         {
-            ForEachLive(mb => true, "OnApplicationQuit");
+            SendToActive("OnApplicationQuit");
         }
 
         internal static void Register(GameObject go) => _objects.Add(go);
+
+        internal static GameObject[] Objects => _objects.ToArray();
 
         internal static List<MonoBehaviour> LiveBehaviours()
         {
@@ -116,18 +134,35 @@ namespace UnityEngine
             {
                 if (go.InWorld)
                 {
-                    list.AddRange(go._components.OfType<MonoBehaviour>());
+                    foreach (Component c in go._components)
+                    {
+                        if (c is MonoBehaviour mb)
+                        {
+                            list.Add(mb);
+                        }
+                    }
                 }
             }
             return list;
         }
 
-        // Sends a message to every live behaviour that passes the filter at the moment of its turn.
-        internal static void ForEachLive(Func<MonoBehaviour, bool> filter, string message, params object[] args)
+        // Update-like messages go to started, enabled behaviours, checked again at each one's turn.
+        private static void SendAll(List<MonoBehaviour> behaviours, string message)
+        {
+            foreach (MonoBehaviour mb in behaviours)
+            {
+                if (mb._onEnabled && mb._started && !mb._destroyed)
+                {
+                    Send(mb, message);
+                }
+            }
+        }
+
+        internal static void SendToActive(string message, params object[] args)
         {
             foreach (MonoBehaviour mb in LiveBehaviours())
             {
-                if (!mb._destroyed && mb._gameObject.InWorld && filter(mb))
+                if (!mb._destroyed && mb._gameObject.activeInHierarchy)
                 {
                     Send(mb, message, args);
                 }
@@ -136,14 +171,19 @@ namespace UnityEngine
 
         private static void RunStarts()
         {
-            foreach (MonoBehaviour mb in LiveBehaviours())
+            while (_starts.Count > 0)
             {
-                if (mb._onEnabled && !mb._started && !mb._destroyed)
+                MonoBehaviour[] due = _starts.ToArray();
+                _starts.Clear();
+                foreach (MonoBehaviour mb in due)
                 {
-                    mb._started = true;
-                    if (Send(mb, "Start") is IEnumerator routine)
+                    if (mb._onEnabled && !mb._started && !mb._destroyed && mb._gameObject.activeInHierarchy)
                     {
-                        StartCoroutine(mb, routine);
+                        mb._started = true;
+                        if (Send(mb, "Start") is IEnumerator routine)
+                        {
+                            StartCoroutine(mb, routine);
+                        }
                     }
                 }
             }
@@ -222,6 +262,10 @@ namespace UnityEngine
             {
                 mb._onEnabled = true;
                 Send(mb, "OnEnable");
+                if (!mb._started)
+                {
+                    _starts.Add(mb);
+                }
                 if (!_visible.Contains(mb))
                 {
                     _visible.Add(mb);
@@ -232,10 +276,10 @@ namespace UnityEngine
                 mb._onEnabled = false;
                 Send(mb, "OnDisable");
             }
+            // Unity stops coroutines on deactivation; pending Invokes still fire (only Destroy cancels them).
             if (!active)
             {
                 StopCoroutines(mb);
-                CancelInvokes(mb, null);
             }
         }
 
@@ -319,11 +363,6 @@ namespace UnityEngine
             _invokes.RemoveAll(i => i.Owner == (object)mb && (name == null || i.Method.Name == name));
         }
 
-        internal static bool IsInvoking(MonoBehaviour mb, string name)
-        {
-            return _invokes.Any(i => i.Owner == (object)mb && i.Method.Name == name);
-        }
-
         private static void RunInvokes()
         {
             foreach (Invocation inv in _invokes.ToArray())
@@ -381,9 +420,9 @@ namespace UnityEngine
                 catch (Exception e)
                 {
                     LogException(e);
-                    co._stack.Clear();
-                    co._stack.Push(top);
-                    moved = false;
+                    co._done = true;
+                    _coroutines.Remove(co);
+                    return;
                 }
                 if (!moved)
                 {

@@ -36,7 +36,7 @@ namespace UnityEngine
         {
             get
             {
-                for (Transform t = _transform; t != null; t = t._parent)
+                for (Transform t = _transform; !(t is null); t = t._parent)
                 {
                     GameObject go = t._gameObject;
                     if (!go._activeSelf || go._isPrefab || go._destroyed)
@@ -142,7 +142,7 @@ namespace UnityEngine
 
         internal T GetComponentInParent<T>()
         {
-            for (Transform t = _transform; t != null; t = t._parent)
+            for (Transform t = _transform; !(t is null); t = t._parent)
             {
                 T c = t._gameObject.GetComponent<T>();
                 if (c != null)

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: MonoBehaviour (Invoke, coroutines) and the yield instructions.
-using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
@@ -31,8 +31,6 @@ namespace UnityEngine
             EngineHost.CancelInvokes(this, methodName);
         }
 
-        public bool IsInvoking(string methodName) => EngineHost.IsInvoking(this, methodName);
-
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
 
         public Coroutine StartCoroutine(string methodName, object value)
@@ -55,7 +53,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour _owner;
-        internal readonly System.Collections.Generic.Stack<IEnumerator> _stack = new System.Collections.Generic.Stack<IEnumerator>();
+        internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         internal object _wait;
         internal float _until;
         internal int _frame;
@@ -100,6 +98,5 @@ namespace UnityEngine
 
         public bool isDone => _isDone;
         public float progress => _isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

@@ -32,11 +32,8 @@ namespace UnityEngine
 
         private WWW(string url, byte[] postData, Dictionary<string, string> headers, string cacheFile)
         {
-            this.url = url;
             _task = Task.Run(() => Fetch(Redirect(url), postData, headers, cacheFile));
         }
-
-        public string url { get; }
 
         // The request is answered before anyone who looks at it goes on.
         public bool isDone
@@ -51,7 +48,6 @@ namespace UnityEngine
         public float progress => _task.IsCompleted ? 1f : 0f;
         public override bool keepWaiting => !isDone;
         public string error => isDone ? _error : null;
-        public byte[] bytes => isDone ? _bytes : null;
         public string text => isDone ? Encoding.UTF8.GetString(_bytes) : null;
         public AssetBundle assetBundle => error == null ? new AssetBundle(text.Split('\n').Select(s => s.Trim()).Where(s => s.Length > 0)) : null;
 

@@ -16,15 +16,29 @@ namespace UnityEngine
             _contacts.Clear();
         }
 
+        private class Shape
+        {
+            public Component Collider;
+            public int Index;
+            public bool Is3D;
+            public bool IsTrigger;
+            public Rigidbody Body;
+            public Vector3 Min;
+            public Vector3 Max;
+        }
+
         internal static void Simulate(float dt)
         {
-            var colliders = new List<Component>();
-            foreach (GameObject go in EngineHost.AllObjects)
+            var active = new List<GameObject>();
+            foreach (GameObject go in EngineHost.Objects)
             {
-                if (!go.activeInHierarchy)
+                if (go.activeInHierarchy)
                 {
-                    continue;
+                    active.Add(go);
                 }
+            }
+            foreach (GameObject go in active)
+            {
                 foreach (Component c in go._components)
                 {
                     if (c is Rigidbody body && !body.isKinematic)
@@ -35,20 +49,31 @@ namespace UnityEngine
                         }
                         body.transform.position += body.velocity * dt;
                     }
-                    else if ((c is Collider col && col.enabled) || (c is Collider2D col2 && col2.enabled))
+                }
+            }
+            var shapes = new List<Shape>();
+            foreach (GameObject go in active)
+            {
+                foreach (Component c in go._components)
+                {
+                    if ((c is Collider col && col.enabled) || (c is Collider2D col2 && col2.enabled))
                     {
-                        colliders.Add(c);
+                        shapes.Add(MakeShape(c, shapes.Count));
                     }
                 }
             }
+            // Sweep along x; a pair keeps the order of the object list so it is the same key every step.
+            var sorted = shapes.OrderBy(sh => sh.Min.x).ToList();
             var current = new HashSet<(Component, Component)>();
-            for (int i = 0; i < colliders.Count; i++)
+            for (int i = 0; i < sorted.Count; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                for (int j = i + 1; j < sorted.Count && sorted[j].Min.x <= sorted[i].Max.x; j++)
                 {
-                    if (Touching(colliders[i], colliders[j]))
+                    Shape a = sorted[i].Index < sorted[j].Index ? sorted[i] : sorted[j];
+                    Shape b = a == sorted[i] ? sorted[j] : sorted[i];
+                    if (Touching(a, b))
                     {
-                        current.Add((colliders[i], colliders[j]));
+                        current.Add((a.Collider, b.Collider));
                     }
                 }
             }
@@ -66,33 +91,22 @@ namespace UnityEngine
 
         private static bool Valid(Component c)
         {
-            return c && c.gameObject.activeInHierarchy && (c is Collider col ? col.enabled : ((Collider2D)c).enabled);
+            return (c is Collider col && col && col.enabled && col.gameObject.activeInHierarchy)
+                || (c is Collider2D col2 && col2 && col2.enabled && col2.gameObject.activeInHierarchy);
         }
 
-        private static bool Touching(Component a, Component b)
+        // A Rigidbody is not required for contacts here; colliders sharing one do not touch each other.
+        private static bool Touching(Shape a, Shape b)
         {
-            if (a.gameObject == b.gameObject || (a is Collider) != (b is Collider))
-            {
-                return false;
-            }
-            bool is3D = a is Collider;
-            bool anyTrigger = is3D ? ((Collider)a).isTrigger || ((Collider)b).isTrigger : ((Collider2D)a).isTrigger || ((Collider2D)b).isTrigger;
-            Rigidbody bodyA = a.gameObject.GetComponentInParent<Rigidbody>();
-            if (!anyTrigger || (bodyA != null && bodyA == b.gameObject.GetComponentInParent<Rigidbody>()))
-            {
-                return false;
-            }
-            Box(a, out Vector3 minA, out Vector3 maxA);
-            Box(b, out Vector3 minB, out Vector3 maxB);
-            return minA.x <= maxB.x && minB.x <= maxA.x && minA.y <= maxB.y && minB.y <= maxA.y
-                && (!is3D || (minA.z <= maxB.z && minB.z <= maxA.z));
+            return a.Min.y <= b.Max.y && b.Min.y <= a.Max.y && a.Is3D == b.Is3D && (!a.Is3D || (a.Min.z <= b.Max.z && b.Min.z <= a.Max.z))
+                && (a.IsTrigger || b.IsTrigger) && !ReferenceEquals(a.Collider.gameObject, b.Collider.gameObject)
+                && (a.Body == null || !ReferenceEquals(a.Body, b.Body));
         }
 
-        private static void Box(Component c, out Vector3 min, out Vector3 max)
+        private static Shape MakeShape(Component c, int index)
         {
-            Vector3 scale = c.transform.lossyScale;
-            Vector3 center;
-            Vector3 size;
+            Vector3 center = Vector3.zero;
+            Vector3 size = Vector3.one;
             switch (c)
             {
                 case BoxCollider box:
@@ -100,23 +114,28 @@ namespace UnityEngine
                     size = box.size;
                     break;
                 case MeshCollider mesh:
-                    center = Vector3.zero;
                     size = mesh.size;
                     break;
                 case BoxCollider2D box2:
                     center = box2.offset;
                     size = box2.size;
                     break;
-                default:
-                    center = Vector3.zero;
-                    size = Vector3.one;
-                    break;
             }
+            Vector3 scale = c.transform.lossyScale;
             Vector3 world = c.transform.position + Vector3.Scale(center, scale);
             Vector3 half = Vector3.Scale(size, scale) * 0.5f;
             half = new Vector3(System.Math.Abs(half.x), System.Math.Abs(half.y), System.Math.Abs(half.z));
-            min = world - half;
-            max = world + half;
+            bool is3D = c is Collider;
+            return new Shape
+            {
+                Collider = c,
+                Index = index,
+                Is3D = is3D,
+                IsTrigger = is3D ? ((Collider)c).isTrigger : ((Collider2D)c).isTrigger,
+                Body = c.gameObject.GetComponentInParent<Rigidbody>(),
+                Min = world - half,
+                Max = world + half
+            };
         }
 
         private static void Notify((Component a, Component b) pair, string phase)

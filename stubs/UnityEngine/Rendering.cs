@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine: renderers, materials, textures, sprites, lights, canvas, GUI and gizmos (data holders, nothing is drawn).
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -34,14 +35,29 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private Material _material;
+        [NonSerialized]
+        private bool _ownsMaterial;
 
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
 
+        // As in Unity, reading material gives this renderer its own copy of the assigned one.
         public Material material
         {
-            get { return _material ?? (_material = new Material()); }
-            set { _material = value; }
+            get
+            {
+                if (!_ownsMaterial)
+                {
+                    _material = _material == null ? new Material() : new Material(_material);
+                    _ownsMaterial = true;
+                }
+                return _material;
+            }
+            set
+            {
+                _material = value;
+                _ownsMaterial = false;
+            }
         }
     }
 
@@ -60,6 +76,18 @@ namespace UnityEngine
         private readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
         private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
         private readonly Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
+
+        public Material()
+        {
+        }
+
+        public Material(Material source)
+        {
+            name = source.name;
+            _colors = new Dictionary<string, Color>(source._colors);
+            _floats = new Dictionary<string, float>(source._floats);
+            _offsets = new Dictionary<string, Vector2>(source._offsets);
+        }
 
         public void SetColor(string name, Color value) => _colors[name] = value;
         public Color GetColor(string name) => _colors.TryGetValue(name, out Color c) ? c : Color.white;
@@ -92,11 +120,10 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture?.name };
+            return new Sprite { texture = texture, name = texture?.name };
         }
     }
 

@@ -7,7 +7,6 @@ namespace UnityEngine
         private static double _fixedTime;
         private static float _deltaTime;
         private static double _realTime;
-        private static double _levelLoadTime;
         private static bool _inFixedStep;
 
         public static float timeScale { get; set; } = 1f;
@@ -18,7 +17,6 @@ namespace UnityEngine
         public static float unscaledTime => (float)_realTime;
         public static float unscaledDeltaTime => EngineHost.FrameTime;
         public static float realtimeSinceStartup => (float)_realTime;
-        public static float timeSinceLevelLoad => (float)(_time - _levelLoadTime);
 
         internal static void BeginFrame()
         {
@@ -44,14 +42,9 @@ namespace UnityEngine
             _inFixedStep = false;
         }
 
-        internal static void LevelLoaded()
-        {
-            _levelLoadTime = _time;
-        }
-
         internal static void ResetClock()
         {
-            _time = _fixedTime = _realTime = _levelLoadTime = 0;
+            _time = _fixedTime = _realTime = 0;
             _deltaTime = 0f;
             frameCount = 0;
             timeScale = 1f;

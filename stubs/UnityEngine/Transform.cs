@@ -20,8 +20,8 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return _parent == null ? _localPosition : _parent.position + _localPosition; }
-            set { _localPosition = _parent == null ? value : value - _parent.position; }
+            get { return _parent is null ? _localPosition : _parent.position + _localPosition; }
+            set { _localPosition = _parent is null ? value : value - _parent.position; }
         }
 
         public Quaternion localRotation
@@ -32,8 +32,8 @@ namespace UnityEngine
 
         public Quaternion rotation
         {
-            get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
-            set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
+            get { return _parent is null ? _localRotation : _parent.rotation * _localRotation; }
+            set { _localRotation = _parent is null ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
 
         public Vector3 localScale
@@ -47,11 +47,11 @@ namespace UnityEngine
             get
             {
                 Vector3 s = _localScale;
-                return _parent == null ? s : Vector3.Scale(_parent.lossyScale, s);
+                return _parent is null ? s : Vector3.Scale(_parent.lossyScale, s);
             }
         }
 
-        internal Transform root => _parent == null ? this : _parent.root;
+        internal Transform root => _parent is null ? this : _parent.root;
         public int childCount => _children.Count;
 
         public Transform parent
@@ -82,7 +82,7 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => _children[index];
 
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
+        public int GetSiblingIndex() => _parent is null ? 0 : _parent._children.IndexOf(this);
 
         public Transform Find(string name)
         {
