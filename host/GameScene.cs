@@ -64,6 +64,7 @@ public static partial class Scenes
         var foamTrigger = foam.AddComponent<BoxCollider2D>();
         foamTrigger.isTrigger = true;
         foamTrigger.size = new Vector2(8f, 40f);
+        BuildFlotsam(wave);
         var pipeFoam = foam.AddComponent<PipeFoamController>();
         pipeFoam._breakingWaveController = breaking;
         pipeFoam._animator = foam.AddComponent<Animator>();
@@ -101,7 +102,11 @@ public static partial class Scenes
         reflectionController._cameraTransform = mainCamera.transform;
         reflectionController._particlesList = new List<ParticleSystem>();
 
+        // The tile grid starts 1.5 behind the surfer, so that for a Play on a whole or half second no
+        // tile is added (14 ahead on a landscape screen) in the 0.3 s between the paddle-in's end,
+        // which turns obstacles on, and the surfer's control, which turns fixed coins on.
         var initialPart = Prefabs.Tile("InitialWavePart01");
+        initialPart.transform.position = new Vector3(-1.5f, 0f, 0f);
         var skyLayer = Layer("SkyLayer", breaking, Prefabs.SkyPart(), 60f);
         skyLayer.GetComponent<ParallaxLayerController>()._isSky = true;
         var beachLayer = Layer("BeachLayer", breaking, Prefabs.BeachPart(), 30f);
@@ -111,8 +116,10 @@ public static partial class Scenes
         seagulls.AddComponent<SeagulSoundController>()._soundsList = new List<AudioClip> { Prefabs.Blank(), Prefabs.Blank(), Prefabs.Blank() };
         var input = Make("InputManager");
         input.AddComponent<InputManager>();
+        var fps = Make("FPSDisplay");
+        fps.AddComponent<FPSDisplay>();
 
-        return new List<GameObject> { dayNight, light, wave, dolly, reflection, initialPart, skyLayer, beachLayer, seagulls, input };
+        return new List<GameObject> { dayNight, light, wave, dolly, reflection, initialPart, skyLayer, beachLayer, seagulls, input, fps };
     }
 
     // The chasing shark's spawner: from behind (left) or ahead (right) of the view, each announced
@@ -129,6 +136,22 @@ public static partial class Scenes
         runner._rightWarningSign = Prefabs.Node("RightWarningSign", spawner, 10f, -3f);
         runner._cameraDolly = dolly.transform;
         runner._sharkAlarmSound = Prefabs.Blank();
+    }
+
+    // Driftwood far out in the bay (50 behind the surfer's plane), carried along by the wave in front
+    // of the camera: each drifts off on its own, and a tap pushes the pieces near the tapped point
+    // away from it.
+    private static void BuildFlotsam(GameObject wave)
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            var wood = Prefabs.Node("Driftwood", wave, 12f * i + 13f, 6f, 50f);
+            wood.AddComponent<Rigidbody>().useGravity = false;
+            wood.AddComponent<Drifter>().initVelocityRange = 1f;
+        }
+        var push = Prefabs.Node("Flotsam", wave, 25f, 0f, 75f).AddComponent<ExplotionAtMouseclick>();
+        push.force = 600f;
+        push.radius = 30f;
     }
 
     private static GameObject Layer(string name, BreakingWaveController wave, GameObject part, float depth)

@@ -12,8 +12,7 @@ public static class GameUI
     internal static readonly List<GameObject> Screens = new List<GameObject>();
 
     private static readonly string[] SurferNames = { "Rob", "JJ", "Buttons", "Samoa", "Kate" };
-    private static readonly int[] SurferLevels = { 1, 3, 5, 7, 9 };
-    private static GameObject _missionMarker, _friendCard, _randomCard, _pageIcon, _newsPage, _newsItem;
+    private static GameObject _missionMarker, _friendCard, _randomCard, _pageIcon, _newsPage, _newsItem, _progressBar;
     private static readonly Dictionary<ChallengeCardController.ChallengeCardType, GameObject> ChallengeCards = new Dictionary<ChallengeCardController.ChallengeCardType, GameObject>();
 
     // The inactive roots in activation order: the tutorial manager, its screens, then GameUI.
@@ -225,7 +224,7 @@ public static class GameUI
         data._basicScreen6 = Typed("BasicScreen6", t, "Now stay on the wave#as long as you can.");
         data._basicScreen7 = Hint("BasicScreen7", t, "Keep surfing!", false);
         data._basicScreenFinal = Hint("BasicScreenFinal", t, "You are ready to surf!", true);
-        data._deathScreen = Hint("WaterDeathHint", t, "Don't fall into the water:#hold to stay on the wave.", true);
+        data._deathScreen = Hint("WaterDeathHint", t, "Don't fall into the water:\nhold to stay on the wave.", true);
         data._obstacleScreen = Hint("ObstacleDeathHint", t, "Watch out for the obstacles!", true);
         data._itemSequenceScreen1 = Hint("ItemScreen1", t, "Time for power-ups!", false);
         data._itemSequenceScreen2 = Typed("ItemScreen2", t, "Collect gems#to power up.");
@@ -385,7 +384,7 @@ public static class GameUI
         for (int i = 1; i <= 3; i++)
         {
             settings._missionLabel.Add(Label("Mission" + i, missions.transform));
-            settings._missionLabelMarker.Add(Node("Done" + i, settings._missionLabel[i - 1].transform, false));
+            settings._missionLabelMarker.Add(Label("Done", settings._missionLabel[i - 1].transform, "done", false).gameObject);
         }
         settings._missionMarkerList = Node("Markers", missions.transform);
         settings._missionMarkerPrefab = MissionMarker();
@@ -411,23 +410,34 @@ public static class GameUI
 
         GameObject statsPage = Page("StatsPage", parent);
         var stats = statsPage.AddComponent<StatsController>();
-        Transform s = statsPage.transform;
-        stats._totalMeters = Label("Meters", s);
-        stats._totalWipeouts = Label("Wipeouts", s);
-        stats._totalAerials = Label("Aerials", s);
-        stats._totalCoins = Label("Coins", s);
-        stats._totalHits = Label("Hits", s);
-        stats._totalGems = Label("Gems", s);
-        stats._totalBarrel = Label("Barrels", s);
-        stats._totalBackflip = Label("Backflips", s);
-        stats._totalSuperman = Label("Supermans", s);
-        stats._total360 = Label("Spins", s);
-        stats._totalMagnet = Label("Magnets", s);
+        Text Stat(string name) => Label("Value", Label(name, statsPage.transform, name).transform);
+        stats._totalMeters = Stat("Meters");
+        stats._totalWipeouts = Stat("Wipeouts");
+        stats._totalAerials = Stat("Aerials");
+        stats._totalCoins = Stat("Coins");
+        stats._totalHits = Stat("Hits");
+        stats._totalGems = Stat("Gems");
+        stats._totalBarrel = Stat("Barrels");
+        stats._totalBackflip = Stat("Backflips");
+        stats._totalSuperman = Stat("Supermans");
+        stats._total360 = Stat("Spins");
+        stats._totalMagnet = Stat("Magnets");
 
         GameObject credits = Page("CreditsPage", parent);
         Label("Credits", credits.transform, "Thanks for playing!");
         pages = new List<GameObject> { page, missions, language, tutorial, statsPage, credits };
         return settings;
+    }
+
+    // The hidden developer buttons on the settings' credits page.
+    private static void BuildHacks(Transform parent)
+    {
+        var hack = Node("Hacks", parent).AddComponent<SettingsControllerHack>();
+        Transform t = hack.transform;
+        hack.buttomResetSave = Btn("HackResetSaveButton", t, hack.ResetSave).gameObject;
+        hack.buttomAddCoins = Btn("HackAddCoinsButton", t, hack.AddCoinsHack).gameObject;
+        hack.buttomUpLevel = Btn("HackLevelUpButton", t, hack.UpLevel).gameObject;
+        hack.buttomResetLevel = Btn("HackResetLevelButton", t, hack.ResetLevel).gameObject;
     }
 
     private static Toggle SettingSwitch(string name, Transform parent, UnityAction<bool> call)
@@ -476,7 +486,7 @@ public static class GameUI
         popup._enemyName = Label("RivalName", t);
         popup._enemyScore = Label("RivalScore", t);
         popup._differenceText = Label("Difference", t);
-        popup._networkLoading = Node("Loading", t, false);
+        popup._networkLoading = Label("Loading", t, "Sending...", false).gameObject;
         loadings.Add(popup._networkLoading);
         Btn("ChallengeDoneButton", t, ui.RestartGameToMainMenu);
         return screen;
@@ -561,22 +571,22 @@ public static class GameUI
         GameObject news = BuildWhatsNew(parent);
 
         GameObject menu = Panel("MainMenuPanel", parent);
-        menu.AddComponent<MainMenuController>();
+        // On the always-active root: its OnApplicationQuit must reach it mid-run, when the menu is hidden.
+        parent.gameObject.AddComponent<MainMenuController>();
         Transform m = menu.transform;
         ui._mainMenuPanel = menu;
-        ui._headsList = SurferNames.Select(n => Node(n + "Head", m, false)).ToList();
+        ui._headsList = SurferNames.Select(n => Label(n + "Head", m, n, false).gameObject).ToList();
         Btn("PlayButton", m, () => ui._hudController.gameObject.SetActive(true), ui.OnPressStart);
         Btn("ShopButton", m, Open(shop));
         Btn("SettingsButton", m, Open(settings));
         Button select = Btn("CharactersButton", m);
         var sign = select.gameObject.AddComponent<CharacterSelectButtonController>();
-        sign._notificationSign = Node("NewSign", select.transform, false);
+        sign._notificationSign = Label("NewSign", select.transform, "new", false).gameObject;
         select.onClick.AddListener(sign.OnClick);
         select.onClick.AddListener(Open(characters));
         Btn("MultiplayerButton", m, Open(ui._multiplayerPanel));
         Btn("WhatsNewButton", m, Open(news));
         Btn("SharkModeButton", m, ui.ShowSharkModePopup);
-        Btn("GiftButton", m, ui.ShowGiftScreen);
         ui._resetSave1 = Btn("ResetSaveButton1", m).gameObject;
         ui._resetSave2 = Btn("ResetSaveButton2", m).gameObject;
     }
@@ -641,12 +651,16 @@ public static class GameUI
     {
         GameObject screen = Panel("SettingsScreen", parent);
         var menu = screen.AddComponent<MenuSettingAndPauseController>();
+        Transform pageStrip = Node("Pages", screen.transform).transform;
         GameObject scroll = Node("Scroll", screen.transform);
         menu._scrollRect = scroll.AddComponent<ScrollRect>();
         menu._scrollRect.content = Node("Content", scroll.transform).AddComponent<RectTransform>();
-        SettingsController settings = SettingsPages(screen, menu._scrollRect.content, ui, false, out List<GameObject> pages);
-        var tabs = Node("Tabs", screen.transform).AddComponent<ToggleGroup>();
+        SettingsController settings = SettingsPages(screen, pageStrip, ui, false, out List<GameObject> pages);
+        // The tabs: a strip wider than the screen, in the scroll that brings the chosen one to the middle.
+        var tabs = Node("Tabs", menu._scrollRect.content).AddComponent<ToggleGroup>();
         List<Toggle> list = pages.Select(p => Tab(p.name.Replace("Page", "Tab"), tabs, p, menu)).ToList();
+        list.ForEach(tab => tab.transform.localPosition = new Vector3(400f * list.IndexOf(tab), 0f, 0f));
+        BuildHacks(pages[5].transform);
         settings._defaultTab = list[0];
         settings._nonDefaultTabs = list.Skip(1).ToList();
         Btn("SettingsCloseButton", screen.transform, Close(screen));
@@ -662,6 +676,8 @@ public static class GameUI
         buttons._charactersPanel = screen;
         Button close = Btn("CharactersCloseButton", screen.transform, buttons.CloseScreen);
         ui._surferCardList = new List<SurferCardController>();
+        List<AssetBundleVersion> bundles = Prefabs.SurferBundles();
+        Resources.Register("Prefabs/Downloader/Progressbar", ProgressBar());
         for (int i = 0; i < SurferNames.Length; i++)
         {
             SurferCardController card = null;
@@ -678,20 +694,34 @@ public static class GameUI
             Transform t = toggle.transform;
             card._type = (SurferCardController.CardType)i;
             card._surferIndex = i;
-            card._enableLevel = SurferLevels[i];
+            card._enableLevel = Prefabs.SurferLevels[i];
             card._name = Label("Name", t, SurferNames[i]);
             card._disabledIcon = Node("Lock", t);
             card._lockedText = Label("Locked", t);
             var download = Node("Download", t, false).AddComponent<DownloadContainerController>();
             download.surferName = card._name;
             download.error = Label("Error", download.transform, "Download failed", false);
-            download.download = Img("DownloadIcon", download.transform);
+            download.download = Btn("Download" + SurferNames[i] + "Button", download.transform, card.ShowProgressbar).gameObject.AddComponent<Image>();
+            download.assetBundleVersion = bundles.Find(b => b.index == i);
             download.toggle = toggle;
             download.exit = close;
             card._downloadContainer = download;
             ui._surferCardList.Add(card);
         }
         return screen;
+    }
+
+    // The download's progress bar: the downloader on it starts when the bar is shown.
+    private static GameObject ProgressBar()
+    {
+        if (_progressBar == null)
+        {
+            _progressBar = Scenes.Make("Progressbar");
+            _progressBar.AddComponent<Slider>();
+            _progressBar.AddComponent<SurferCardDownloader>();
+            Prefab(_progressBar);
+        }
+        return _progressBar;
     }
 
     private static GameObject BuildWhatsNew(Transform parent)
@@ -709,6 +739,7 @@ public static class GameUI
             Prefab(_pageIcon);
             _newsPage = Scenes.Make("NewsPage");
             _newsPage.AddComponent<RectTransform>();
+            _newsPage.AddComponent<PageLook>();
             Prefab(_newsPage);
             _newsItem = Scenes.Make("NewsItem");
             _newsItem.AddComponent<Image>();
@@ -720,7 +751,7 @@ public static class GameUI
         news._grid = _newsPage;
         news._newsItem = _newsItem;
         news._listWhatsNew = new List<WhatsNewCard>();
-        foreach (string[] entry in new[] { new[] { "Surfers", "New surfers to unlock" }, new[] { "Challenges", "Challenge your friends" } })
+        foreach (string[] entry in new[] { new[] { "Surfers", "New surfers to unlock" }, new[] { "Challenges", "Challenge your friends" }, new[] { "Shop", "Upgrade your maneuvers" }, new[] { "Shark", "Surf as the shark" } })
         {
             var item = ScriptableObject.CreateInstance<WhatsNewCard>();
             item._name = entry[0];
@@ -743,15 +774,15 @@ public static class GameUI
         GameObject myTurnPage = Node("MyTurnPage", t, false);
         GameObject waitingPage = Node("WaitingPage", t, false);
         multi._newButton = Tab("NewChallengeTab", tabs, newPage);
-        multi._myTurnNotification = Node("Sign", Tab("MyTurnTab", tabs, myTurnPage).transform, false);
-        multi._waitingNotification = Node("Sign", Tab("WaitingTab", tabs, waitingPage).transform, false);
+        multi._myTurnNotification = Label("Sign", Tab("MyTurnTab", tabs, myTurnPage).transform, "new", false).gameObject;
+        multi._waitingNotification = Label("Sign", Tab("WaitingTab", tabs, waitingPage).transform, "new", false).gameObject;
         multi._friendsGrid = Node("Friends", newPage.transform);
         multi._myTurnGrid = Node("Challenges", myTurnPage.transform);
         multi._waitingGrid = Node("Challenges", waitingPage.transform);
         multi._waitingGrid.AddComponent<ContentSizeFitter>();
         multi._waitingGrid.AddComponent<GridLayoutGroup>();
         multi._cardsHolder = Node("CardsHolder", waitingPage.transform).transform;
-        multi._loadingOverlay = Node("LoadingOverlay", t, false);
+        multi._loadingOverlay = Label("LoadingOverlay", t, "Loading...", false).gameObject;
         multi._externalLoadingOverlays = loadings;
         multi._friendCardPrefab = FriendCard(ref _friendCard, false);
         multi._randomFriendCardPrefab = FriendCard(ref _randomCard, true);
@@ -778,6 +809,9 @@ public static class GameUI
             card._victoriesText = Label("Victories", cache.transform);
             card._defeatsText = Label("Defeats", cache.transform);
             cache.AddComponent<Button>().onClick.AddListener(card.OnClickFriend);
+            var look = cache.AddComponent<CardLook>();
+            look._kind = random ? "RandomRivalCard" : "FriendCard";
+            look._player = random ? null : card._friendName;
             Prefab(cache);
         }
         return cache;
@@ -799,8 +833,50 @@ public static class GameUI
             card._playerScoreText = Label("PlayerScore", t);
             card._pokeAnimator = Anim("Poke", t);
             go.AddComponent<Button>().onClick.AddListener(card.OnClickChallenge);
+            go.AddComponent<Animator>();
+            var look = go.AddComponent<CardLook>();
+            look._kind = type + "Card";
+            look._player = card._enemyNameText;
             Prefab(go);
         }
         return go;
+    }
+}
+
+// What a card prefab does without code in the editor's scene: once the code has filled the card in, its
+// name carries the player it shows, so a player can click it by name; a challenge card's close clip
+// (the root Animator's "AnimateClose") ends with the OnCloseAnimEnded event.
+public sealed class CardLook : MonoBehaviour
+{
+    public string _kind;
+    public Text _player;
+    private bool _closed;
+
+    private void Start()
+    {
+        name = _player == null ? _kind : _kind + " " + _player.text;
+    }
+
+    private void Update()
+    {
+        var clip = GetComponent<Animator>();
+        if (!_closed && clip != null && clip.Triggers.Contains("AnimateClose"))
+        {
+            _closed = true;
+            GetComponent<ChallengeCardController>().OnCloseAnimEnded();
+        }
+    }
+}
+
+// The What's New screen's mask: a page slid half a screen or more to the side is clipped, so its cards are not seen.
+public sealed class PageLook : MonoBehaviour
+{
+    private void LateUpdate()
+    {
+        bool seen = Mathf.Abs(transform.localPosition.x) < Screen.width / 2f;
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            transform.GetChild(i).gameObject.SetActive(seen);
+        }
     }
 }

@@ -6,23 +6,38 @@ using UnityEngine;
 // and kept outside the world as Unity keeps its prefab assets.
 public static partial class Prefabs
 {
-    // The surfers in the shop's order; only the first ships with the game, the others are downloads.
+    // The surfers in the shop's order; the first two ship with the game, the others are downloads.
     public static readonly string[] SurferNames = { "Rob", "JJ", "Buttons", "Samoa", "Kate" };
+    public const int Shipped = 2;
+    public static readonly int[] SurferLevels = { 1, 3, 5, 7, 9 };
 
     private static readonly Dictionary<string, GameObject> _made = new Dictionary<string, GameObject>();
 
     public static IEnumerable<GameObject> Surfers()
     {
-        yield return Surfer(SurferNames[0]);
-        for (int i = 1; i < SurferNames.Length; i++)
+        for (int i = 0; i < SurferNames.Length; i++)
         {
-            yield return null;
+            yield return i < Shipped ? Surfer(SurferNames[i]) : null;
         }
     }
 
+    // The downloadable surfers: bundle "surfer_<name>" (a file of stubs/Server/AssetBundles) holds the
+    // surfer's prefab under its name; the boot loader takes it from the cache once the card's level is reached.
     public static List<AssetBundleVersion> SurferBundles()
     {
-        return new List<AssetBundleVersion>();
+        var bundles = new List<AssetBundleVersion>();
+        for (int i = Shipped; i < SurferNames.Length; i++)
+        {
+            AssetBundle.RegisterAsset(SurferNames[i], Surfer(SurferNames[i]));
+            var bundle = ScriptableObject.CreateInstance<AssetBundleVersion>();
+            bundle.assetBundleName = "surfer_" + SurferNames[i].ToLowerInvariant();
+            bundle.assetName = SurferNames[i];
+            bundle.version = 1;
+            bundle.index = i;
+            bundle.enableLevel = SurferLevels[i];
+            bundles.Add(bundle);
+        }
+        return bundles;
     }
 
     public static GameObject Surfer(string name)
@@ -84,6 +99,7 @@ public static partial class Prefabs
         surfer.AddComponent<Rigidbody>();
         surfer.AddComponent<AudioSource>();
         var controller = surfer.AddComponent<SurferController>();
+        controller._forwardSpeed = 10f;
         BuildWaveGenerator(surfer.AddComponent<WaveGenerator>());
 
         var root = Node("SurferRoot", surfer);
@@ -123,6 +139,8 @@ public static partial class Prefabs
         controller._surfBoardMeshCollider = mesh;
         controller._skeletonMask = Node("SkeletonMask", surfer);
         controller._shieldObject = Hidden("Shield", surfer);
+        controller._shieldObject.AddComponent<MeshRenderer>();
+        controller._shieldObject.AddComponent<HueAnimator>();
         controller._supermanFeedbackObject = Hidden("SupermanFeedback", surfer);
         controller._magnetFeedbackObject = Hidden("MagnetFeedback", surfer);
         controller._highScoreMarkerPrefab = Prefab("HighScoreMarker", () => Marker("HighScoreMarker", DistanceMarkerColliderController.MarkerType.HighScore));

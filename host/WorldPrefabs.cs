@@ -102,7 +102,7 @@ public static partial class Prefabs
 
     // The first 500 m, the same on every tile: a column of coins across the lip, then one obstacle
     // across the lip (a held surfer, bouncing between y 3.5 and 7.6, always meets both) and one on
-    // the lower face.
+    // the lower face, with a gem between them mid-face, where a surfer passes both.
     private static GameObject InitialPart()
     {
         var tile = Tile("InitialWavePart");
@@ -113,10 +113,12 @@ public static partial class Prefabs
         }
         Spawn(tile, part._obstacleSpawnPoints, Point.StaticObstacle, 8f, 5.55f);
         Spawn(tile, part._obstacleSpawnPoints, Point.StaticObstacle, -2f, -7f);
+        Column(tile, part, 3f, -1.5f, -1.5f);
         return tile;
     }
 
-    // Regular tiles: fixed and random obstacles, columns of gems, random coins.
+    // Regular tiles: fixed and random obstacles, columns of gems, random coins. A lane at y -1.5
+    // runs clear of the obstacles of both.
     private static GameObject PartA()
     {
         var tile = Tile("WavePartA");
@@ -135,19 +137,19 @@ public static partial class Prefabs
         var tile = Tile("WavePartB");
         var part = tile.GetComponent<WavePartController>();
         Spawn(tile, part._obstacleSpawnPoints, Point.AirObstacle, 0f, 9f);
-        Spawn(tile, part._obstacleSpawnPoints, Point.EnemySurfer, -12f, -3f);
+        Spawn(tile, part._obstacleSpawnPoints, Point.EnemySurfer, -12f, -4f);
         Spawn(tile, part._randomObstacleSpawnPoints, Point.UpMovingObstacle, 10f, -7f);
-        Spawn(tile, part._randomObstacleSpawnPoints, Point.DownMovingObstacle, 15f, 0f);
+        Spawn(tile, part._randomObstacleSpawnPoints, Point.DownMovingObstacle, 15f, 3f);
         Column(tile, part, -16f);
         Column(tile, part, 6f);
         RandomCoins(tile, part, 14f);
         return tile;
     }
 
-    private static void Column(GameObject tile, WavePartController part, float x)
+    private static void Column(GameObject tile, WavePartController part, float x, float low = -6f, float high = 3f)
     {
         var column = new WavePartController.ListWrapper { _spawnPointList = new List<GameObject>() };
-        for (float y = -6f; y <= 3f; y += 3f)
+        for (float y = low; y <= high; y += 3f)
         {
             Spawn(tile, column._spawnPointList, Point.Bonus, x, y);
         }
@@ -235,7 +237,10 @@ public static partial class Prefabs
     {
         var root = Hazard(name, "DeathZone", type);
         var mover = root.AddComponent<Animator>();
-        root.AddComponent<MovingObstacleController>()._animatorObject = root;
+        var moving = root.AddComponent<MovingObstacleController>();
+        moving._animatorObject = root;
+        moving._minSpeed = 0.8f;
+        moving._maxSpeed = 1.5f;
         var trigger = root.GetComponentInChildren<ObstacleDeathTrigger>();
         trigger._moverAnimator = mover;
         trigger._pauseMover = true;

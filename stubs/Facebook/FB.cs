@@ -73,8 +73,11 @@ namespace Facebook.Unity
 
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
+        // An app start: the stand-in keeps no token between runs, so no one is signed in yet.
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
+            AccessToken.CurrentAccessToken = null;
+            _profile = null;
             NextFrame.Run(() =>
             {
                 IsInitialized = true;

@@ -1,8 +1,9 @@
-// Stand-in for I2 Localization (I2.Loc): terms come from Localization.csv next to the program.
+// Stand-in for I2 Localization (I2.Loc): terms come from Localization.csv next to the program; the language is kept in PlayerPrefs.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using UnityEngine;
 
 namespace I2.Loc
 {
@@ -11,7 +12,12 @@ namespace I2.Loc
         private static List<string> _languages;
         private static Dictionary<string, string[]> _terms;
 
-        public static string CurrentLanguage { get; set; } = "English";
+        // Kept in PlayerPrefs under "I2 Language", as the plugin does, so the choice outlives the launch.
+        public static string CurrentLanguage
+        {
+            get => PlayerPrefs.GetString("I2 Language", "English");
+            set => PlayerPrefs.SetString("I2 Language", value);
+        }
 
         // Current language's text, else English, else the term itself.
         internal static string Translate(string term)

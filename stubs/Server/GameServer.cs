@@ -36,13 +36,19 @@ public sealed partial class GameServer : IDisposable
 
     public string BaseUrl { get; }
 
+    // Test hook: the path answered 503, as by a server that refuses the request.
+    public string Refused { get; set; }
+
     public void Start()
     {
         _http.Start();
         Task.Run(ServeHttp);
         if (_ntpPort != 0)
         {
-            _ntp = new UdpClient(new IPEndPoint(IPAddress.Loopback, _ntpPort));
+            // The port can be shared with another time server (test runs side by side): either one answers.
+            _ntp = new UdpClient();
+            _ntp.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            _ntp.Client.Bind(new IPEndPoint(IPAddress.Loopback, _ntpPort));
             Task.Run(ServeNtp);
         }
     }
@@ -81,7 +87,13 @@ public sealed partial class GameServer : IDisposable
         try
         {
             string text = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
-            if (request.HttpMethod == "GET" && path.StartsWith("/AssetBundles/"))
+            if (path == Refused)
+            {
+                status = 503;
+                message = "REFUSED";
+                body = Encoding.UTF8.GetBytes("{\"ResponseMessage\":\"REFUSED\"}");
+            }
+            else if (request.HttpMethod == "GET" && path.StartsWith("/AssetBundles/"))
             {
                 body = ReadBundle(path.Substring("/AssetBundles/".Length));
                 status = body == null ? 404 : 200;

@@ -24,6 +24,9 @@ namespace UnityEngine.SceneManagement
         private static readonly Dictionary<string, SceneEntry> Scenes = new Dictionary<string, SceneEntry>();
         private static readonly List<PendingLoad> Pending = new List<PendingLoad>();
 
+        // Host-facing: the name of the scene loaded last.
+        public static string ActiveSceneName { get; private set; }
+
         public static void Register(string name, int buildIndex, Action build)
         {
             Scenes[name] = new SceneEntry { Name = name, BuildIndex = buildIndex, Build = build };

@@ -8,7 +8,8 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-        public virtual bool IsActive() => isActiveAndEnabled;
+        // As Unity: active once its own OnEnable has run, so a parent's OnEnable sees its children not yet active.
+        public virtual bool IsActive() => _onEnabled;
     }
 }
 

@@ -93,6 +93,8 @@ namespace UnityEngine
             RunInvokes();
             RunCoroutines();
             SendAll(live, "LateUpdate");
+            GUI.LastLabel = null;
+            SendAll(live, "OnGUI");
             MonoBehaviour[] visible = _visible.ToArray();
             _visible.Clear();
             foreach (MonoBehaviour mb in visible)
@@ -121,6 +123,7 @@ namespace UnityEngine
         public static void Quit()
         {
             SendToActive("OnApplicationQuit");
+            WWW.FinishInFlight();
         }
 
         internal static void Register(GameObject go) => _objects.Add(go);

@@ -30,9 +30,20 @@ namespace UnityEngine
         {
         }
 
+        private static readonly List<Task> InFlight = new List<Task>();
+
         private WWW(string url, byte[] postData, Dictionary<string, string> headers, string cacheFile)
         {
             _task = Task.Run(() => Fetch(Redirect(url), postData, headers, cacheFile));
+            InFlight.RemoveAll(t => t.IsCompleted);
+            InFlight.Add(_task);
+        }
+
+        // At quit, requests already sent are let finish (OnApplicationQuit sends without waiting).
+        internal static void FinishInFlight()
+        {
+            Task.WaitAll(InFlight.ToArray(), TimeSpan.FromSeconds(10));
+            InFlight.Clear();
         }
 
         // The request is answered before anyone who looks at it goes on.

@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): shows nothing, answers the next frame.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): shows nothing but a console line, answers the next frame.
 using System;
 using StubSupport;
 
@@ -39,6 +39,7 @@ namespace UnityEngine.Advertisements
         {
             ShowResult result = IsReady(placementId) ? NextResult : ShowResult.Failed;
             NextResult = ShowResult.Finished;
+            Console.WriteLine("[Ads] " + placementId + ": " + result);
             NextFrame.Run(() => showOptions?.resultCallback?.Invoke(result));
         }
     }

@@ -30,6 +30,8 @@ namespace UnityEngine.SocialPlatforms
             authenticated = true;
             NextFrame.Run(() => callback?.Invoke(true));
         }
+
+        internal void SignOut() => authenticated = false;
     }
 }
 
@@ -47,6 +49,9 @@ namespace UnityEngine
         private static readonly LocalUser _localUser = new LocalUser();
 
         public static ILocalUser localUser => _localUser;
+
+        // Test hook: the player signs out of the platform (the sign-in outlives EngineHost.Reset, as it is static).
+        public static void SignOut() => _localUser.SignOut();
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {

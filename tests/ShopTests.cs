@@ -1,0 +1,377 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using Xunit;
+
+// The shop, upgrades, characters, What's New, rate prompt, second chance, ads, sharing, leaderboard
+// and HUD messages, each through the start's scene and typed commands.
+public class ShopTests
+{
+    private const string Skip = "wait 1\nclick SkipButton\nclick SkipYesButton\nwait 2";
+
+    // A player past the tutorials (the obstacle hint too), in the main menu with that many coins.
+    private static TestGame Menu(int coins = 0)
+    {
+        UnityEngine.Random.InitState(6);
+        var game = new TestGame().Launch();
+        game.Do(Skip);
+        game.Save.CurrencyAmount = coins;
+        game.Save.IsDeathTutorialByObstacleFinished = true;
+        return game;
+    }
+
+    private static string Line(string show, string screen)
+    {
+        foreach (string line in show.Split('\n'))
+        {
+            if (line.StartsWith(screen + ":"))
+            {
+                return line;
+            }
+        }
+        return "";
+    }
+
+    private static string Log(TestGame game) => File.ReadAllText(Path.Combine(game.DataDir, "analytics.log"));
+
+    // What the stand-ins print (store page, share sheet, leaderboard, ads) while the commands run.
+    private static string Printed(TestGame game, string commands)
+    {
+        TextWriter console = Console.Out;
+        var printed = new StringWriter();
+        Console.SetOut(printed);
+        try
+        {
+            game.Do(commands);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return printed.ToString();
+    }
+
+    // A player's thumb: holds when the surfer, as it moves, would drop below the middle of the face,
+    // lets go otherwise, pressing at most every 0.4 s; up to that distance, or a death.
+    private static void Surf(TestGame game, int meters)
+    {
+        SurferController surfer = GameManager.Instance.CurrentSurfer;
+        bool held = false;
+        float pressed = -1f;
+        while (surfer.Alive && surfer.TravelledDistance < meters)
+        {
+            float y = surfer.transform.position.y + surfer.GetComponent<Rigidbody>().velocity.y * 0.4f;
+            bool hold = y < 0.5f && (held || Time.time - pressed >= 0.4f);
+            if (hold != held)
+            {
+                game.Do(hold ? "hold" : "release");
+                pressed = hold ? Time.time : pressed;
+                held = hold;
+            }
+            game.Do("wait 0.05");
+        }
+        game.Do("release");
+    }
+
+    // A run from the menu past 450 m, then a fall into the water: the rescue popup.
+    private static string RunToRescue(TestGame game, string start = "click PlayButton")
+    {
+        game.Do(start + "\nwait 3");
+        Surf(game, 460);
+        Assert.True(GameManager.Instance.CurrentSurfer.Alive);
+        return game.Do("wait 4\nshow");
+    }
+
+    [Fact]
+    public void ShopOpensOnTheUpgradesTabWithTheCoins()
+    {
+        using var game = Menu(300);
+        game.Do("click ShopButton\nwait 1\nclick SurfshopTab\nwait 1");
+        Assert.Contains("[UpgradesTab:off] [SurfshopTab:on]", game.Do("show"));
+        string shop = Line(game.Do("click ShopCloseButton\nwait 1\nclick ShopButton\nwait 1\nshow"), "ShopScreen");
+        Assert.StartsWith("ShopScreen: \"300\" [UpgradesTab:on] [SurfshopTab:off]", shop);
+        Assert.Contains("[UpgradePipeButton]", shop);
+        Assert.DoesNotContain("[QuadsButton]", shop);
+    }
+
+    [Fact]
+    public void UpgradeButtonBuysTheNextLevel()
+    {
+        using var game = Menu(300);
+        string shop = Line(game.Do("click ShopButton\nwait 1\nclick UpgradePipeButton\nwait 1\nshow"), "ShopScreen");
+        Assert.Equal(50, game.Save.CurrencyAmount);
+        Assert.Equal(1, game.Save.PipeUpgradeLevel);
+        Assert.Contains("\"500\" [UpgradePipeButton]", shop);
+        Assert.StartsWith("ShopScreen: \"50\"", shop);
+        Assert.Contains("eventName=BUY_PIPE_LVL_1", Log(game));
+    }
+
+    [Fact]
+    public void UpgradeIsRefusedWithoutMoreCoinsThanThePriceOrAtLevelFive()
+    {
+        using var game = Menu(250);
+        game.Save.MagneticUpgradeLevel = 5;
+        game.Save.SupermanUpgradeLevel = 4;
+        string shop = Line(game.Do("click ShopButton\nwait 1\nclick UpgradeManeuver360Button\nwait 1\nshow"), "ShopScreen");
+        Assert.Equal(250, game.Save.CurrencyAmount);
+        Assert.Equal(0, game.Save.InvincibleUpgradeLevel);
+        Assert.Contains("\"250\" [UpgradeManeuver360Button]", shop);
+
+        game.Save.CurrencyAmount = 10000;
+        shop = Line(game.Do("click UpgradeSupermanButton\nwait 1\nclick UpgradeSupermanButton\nclick UpgradeMagnetButton\nwait 1\nshow"), "ShopScreen");
+        Assert.Equal(5, game.Save.SupermanUpgradeLevel);
+        Assert.Equal(5, game.Save.MagneticUpgradeLevel);
+        Assert.Equal(6000, game.Save.CurrencyAmount);
+        Assert.Contains("\"250\" [UpgradeBackflipButton] [UpgradeSupermanButton]", shop);
+        Assert.DoesNotContain("BUY_SUPERMAN_LVL_6", Log(game));
+    }
+
+    [Fact]
+    public void DoubleCoinIsGrantedOnlyWhenTheStorePays()
+    {
+        using var game = Menu(10);
+        game.Do("click ShopButton\nwait 1\nclick SurfshopTab\nwait 1\nclick DoubleCoinButton\nwait 1");
+        Assert.False(game.Save.HasDoubleCoin);
+        Assert.Contains("\"$0.99\" [DoubleCoinButton]", game.Do("show"));
+        try
+        {
+            Prime31.IAP.Paid = true;
+            game.Do("click DoubleCoinButton\nwait 1");
+        }
+        finally
+        {
+            Prime31.IAP.Paid = false;
+        }
+        Assert.True(game.Save.HasDoubleCoin);
+        Assert.Contains("\"$0.99\" \"Bought\" [DoubleCoinButton]", game.Do("show"));
+        GameManager.Instance.AddCoin(1);
+        Assert.Equal(12, game.Save.CurrencyAmount);
+        game.Launch();
+        Assert.True(game.Save.HasDoubleCoin);
+    }
+
+    [Fact]
+    public void QuadsAreBoughtWithCoins()
+    {
+        using var game = Menu(1200);
+        string shop = Line(game.Do("click ShopButton\nwait 1\nclick SurfshopTab\nwait 1\nclick QuadsButton\nwait 1\nshow"), "ShopScreen");
+        Assert.True(game.Save.HasQuads);
+        Assert.Equal(200, game.Save.CurrencyAmount);
+        Assert.Contains("\"1000\" \"Bought\" [QuadsButton]", shop);
+    }
+
+    [Fact]
+    public void CharacterSelectSavesAnUnlockedSurferAndReloadsWithIt()
+    {
+        using var game = new TestGame();
+        PlayerPrefs.SetInt("SHOULD_SHOW_NEW_CHARACTER_NOTIFICATION", 1);
+        game.Launch();
+        Assert.Contains("[CharactersButton] \"new\"", game.Do(Skip + "\nshow"));
+        game.Save.PlayerLevel = 3;
+        string cards = Line(game.Do("click CharactersButton\nwait 1\nshow"), "CharactersScreen");
+        Assert.False(game.Save.ShouldShowNewCharacterNotification);
+        Assert.DoesNotContain("\"new\"", game.Do("show"));
+        Assert.Equal("CharactersScreen: [RobCard:on] \"Rob\" [JJCard:off] \"JJ\" \"Buttons\" \"LVL5\" \"Samoa\" \"LVL7\" \"Kate\" \"LVL9\" [CharactersCloseButton]", cards);
+        Assert.Equal("nothing to click: ButtonsCard\n", game.Do("click ButtonsCard"));
+
+        game.Do("click JJCard\nwait 1\nclick CharactersCloseButton\nwait 3");
+        Assert.Equal(1, game.Save.CurrentSurferIndex);
+        Assert.Equal("JJ", GameManager.Instance.CurrentSurferPrefab.name);
+        Assert.StartsWith("MainMenuPanel: \"JJ\" [PlayButton]", Line(game.Do("show"), "MainMenuPanel"));
+    }
+
+    [Fact]
+    public void WhatsNewPagesThreeCardsAtATimeBySwipes()
+    {
+        using var game = Menu();
+        string first = Line(game.Do("click WhatsNewButton\nwait 1\nshow"), "WhatsNewScreen");
+        Assert.Contains("\"Surfers\"", first);
+        Assert.Contains("\"Shop\"", first);
+        Assert.DoesNotContain("\"Shark\"", first);
+        string second = Line(game.Do("swipe left\nwait 2\nshow"), "WhatsNewScreen");
+        Assert.Contains("\"Shark\"", second);
+        Assert.DoesNotContain("\"Surfers\"", second);
+        // A swipe past the last page is ignored, and the next swipe back still pages.
+        Assert.Equal(second, Line(game.Do("swipe left\nwait 2\nshow"), "WhatsNewScreen"));
+        Assert.Equal(first, Line(game.Do("swipe right\nwait 2\nshow"), "WhatsNewScreen"));
+    }
+
+    [Fact]
+    public void RatePromptAfterThreeLaunchesAnswersWithEachButton()
+    {
+        using var game = Menu();
+        game.Launch();
+        game.Launch();
+        Assert.True(game.Save.RateLaunchesPassed);
+        string start = "click PlayButton";
+        foreach (var (panel, answer, evt) in new[] { ("StokedButton", "RateYesButton", "RateScreenStokedYes"), ("StokedButton", "RateNoButton", "RateScreenStokedNo"), ("BoredButton", "FeedbackYesButton", "RateScreenBoredYes"), ("BoredButton", "FeedbackNoButton", "RateScreenBoredNo") })
+        {
+            game.Save.IsRateShown = false;
+            string show = game.Do(start + "\nwait 10\nclick " + panel + "\nwait 1\nshow");
+            Assert.Contains("RateScreen: \"Enjoying the waves?\"", show);
+            Assert.DoesNotMatch("(?m)^(HighScore|Death)Screen: ", show);
+            string printed = Printed(game, "click " + answer + "\nwait 1");
+            Assert.True(game.Save.IsRateShown);
+            Assert.Matches("(?m)^(HighScore|Death)Screen: ", game.Do("show"));
+            Assert.DoesNotContain("RateScreen:", game.Do("show"));
+            Assert.Contains("name=" + evt, Log(game));
+            Assert.Equal(answer == "RateYesButton" ? "[OpenURL] market://details?id=com.example.surf\n" : "", printed);
+            start = "click RetryButton";
+        }
+    }
+
+    [Fact]
+    public void RescuePaidWithCoinsRestartsTheRunAtTheWave()
+    {
+        using var game = Menu(600);
+        string popup = Line(RunToRescue(game), "RescuePopup");
+        Assert.StartsWith("RescuePopup: \"Keep surfing from here?\"", popup);
+        Assert.Contains("\"500\" [RescueCoinButton] [WatchVideoButton] [NoThanksButton]", popup);
+        int coins = game.Save.CurrencyAmount;
+        game.Do("click RescueCoinButton");
+        Assert.Equal(coins - 500, game.Save.CurrencyAmount);
+        game.Do("wait 4");
+        Assert.Equal(0, GameManager.Instance.LastDeathPosition);
+        Assert.Equal(1f, Time.timeScale);
+        SurferController surfer = GameManager.Instance.CurrentSurfer;
+        Assert.True(surfer.Alive && surfer.PreGameEnded && surfer.TravelledDistance > 450);
+        Assert.False(surfer.HaveContinue);
+        Surf(game, 480);
+        // The second chance is used up: the next fall ends the run.
+        string show = game.Do("wait 5\nshow");
+        Assert.Matches("(?m)^(HighScore|Death)Screen: ", show);
+        Assert.DoesNotContain("RescuePopup:", show);
+    }
+
+    [Fact]
+    public void RescueByAWatchedAdRestartsTheRunWithoutCoins()
+    {
+        using var game = Menu();
+        string popup = Line(RunToRescue(game), "RescuePopup");
+        Assert.DoesNotContain("[RescueCoinButton]", popup);
+        Assert.Contains("[WatchVideoButton] [NoThanksButton]", popup);
+        Assert.Equal("[Ads] rewardedVideo: Finished\n", Printed(game, "click WatchVideoButton\nwait 4"));
+        SurferController surfer = GameManager.Instance.CurrentSurfer;
+        Assert.True(surfer.Alive && surfer.PreGameEnded);
+        Assert.Equal(0, GameManager.Instance.LastDeathPosition);
+        Assert.DoesNotContain("RescuePopup:", game.Do("show"));
+    }
+
+    [Fact]
+    public void RescueDeclinedTimedOutOrSkippedEndsWithTheDeathScreen()
+    {
+        using var game = Menu();
+        string start = "click PlayButton";
+        foreach (string answer in new[] { "click NoThanksButton\nwait 3", "wait 6.2", "click WatchVideoButton\nwait 3" })
+        {
+            Assert.Contains("RescuePopup:", RunToRescue(game, start));
+            Advertisement.NextResult = answer.Contains("WatchVideo") ? ShowResult.Skipped : ShowResult.Finished;
+            string show = game.Do(answer + "\nshow");
+            Assert.Matches("(?m)^(HighScore|Death)Screen: ", show);
+            Assert.DoesNotContain("RescuePopup:", show);
+            Assert.False(GameManager.Instance.CurrentSurfer.HaveContinue);
+            Assert.True(GameManager.Instance.LastDeathPosition > 450);
+            start = "click RetryButton";
+        }
+    }
+
+    [Fact]
+    public void RetryShowsTheInterstitialOnlyTwoDaysAfterInstallThenReloads()
+    {
+        using var game = Menu();
+        for (int i = 0; i < 40; i++)
+        {
+            Assert.False(GameManager.Instance.ShowAdd);
+        }
+        game.Save.DateInitialized = DateTime.Now.AddDays(-3);
+        int shown = 0, asked = 0;
+        for (; asked < 40; asked++)
+        {
+            shown += GameManager.Instance.ShowAdd ? 1 : 0;
+        }
+        Assert.InRange(shown, 1, asked - 1);
+
+        string start = "click PlayButton";
+        int ads = 0;
+        for (int run = 0; run < 30 && ads == 0; run++)
+        {
+            game.Do(start + "\nwait 8");
+            SurferController before = GameManager.Instance.CurrentSurfer;
+            string printed = Printed(game, "click RetryButton\nwait 1");
+            ads += printed.Contains("[Ads] video: Finished") ? 1 : 0;
+            game.Do("wait 3");
+            Assert.NotSame(before, GameManager.Instance.CurrentSurfer);
+            Assert.True(GameManager.Instance.CurrentSurfer.Alive);
+            start = "";
+        }
+        Assert.Equal(1, ads);
+    }
+
+    [Fact]
+    public void DeathTakesTheScreenshotReportsTheRecordAndSharesTheRun()
+    {
+        using var game = Menu();
+        string printed = Printed(game, "click PlayButton\nwait 3");
+        Surf(game, 40);
+        printed += Printed(game, "wait 6\nclick ShareButton\nclick LeaderboardButton");
+        int meters = game.Save.LongestRun;
+        Assert.True(meters >= 40);
+        Assert.Contains("[Social] ReportScore board=high_scores score=" + meters + "\n", printed);
+        Assert.Contains("[Share] I've surfed " + meters + "M on ", printed);
+        Assert.Contains("My Hi Score is " + meters + "M.", printed);
+        Assert.Contains("[Share] image 1920x1080\n", printed);
+        Assert.EndsWith("[Social] ShowLeaderboardUI\n", printed);
+    }
+
+    [Fact]
+    public void HudShowsEachCompletedMissionThenTheLevelUp()
+    {
+        using var game = Menu();
+        game.Do("click PlayButton\nwait 3");
+        Surf(game, 20);
+        game.Do("key l\nkey l\nkey l");
+        Surf(game, 30);
+        Assert.Contains("MissionCompletedPanel: \"Surf 200 m in one run\"", game.Do("show"));
+        Surf(game, 70);
+        Assert.Contains("MissionCompletedPanel: \"Collect 20 coins in one run\"", game.Do("show"));
+        Surf(game, 110);
+        Assert.Contains("MissionCompletedPanel: \"Use 3 power-ups\"", game.Do("show"));
+        Surf(game, 150);
+        string show = game.Do("show");
+        Assert.Contains("LevelUpPanel:", show);
+        Assert.DoesNotContain("MissionCompletedPanel:", show);
+    }
+}
+public class ShopScratch
+{
+    private readonly Xunit.Abstractions.ITestOutputHelper _out;
+    public ShopScratch(Xunit.Abstractions.ITestOutputHelper o) { _out = o; }
+    [Fact]
+    public void Scratch()
+    {
+        var cmds = System.IO.File.ReadAllLines("/tmp/h6/cmds_0.5_0.4.txt");
+        var runs = new System.Collections.Generic.List<System.Collections.Generic.List<string>>();
+        foreach (int seed in new[] { 1, 2 })
+        {
+            var trace = new System.Collections.Generic.List<string>();
+            using var game = new TestGame();
+            UnityEngine.Random.InitState(seed);
+            game.Launch(); game.Do("click SkipButton\nclick SkipYesButton\nwait 2");
+            game.Launch(0f);
+            UnityEngine.Random.InitState(seed);
+            foreach (var c in cmds)
+            {
+                game.Do(c);
+                var s = GameManager.Instance.CurrentSurfer;
+                var rb = s.GetComponent<Rigidbody>();
+                trace.Add($"{Time.frameCount} {c} y={s.transform.position.y:F4} vy={rb.velocity.y:F4} x={s.transform.position.x:F3} wave={s.GetDistanceToBreakingWave():F3} {s.InsideWaveZone} {s.InsideSkyZone} {s.CurrentBonus}");
+            }
+            runs.Add(trace);
+        }
+        for (int i = 0; i < runs[0].Count; i++)
+        {
+            if (runs[0][i] != runs[1][i]) { for (int j = System.Math.Max(0, i - 3); j < i + 3; j++) { _out.WriteLine(runs[0][j]); _out.WriteLine(runs[1][j]); } break; }
+        }
+    }
+}

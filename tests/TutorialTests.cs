@@ -1,0 +1,266 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+// The tutorial stages, played through the start with typed input, as a player reads the screen.
+public class TutorialTests
+{
+    // A relaunch with the save at a tutorial stage.
+    private static TestGame At(Action<SaveGame> stage)
+    {
+        var game = new TestGame().Launch();
+        stage(game.Save);
+        GameManager.Instance.SaveGame();
+        return game.Launch();
+    }
+
+    // Every stage but the death help done.
+    private static readonly Action<SaveGame> Taught = save => save.IsBasicTutorialFinished = save.IsFinalTutorialFinished
+        = save.IsItemSequenceGuidedTutorialFinished = save.IsItemSequenceTutorialFinished = true;
+
+    private static string Until(TestGame game, string text, float seconds = 30f)
+    {
+        for (float t = 0f; t < seconds; t += 0.05f)
+        {
+            string screen = game.Do("show");
+            if (screen.Contains(text))
+            {
+                return screen;
+            }
+            game.Do("wait 0.05");
+        }
+        Assert.Fail("never shown: " + text);
+        return null;
+    }
+
+    // A typed screen: the first tap finishes the typing, the next closes it.
+    private static void Next(TestGame game, string screen)
+    {
+        Until(game, screen + ":");
+        game.Do("wait 0.05\nclick NextButton\nwait 0.6\nclick NextButton");
+        Assert.DoesNotContain(screen + ":", game.Do("show"));
+    }
+
+    // Over the buttons: hold over a press zone, let go over a release zone (or the other way round).
+    private static void Buttons(TestGame game, int pairs, bool right = true)
+    {
+        for (int i = 0; i < pairs; i++)
+        {
+            Until(game, right ? " onPress" : " onRelease");
+            game.Do("hold");
+            Until(game, right ? " onRelease" : " onPress");
+            game.Do("release");
+        }
+    }
+
+    // Keeps the surfer up on the face with short presses, never pressing in the sky.
+    private static void Ride(TestGame game, float seconds, float height = 3.2f)
+    {
+        for (float t = 0f; t < seconds; t += 0.05f)
+        {
+            SurferController surfer = GameManager.Instance.CurrentSurfer;
+            game.Do(surfer.transform.position.y < height && !surfer.InsideSkyZone ? "hold\nwait 0.02\nrelease" : "wait 0.05");
+        }
+    }
+
+    private static void ToButtons(TestGame game)
+    {
+        Until(game, "BasicScreen1:");
+        game.Do("click NextButton");
+        Assert.Contains("\"Welcome to the waves! Tap to start.\" [NextButton]", game.Do("show"));
+        game.Do("wait 0.6\nclick NextButton");
+        Until(game, "BasicScreen2:");
+        Next(game, "BasicScreen3");
+    }
+
+    [Fact]
+    public void BasicTutorialRidesTheButtonsAndSavesOnScreen7()
+    {
+        using var game = new TestGame().Launch();
+        ToButtons(game);
+        Buttons(game, 3);
+        Until(game, "BasicScreen5: \"Well done!\"");
+        Next(game, "BasicScreen6");
+        Until(game, "\"3\"");
+        Until(game, "\"GO!\"");
+        Assert.True(GameManager.Instance.CurrentSurfer.AutoSurfMode);
+        Ride(game, 3.5f);
+        Assert.False(GameManager.Instance.CurrentSurfer.AutoSurfMode);
+        Assert.False(game.Save.IsBasicTutorialFinished);
+        Ride(game, 3f);
+        Assert.Contains("BasicScreen7:", game.Do("show"));
+        Assert.True(game.Save.IsBasicTutorialFinished);
+        Ride(game, 5f);
+        string screen = game.Do("show");
+        Assert.DoesNotContain("BasicScreen7:", screen);
+        Assert.Contains("[PauseButton]", screen);
+    }
+
+    [Fact]
+    public void MissedButtonsShowHint4bAndHitsThenShowScreen5()
+    {
+        using var game = new TestGame().Launch();
+        ToButtons(game);
+        Buttons(game, 2, right: false);
+        Assert.Contains("BasicScreen4b:", game.Do("show"));
+        Assert.DoesNotContain("BasicScreen5:", game.Do("show"));
+        Until(game, " onRelease");
+        Buttons(game, 3);
+        Until(game, "BasicScreen5:");
+    }
+
+    [Theory]
+    [InlineData("RetryButton")]
+    [InlineData("MenuButton")]
+    public void FirstRetryOrMenuAfterADeathShowsTheFinalScreenThatLeadsIntoTheItemSequence(string button)
+    {
+        using var game = At(save => save.IsBasicTutorialFinished = save.IsDeathTutorialFinished = true);
+        game.Do("wait 1\nclick PlayButton");
+        Until(game, "[" + button + "]");
+        game.Do("click " + button);
+        string screen = game.Do("show");
+        Assert.Contains("BasicScreenFinal: \"You are ready to surf!\" [NextButton]", screen);
+        Assert.Contains("timeScale=0", screen);
+        Assert.True(game.Save.IsFinalTutorialFinished);
+        game.Do("wait 0.3\nclick NextButton");
+        Assert.True(game.Save.IsItemSequenceTutorialStarted);
+        Until(game, "ItemScreen1: \"Time for power-ups!\"");
+    }
+
+    [Fact]
+    public void GuidedItemSequenceCollectsThe360GemsSpinsBreaksTheObstacleAndSavesOnScreen9()
+    {
+        using var game = At(save => save.IsBasicTutorialFinished = save.IsFinalTutorialFinished = save.IsDeathTutorialFinished = save.IsItemSequenceTutorialStarted = true);
+        game.Do("wait 1\nclick PlayButton");
+        Until(game, "ItemScreen1:");
+        Next(game, "ItemScreen2");
+        Next(game, "ItemScreen3");
+        Next(game, "ItemScreen4");
+        Assert.Contains("bonus=Maneuver360x3", Until(game, "ItemScreen5:"));
+        Next(game, "ItemScreen5");
+        Next(game, "ItemScreen6");
+        Until(game, " inSky");
+        game.Do("tap");
+        Assert.Equal(1, game.Save.LifeTime360);
+        Next(game, "ItemScreen7");
+        int hits = game.Save.LifeTimeHits;
+        Until(game, "ItemScreen8:");
+        Assert.Equal(hits + 1, game.Save.LifeTimeHits);
+        Assert.False(game.Save.IsItemSequenceGuidedTutorialFinished);
+        Next(game, "ItemScreen8");
+        Until(game, "ItemScreen9:");
+        Assert.True(game.Save.IsItemSequenceGuidedTutorialFinished);
+    }
+
+    [Fact]
+    public void OwnTryCollectsTheGemsTapsInTheSkyAndSavesOnScreen10ThenPlainRunsFollow()
+    {
+        using var game = At(save => save.IsBasicTutorialFinished = save.IsFinalTutorialFinished = save.IsDeathTutorialFinished
+            = save.IsItemSequenceTutorialStarted = save.IsItemSequenceGuidedTutorialFinished = true);
+        game.Do("wait 1\nclick PlayButton");
+        Until(game, "\"GO!\"");
+        SurferController surfer = GameManager.Instance.CurrentSurfer;
+        for (float t = 0f; surfer.CurrentBonusCount < 3 && t < 30f; t += 1f)
+        {
+            Ride(game, 1f);
+        }
+        Assert.DoesNotContain("ItemScreen10:", game.Do("show"));
+        for (float t = 0f; !surfer.InsideSkyZone && t < 3f; t += 0.1f)
+        {
+            game.Do("hold\nwait 0.1\nrelease");
+        }
+        game.Do("tap");
+        Assert.Contains("ItemScreen10: \"Great!\"", game.Do("show"));
+        Assert.Equal(1, game.Save.LifeTime360);
+        Ride(game, 3.5f);
+        Assert.True(game.Save.IsItemSequenceTutorialFinished);
+        Assert.False(game.Save.IsItemSequenceTutorialStarted);
+        Assert.Contains("ItemScreen11:", game.Do("show"));
+        Ride(game, 5.5f);
+        string screen = game.Do("show");
+        Assert.DoesNotContain("ItemScreen11:", screen);
+        Assert.Contains("[PauseButton]", screen);
+        Assert.DoesNotContain("SkipButton", screen);
+        Assert.True(surfer.TravelledDistance > 0);
+    }
+
+    [Fact]
+    public void DeathHelpScreensShowOnTheFirstObstacleAndWaterDeathsAndTheirButtonsCloseThem()
+    {
+        using var game = At(Taught);
+        UnityEngine.Random.InitState(1);
+        game.Do("wait 1\nclick PlayButton");
+        for (float t = 0f; !game.Do("show").Contains("ObstacleDeathHint:") && t < 60f; t += 1f)
+        {
+            Ride(game, 1f, 0f);
+        }
+        Assert.Contains("timeScale=0", Until(game, "ObstacleDeathHint: \"Watch out for the obstacles!\" [NextButton]"));
+        Assert.True(game.Save.IsDeathTutorialByObstacleFinished);
+        game.Do("wait 0.3\nclick NextButton");
+        string screen = game.Do("show");
+        Assert.DoesNotContain("ObstacleDeathHint:", screen);
+        Assert.Contains("timeScale=1", screen);
+
+        game.Do("click RetryButton");
+        Assert.Contains("timeScale=0", Until(game, "WaterDeathHint:"));
+        Assert.False(game.Save.IsDeathTutorialFinished);
+        game.Do("wait 0.3\nclick NextButton");
+        Assert.True(game.Save.IsDeathTutorialFinished);
+        Assert.DoesNotContain("WaterDeathHint:", game.Do("show"));
+    }
+
+    [Fact]
+    public void ThreeWaterDeathsWithin30SecondsBringTheWaterHelpBack()
+    {
+        using var game = At(save => { Taught(save); save.IsDeathTutorialFinished = true; });
+        game.Do("wait 31\nclick PlayButton");
+        for (int death = 0; death < 3; death++)
+        {
+            Assert.DoesNotContain("WaterDeathHint:", Until(game, "[RetryButton]"));
+            game.Do("click RetryButton");
+        }
+        Assert.Contains("WaterDeathHint:", Until(game, "[RetryButton]"));
+    }
+
+    [Fact]
+    public void SkipPausesAndAsksNoCountsDownInRealTimeYesFinishesEveryStage()
+    {
+        using var game = new TestGame().Launch();
+        game.Do("click SkipButton");
+        string screen = game.Do("show");
+        Assert.Contains("SkipConfirmScreen: \"Skip the tutorial?\" [SkipYesButton] [SkipNoButton]", screen);
+        Assert.Contains("timeScale=0", screen);
+        game.Do("click SkipNoButton\nwait 2.1");
+        screen = game.Do("show");
+        Assert.Contains("\"1\"", screen);
+        Assert.Contains("timeScale=0", screen);
+        game.Do("wait 2");
+        screen = game.Do("show");
+        Assert.Contains("timeScale=1", screen);
+        Assert.Contains("BasicScreen1:", screen);
+        Assert.False(game.Save.IsBasicTutorialFinished);
+
+        game.Do("click SkipButton\nclick SkipYesButton");
+        SaveGame save = game.Save;
+        Assert.True(save.IsBasicTutorialFinished && save.IsFinalTutorialFinished && save.IsItemSequenceGuidedTutorialFinished
+            && save.IsItemSequenceTutorialFinished && save.IsDeathTutorialFinished && !save.IsItemSequenceTutorialStarted);
+        Assert.DoesNotContain("BasicScreen1:", Until(game, "MainMenuPanel:"));
+    }
+
+    // Each reload of "game" brings a second tutorial manager, destroyed at the end of its first frame.
+    [Fact(Skip = "TutorialManager.Update (src/TutorialManager.cs:271-277): the duplicate's one Update before its end-of-frame Destroy wires every tutorial button again")]
+    public void FinalScreenRetryAfterAReloadActsOnce()
+    {
+        using var game = At(save => save.IsBasicTutorialFinished = save.IsDeathTutorialFinished = true);
+        game.Do("wait 1\nclick PlayButton\nwait 1\nclick PauseButton\nclick LanguageTab\nclick SpanishToggle\nclick LanguageYesButton");
+        Until(game, "[PlayButton]");
+        game.Do("click PlayButton");
+        Until(game, "[RetryButton]");
+        game.Do("click RetryButton\nwait 0.3\nclick NextButton");
+        string log = File.ReadAllText(Path.Combine(game.DataDir, "analytics.log"));
+        Assert.Equal(Count(log, "FINAL_TUTORIAL_FINISHED"), Count(log, "ITEM_SEQUENCE_TUTORIAL_STARTED"));
+    }
+
+    private static int Count(string log, string name) => log.Split('\n').Count(line => line.EndsWith("name=" + name));
+}
