@@ -270,8 +270,9 @@ public class TutorialManager : MonoBehaviour
     void Update()
     {
         // Unity reports destroyed objects as null. After a scene load the old surfer is gone, so
-        // the surfer and the screens are found again in the new scene.
-        if (_surfer == null)
+        // the surfer and the screens are found again in the new scene, by the kept instance only:
+        // a reload's duplicate gets one Update before its Destroy takes effect.
+        if (_surfer == null && _instance == this)
         {
             LoadMissingData();
         }

@@ -343,35 +343,3 @@ public class ShopTests
         Assert.DoesNotContain("MissionCompletedPanel:", show);
     }
 }
-public class ShopScratch
-{
-    private readonly Xunit.Abstractions.ITestOutputHelper _out;
-    public ShopScratch(Xunit.Abstractions.ITestOutputHelper o) { _out = o; }
-    [Fact]
-    public void Scratch()
-    {
-        var cmds = System.IO.File.ReadAllLines("/tmp/h6/cmds_0.5_0.4.txt");
-        var runs = new System.Collections.Generic.List<System.Collections.Generic.List<string>>();
-        foreach (int seed in new[] { 1, 2 })
-        {
-            var trace = new System.Collections.Generic.List<string>();
-            using var game = new TestGame();
-            UnityEngine.Random.InitState(seed);
-            game.Launch(); game.Do("click SkipButton\nclick SkipYesButton\nwait 2");
-            game.Launch(0f);
-            UnityEngine.Random.InitState(seed);
-            foreach (var c in cmds)
-            {
-                game.Do(c);
-                var s = GameManager.Instance.CurrentSurfer;
-                var rb = s.GetComponent<Rigidbody>();
-                trace.Add($"{Time.frameCount} {c} y={s.transform.position.y:F4} vy={rb.velocity.y:F4} x={s.transform.position.x:F3} wave={s.GetDistanceToBreakingWave():F3} {s.InsideWaveZone} {s.InsideSkyZone} {s.CurrentBonus}");
-            }
-            runs.Add(trace);
-        }
-        for (int i = 0; i < runs[0].Count; i++)
-        {
-            if (runs[0][i] != runs[1][i]) { for (int j = System.Math.Max(0, i - 3); j < i + 3; j++) { _out.WriteLine(runs[0][j]); _out.WriteLine(runs[1][j]); } break; }
-        }
-    }
-}

@@ -117,6 +117,9 @@ public class TutorialTests
     {
         using var game = At(save => save.IsBasicTutorialFinished = save.IsDeathTutorialFinished = true);
         game.Do("wait 1\nclick PlayButton");
+        Until(game, " surfing");
+        Assert.Contains(" inSky", game.Do("hold\nwait 1.5\nshow"));
+        game.Do("release");
         Until(game, "[" + button + "]");
         game.Do("click " + button);
         string screen = game.Do("show");
@@ -249,7 +252,7 @@ public class TutorialTests
     }
 
     // Each reload of "game" brings a second tutorial manager, destroyed at the end of its first frame.
-    [Fact(Skip = "TutorialManager.Update (src/TutorialManager.cs:271-277): the duplicate's one Update before its end-of-frame Destroy wires every tutorial button again")]
+    [Fact]
     public void FinalScreenRetryAfterAReloadActsOnce()
     {
         using var game = At(save => save.IsBasicTutorialFinished = save.IsDeathTutorialFinished = true);

@@ -72,6 +72,7 @@ namespace UnityEngine.SceneManagement
                         EngineHost.DestroyNow(go);
                     }
                 }
+                ActiveSceneName = load.Scene.Name;
                 load.Scene.Build();
                 load.Operation._isDone = true;
                 EngineHost.SendToActive("OnLevelWasLoaded", load.Scene.BuildIndex);
