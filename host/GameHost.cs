@@ -51,9 +51,6 @@ public static partial class GameHost
                 EngineHost.SetPointer(false, ScreenCentre);
                 EngineHost.Step();
                 return string.Empty;
-            case "ride":
-                Ride(float.Parse(words[1], CultureInfo.InvariantCulture), words.Length > 2 ? float.Parse(words[2], CultureInfo.InvariantCulture) : -1.5f);
-                return string.Empty;
             case "tap":
                 return Stroke(Vector2.zero);
             case "swipe":
@@ -75,20 +72,6 @@ public static partial class GameHost
     }
 
     private static Vector2 ScreenCentre => new Vector2(Screen.width / 2f, Screen.height / 2f);
-
-    // A player steering for that long: pressing while the surfer is headed below the height (where
-    // he will be a fifth of a second on), letting go while he is headed above it.
-    private static void Ride(float seconds, float height)
-    {
-        float end = Time.realtimeSinceStartup + seconds - EngineHost.FrameTime / 2f;
-        while (Time.realtimeSinceStartup < end)
-        {
-            var surfer = UnityEngine.Object.FindObjectOfType<SurferController>();
-            var body = surfer == null ? null : surfer.SurferRigidBody;
-            EngineHost.SetPointer(body != null && surfer.transform.position.y + 0.2f * body.velocity.y < height, ScreenCentre);
-            EngineHost.Step();
-        }
-    }
 
     // A press, a move by offset and a release, a frame each, as a finger's tap or swipe.
     private static string Stroke(Vector2 offset)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -30,9 +31,32 @@ public sealed class TestGame : IDisposable
         var output = string.Empty;
         foreach (var line in commands.Split('\n'))
         {
-            output += GameHost.Execute(line);
+            var words = line.Split(' ');
+            if (words[0] == "ride")
+            {
+                Ride(float.Parse(words[1], CultureInfo.InvariantCulture), words.Length > 2 ? float.Parse(words[2], CultureInfo.InvariantCulture) : -1.5f);
+            }
+            else
+            {
+                output += GameHost.Execute(line);
+            }
         }
         return output;
+    }
+
+    // "ride SECONDS [HEIGHT]": a player steering for that long, pressing while the surfer is headed
+    // below the height (where he will be a fifth of a second on), letting go while headed above it.
+    private static void Ride(float seconds, float height)
+    {
+        var centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        float end = Time.realtimeSinceStartup + seconds - EngineHost.FrameTime / 2f;
+        while (Time.realtimeSinceStartup < end)
+        {
+            var surfer = UnityEngine.Object.FindObjectOfType<SurferController>();
+            var body = surfer == null ? null : surfer.SurferRigidBody;
+            EngineHost.SetPointer(body != null && surfer.transform.position.y + 0.2f * body.velocity.y < height, centre);
+            EngineHost.Step();
+        }
     }
 
     public void Dispose()
