@@ -14,7 +14,7 @@ public class ManeuverTests
     private static TestGame Run(int level = 1, Action<SaveGame> setup = null, int seed = 7, bool play = true)
     {
         var game = new TestGame().Launch();
-        game.Do("click SkipButton\nclick SkipYesButton\nwait 2");
+        game.Do(TestGame.SkipToMenu);
         if (level != 1 || setup != null)
         {
             game.Save.PlayerLevel = level;
@@ -81,7 +81,6 @@ public class ManeuverTests
     // Up into the sky, letting go there.
     private const string Sky = "hold\nwait 0.8\nrelease\n";
 
-    private static string Line(string show, string start) => show.Split('\n').FirstOrDefault(l => l.StartsWith(start)) ?? "";
 
     [Fact]
     public void GemsOfOneTypeFillTheirSlotsAndCount()
@@ -115,7 +114,7 @@ public class ManeuverTests
         using var game = Run(3);
         Collect(game, Bonus.Maneuver360, 3);
         game.Do(Sky + "tap\nride 1.5");
-        Assert.Contains(" invincible", Line(game.Do("show"), "surfer:"));
+        Assert.Contains(" invincible", TestGame.Line(game.Do("show"), "surfer:"));
         Assert.Equal((1, 1), (game.Save.LifeTime360, game.Save.LifeTimeAerial));
         var swimmer = Drop(Surfer.SurferWaveGenerator._obstaclePrefabsList[0]);
         game.Do("ride 1");
@@ -158,7 +157,7 @@ public class ManeuverTests
         Assert.True(obstacles > 0 && All<ObstacleController>().Length == 0 && CoinsInWorld() >= coins + obstacles, $"{obstacles} {All<ObstacleController>().Length} {coins} {CoinsInWorld()}");
         game.Do("ride 2.5");
         string show = game.Do("show");
-        Assert.Contains(" pipe", Line(show, "surfer:"));
+        Assert.Contains(" pipe", TestGame.Line(show, "surfer:"));
         Assert.True(Surfer.GetDistanceToBreakingWave() <= 5f && Physics.gravity.y == -13f, show);
         Assert.Contains("PipeOnMsg:", show);
         Assert.Contains("\"Ride a pipe\"", show);
@@ -186,7 +185,7 @@ public class ManeuverTests
         float gap = Surfer.GetDistanceToBreakingWave();
         game.Do("ride 2");
         Assert.True(Surfer.GetDistanceToBreakingWave() > gap + 5f);
-        Assert.DoesNotContain("cutback", Line(game.Do("ride 1\nshow"), "surfer:"));
+        Assert.DoesNotContain("cutback", TestGame.Line(game.Do("ride 1\nshow"), "surfer:"));
         Assert.False(Surfer.IsInvincible);
     }
 
@@ -196,7 +195,7 @@ public class ManeuverTests
         using var game = Run(6);
         Collect(game, Bonus.Backflip, 3);
         game.Do(Sky + "swipe left\nride 2.5");
-        Assert.Contains(" backflip", Line(game.Do("show"), "surfer:"));
+        Assert.Contains(" backflip", TestGame.Line(game.Do("show"), "surfer:"));
         Collect(game, Bonus.Coin, 1);
         Assert.Equal((2, 1, 1), (game.Save.CurrencyAmount, game.Save.LifeTimeBackflip, game.Save.LifeTimeAerial));
         game.Do("ride 9");
@@ -231,7 +230,7 @@ public class ManeuverTests
         var far = Drop(Gem(Bonus.Coin), 30f, 14f);
         game.Do("ride 3");
         Assert.True(near == null && far != null);
-        Assert.Contains(" magnet", Line(game.Do("show"), "surfer:"));
+        Assert.Contains(" magnet", TestGame.Line(game.Do("show"), "surfer:"));
         Assert.Equal(1, game.Save.LifeTimeMagnetic);
         game.Do("ride 20");
         Assert.True(Surfer.IsMagnetic);
@@ -247,7 +246,7 @@ public class ManeuverTests
         Collect(game, Bonus.Maneuver360, 3);
         Assert.Equal(new[] { false, true, true }, game.Save.CurrentMissionsStatuses);
         string show = RideUntil(game, "LevelUpPanel:", 30f);
-        Assert.Contains("\"LEVEL 1\" \"LEVEL 2\"", Line(show, "LevelUpPanel:"));
+        Assert.Contains("\"LEVEL 1\" \"LEVEL 2\"", TestGame.Line(show, "LevelUpPanel:"));
         Assert.Equal(new[] { true, true, true }, game.Save.CurrentMissionsStatuses);
         show = game.Do("release\nwait 5\nclick RetryButton\nwait 1\nshow");
         Assert.Equal(2, game.Save.PlayerLevel);
@@ -296,7 +295,7 @@ public class ManeuverTests
         Assert.False(Surfer.IsInSharkMode);
         game.Do("click SharkModeButton\nclick SharkYesButton\nwait 3\nride 9");
         string show = game.Do("show");
-        Assert.Contains(" shark nutrition=", Line(show, "surfer:"));
+        Assert.Contains(" shark nutrition=", TestGame.Line(show, "surfer:"));
         Assert.InRange(Surfer.Nutrition, 30f, 50f);
         Assert.Equal((100f - Surfer.Nutrition) * 0.01f, Surfer._uiController._damageScreenCanvasGroup.alpha, 2);
         float before = Surfer.Nutrition;

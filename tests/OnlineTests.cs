@@ -10,7 +10,7 @@ using Xunit;
 // data folders and two Facebook profiles, whose apps run one after the other.
 public sealed class OnlineTests : IDisposable
 {
-    private const string Skip = "wait 1\nclick SkipButton\nclick SkipYesButton\nwait 2";
+    private const string Skip = "wait 1\n" + TestGame.SkipToMenu;
     private const string Panel = "click MultiplayerButton\nwait 1";
     private const string MyTurn = Panel + "\nclick MyTurnTab\nwait 1\nshow";
     private const string Waiting = Panel + "\nclick WaitingTab\nwait 1\nshow";

@@ -12,7 +12,7 @@ public class RunTests
     private static TestGame Menu()
     {
         var game = new TestGame().Launch();
-        game.Do("click SkipButton\nclick SkipYesButton\nwait 2");
+        game.Do(TestGame.SkipToMenu);
         return game;
     }
 

@@ -9,7 +9,7 @@ using Xunit;
 // The settings, language, pause pages, statistics and hidden reset controls, through the game scene.
 public class SettingsTests
 {
-    private const string ToMenu = "click SkipButton\nclick SkipYesButton\nwait 2";
+    private const string ToMenu = TestGame.SkipToMenu;
     private const string ToRun = ToMenu + "\nclick PlayButton\nwait 4";
 
     private static TestGame Menu(string then = "")

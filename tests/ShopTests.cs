@@ -8,7 +8,7 @@ using Xunit;
 // and HUD messages, each through the start's scene and typed commands.
 public class ShopTests
 {
-    private const string Skip = "wait 1\nclick SkipButton\nclick SkipYesButton\nwait 2";
+    private const string Skip = "wait 1\n" + TestGame.SkipToMenu;
 
     // A player past the tutorials (the obstacle hint too), in the main menu with that many coins.
     private static TestGame Menu(int coins = 0)
@@ -21,17 +21,7 @@ public class ShopTests
         return game;
     }
 
-    private static string Line(string show, string screen)
-    {
-        foreach (string line in show.Split('\n'))
-        {
-            if (line.StartsWith(screen + ":"))
-            {
-                return line;
-            }
-        }
-        return "";
-    }
+    private static string Line(string show, string screen) => TestGame.Line(show, screen + ":");
 
     private static string Log(TestGame game) => File.ReadAllText(Path.Combine(game.DataDir, "analytics.log"));
 

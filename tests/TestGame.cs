@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -24,7 +25,13 @@ public sealed class TestGame : IDisposable
         return this;
     }
 
+    // The tutorial's Skip and its confirmation, which lead a new save to the main menu.
+    public const string SkipToMenu = "click SkipButton\nclick SkipYesButton\nwait 2";
+
     public SaveGame Save => GameManager.Instance.GoSurfSave;
+
+    // The first line of show's output that starts with start, or "".
+    public static string Line(string show, string start) => show.Split('\n').FirstOrDefault(l => l.StartsWith(start)) ?? "";
 
     public string Do(string commands)
     {
