@@ -36,6 +36,7 @@ public class AdvertisingController : MonoBehaviour {
 		// Clearing HaveContinue means this second chance is used up for the run.
 		GameManager.Instance.CurrentSurfer.HaveContinue = false;
 		GameManager.Instance.LastDeathPosition = 0;
+		GameManager.Instance.CurrentSurfer.SurferReset();
 		GameManager.Instance.CurrentSurfer.StartGame();
 	}
 	

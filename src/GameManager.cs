@@ -691,7 +691,7 @@ public class GameManager : MonoBehaviour
 	{
 		Debug.Log("Add User");
 		// The device identifier is stored and saved before the request is sent, so a later launch
-		// takes the TokenRequest path in FixedUpdate.
+		// takes the TokenRequest path in FixedUpdate; a failed request clears it again.
 		_goSurfSave.DeviceID = SystemInfo.deviceUniqueIdentifier;
 		SaveGame();
 
@@ -750,6 +750,8 @@ public class GameManager : MonoBehaviour
 			{
 				Debug.Log("ResponseMessage - " + responseMessage);
 				CurrentSurfer._uiController.ShowNetworkError();
+				_goSurfSave.DeviceID = string.Empty;
+				SaveGame();
 				_isTokenRequested = false;
 				_shouldRequestToken = false;
 			}
@@ -758,6 +760,8 @@ public class GameManager : MonoBehaviour
 		{
 			Debug.Log("WWW Error: " + www.error);
 			CurrentSurfer._uiController.ShowNetworkError();
+			_goSurfSave.DeviceID = string.Empty;
+			SaveGame();
 			_isTokenRequested = false;
 			_shouldRequestToken = false;
 		}

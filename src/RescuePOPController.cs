@@ -47,8 +47,6 @@ public class RescuePOPController : MonoBehaviour
         _infoMsgTotalTravelledDistance.text = ScriptLocalization.Get("RescuePOPMsg");
         _valueTotalTravelledDistance.text = GameManager.Instance.CurrentSurfer.TravelledDistance+"M";
 		_valueRescue.text = _valueOfRescue.ToString();    
-
-		GameManager.Instance.CurrentSurfer.SurferReset();
 	}
 
     public void Cancel()
@@ -71,6 +69,7 @@ public class RescuePOPController : MonoBehaviour
         GameManager.Instance.CurrentSurfer.HaveContinue = false;
         GameManager.Instance.RemoveCoin (_valueOfRescue);
         GameManager.Instance.LastDeathPosition = 0;
+		GameManager.Instance.CurrentSurfer.SurferReset();
 		GameManager.Instance.CurrentSurfer.StartGame ();
     }
 

@@ -294,7 +294,7 @@ public class TutorialManager : MonoBehaviour
         _data._basicScreen6.GetComponentInChildren<Button>().onClick.AddListener(() => { SkipBasicScreen6(_data._basicScreen6); });
         _data._basicScreenFinal.GetComponentInChildren<Button>().onClick.AddListener(() => { SkipBasicScreenFinal(); });
         _data._deathScreen.GetComponentInChildren<Button>().onClick.AddListener(() => { SkipDeathScreen(); });
-        _data._obstacleScreen.GetComponentInChildren<Button>().onClick.AddListener(() => { if (_isInteractive) { _data._obstacleScreen.SetActive(false); Time.timeScale = 1f; _isInteractive = false; } });
+        _data._obstacleScreen.GetComponentInChildren<Button>().onClick.AddListener(() => { SkipObstacleScreen(); });
         _data._itemSequenceScreen2.GetComponentInChildren<Button>().onClick.AddListener(() => { SkipItemSequenceScreen2(_data._itemSequenceScreen2); });
         _data._itemSequenceScreen3.GetComponentInChildren<Button>().onClick.AddListener(() => { SkipItemSequenceScreen3(_data._itemSequenceScreen3); });
         _data._itemSequenceScreen4.GetComponentInChildren<Button>().onClick.AddListener(() => { SkipItemSequenceScreen4(_data._itemSequenceScreen4); });
@@ -687,6 +687,16 @@ public class TutorialManager : MonoBehaviour
                 GameManager.Instance.SaveGame();
                 AnalyticManager.Instance.Track("DEATH_TUTORIAL_FINISHED");
             }
+        }
+    }
+
+    void SkipObstacleScreen()
+    {
+        if (_isInteractive)
+        {
+            _data._obstacleScreen.SetActive(false);
+            Time.timeScale = 1f;
+            _isInteractive = false;
         }
     }
 

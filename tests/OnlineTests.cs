@@ -130,6 +130,17 @@ public sealed class OnlineTests : IDisposable
     }
 
     [Fact]
+    public void AfterARefusedRegistrationReopeningThePanelSignsUp()
+    {
+        _server.Refused = "/api/Player/Add";
+        As(_alice, "alice", Skip + "\n" + Panel);
+        _server.Refused = null;
+        string shown = _alice.Do("click ErrorOkButton\nclick MultiplayerCloseButton\nwait 1\n" + Panel + "\nshow");
+        Assert.NotEqual("", _alice.Save.UUID);
+        Assert.Contains("[RandomRivalCard]", shown);
+    }
+
+    [Fact]
     public void AFriendsCardCreatesTheChallengeWhoseRoundSendsScoreAndTilesAndTheWaitingCardPokesOnce()
     {
         string sent = AliceChallengesBob(), score = Score;

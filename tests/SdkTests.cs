@@ -3,7 +3,6 @@ using ChartboostSDK;
 using Spine;
 using Spine.Unity;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using Xunit;
 
 public class SdkTests
@@ -79,18 +78,19 @@ public class SdkTests
     }
 
     [Theory]
-    [InlineData(ShowResult.Finished, "finished")]
-    [InlineData(ShowResult.Skipped, "skipped")]
-    [InlineData(ShowResult.Failed, "failed")]
-    public void UnityAdsAnswerReachesItsHandlerOnTheNextFrame(ShowResult result, string expected)
+    [InlineData("finished")]
+    [InlineData("skipped")]
+    [InlineData("failed")]
+    public void UnityAdsAnswerReachesItsHandlerOnTheNextFrame(string expected)
     {
         using var game = new TestGame();
         var handled = string.Empty;
         var ads = AdvertisingFactory.GetAdvertising("UNITY");
         ads.Init();
         ads.SetDelegate(() => handled = "finished", () => handled = "skipped", () => handled = "failed");
-        Advertisement.NextResult = result;
+        System.Environment.SetEnvironmentVariable("GAME_ADS_ANSWER", expected);
         ads.Show(AdvertsingType.REWARDED_VIDEO, AdvertsingZone.REWARD_ZONE, () => handled = "default", true);
+        System.Environment.SetEnvironmentVariable("GAME_ADS_ANSWER", null);
         Assert.Equal(0, Time.timeScale);
         Assert.Equal(string.Empty, handled);
         EngineHost.Step();

@@ -91,8 +91,9 @@ public class SettingsTests
     [Fact]
     public void GameServicesToggleSignsInThenStaysOnAndLocked()
     {
+        System.Environment.SetEnvironmentVariable("GAME_SOCIAL_SIGNIN", "1");
         using var game = Menu();
-        Social.SignOut();
+        System.Environment.SetEnvironmentVariable("GAME_SOCIAL_SIGNIN", null);
         game.Do("click SettingsButton");
         Assert.False(game.Save.IsGameservicesOn);
         game.Do("click GameServicesToggle\nwait 0.1");

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using Xunit;
 
 // The shop, upgrades, characters, What's New, rate prompt, second chance, ads, sharing, leaderboard
@@ -249,6 +248,19 @@ public class ShopTests
     }
 
     [Fact]
+    public void RescueDeclinedLeavesTheSurferDeadBehindTheRecordItSet()
+    {
+        using var game = Menu();
+        RunToRescue(game);
+        game.Do("click NoThanksButton");
+        int travelled = game.Save.LifetimeTravelledDistance;
+        string screen = Line(game.Do("wait 5\nshow"), "HighScoreScreen");
+        Assert.StartsWith("HighScoreScreen: \"" + game.Save.LongestRun + "M\"", screen);
+        Assert.False(GameManager.Instance.CurrentSurfer.Alive);
+        Assert.Equal(travelled, game.Save.LifetimeTravelledDistance);
+    }
+
+    [Fact]
     public void RescueDeclinedTimedOutOrSkippedEndsWithTheDeathScreen()
     {
         using var game = Menu();
@@ -256,8 +268,9 @@ public class ShopTests
         foreach (string answer in new[] { "click NoThanksButton\nwait 3", "wait 6.2", "click WatchVideoButton\nwait 3" })
         {
             Assert.Contains("RescuePopup:", RunToRescue(game, start));
-            Advertisement.NextResult = answer.Contains("WatchVideo") ? ShowResult.Skipped : ShowResult.Finished;
+            Environment.SetEnvironmentVariable("GAME_ADS_ANSWER", answer.Contains("WatchVideo") ? "skipped" : null);
             string show = game.Do(answer + "\nshow");
+            Environment.SetEnvironmentVariable("GAME_ADS_ANSWER", null);
             Assert.Matches("(?m)^(HighScore|Death)Screen: ", show);
             Assert.DoesNotContain("RescuePopup:", show);
             Assert.False(GameManager.Instance.CurrentSurfer.HaveContinue);

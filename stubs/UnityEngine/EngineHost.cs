@@ -65,6 +65,7 @@ namespace UnityEngine
             Physics.ResetState();
             Input.ResetState();
             SceneManager.ResetState();
+            Social.ResetState();
         }
 
         public static void Run(float seconds)

@@ -1,4 +1,5 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): shows nothing but a console line, answers the next frame.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): shows nothing but a console line, answers the next frame what
+// GAME_ADS_ANSWER says: finished (default), skipped or failed.
 using System;
 using StubSupport;
 
@@ -18,9 +19,6 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        // Test hook: the result of the next shown ad; reset to Finished once used.
-        public static ShowResult NextResult = ShowResult.Finished;
-
         public static bool isSupported => true;
 
         public static bool isInitialized { get; private set; }
@@ -37,8 +35,8 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string placementId, ShowOptions showOptions)
         {
-            ShowResult result = IsReady(placementId) ? NextResult : ShowResult.Failed;
-            NextResult = ShowResult.Finished;
+            string answer = Environment.GetEnvironmentVariable("GAME_ADS_ANSWER");
+            ShowResult result = !IsReady(placementId) || answer == "failed" ? ShowResult.Failed : answer == "skipped" ? ShowResult.Skipped : ShowResult.Finished;
             Console.WriteLine("[Ads] " + placementId + ": " + result);
             NextFrame.Run(() => showOptions?.resultCallback?.Invoke(result));
         }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's social platform API (UnityEngine.Social, UnityEngine.SocialPlatforms): a local sign-in that always succeeds.
+// Stand-in for Unity's social platform API (UnityEngine.Social, UnityEngine.SocialPlatforms): a local sign-in whose first
+// GAME_SOCIAL_SIGNIN prompts of a launch (default 0) the player dismisses.
 using System;
 using StubSupport;
 using UnityEngine.SocialPlatforms;
@@ -22,16 +23,16 @@ namespace UnityEngine.SocialPlatforms
         public string userName { get; private set; } = "";
         public string id { get; private set; } = "0";
         public bool authenticated { get; private set; }
+        private int _prompts;
 
         public void Authenticate(Action<bool> callback)
         {
+            int.TryParse(Environment.GetEnvironmentVariable("GAME_SOCIAL_SIGNIN"), out int dismissed);
             userName = Environment.UserName;
             id = "local:" + Environment.UserName;
-            authenticated = true;
-            NextFrame.Run(() => callback?.Invoke(true));
+            authenticated = _prompts++ >= dismissed;
+            NextFrame.Run(() => callback?.Invoke(authenticated));
         }
-
-        internal void SignOut() => authenticated = false;
     }
 }
 
@@ -46,12 +47,12 @@ namespace UnityEngine
 {
     public static class Social
     {
-        private static readonly LocalUser _localUser = new LocalUser();
+        private static LocalUser _localUser = new LocalUser();
 
         public static ILocalUser localUser => _localUser;
 
-        // Test hook: the player signs out of the platform (the sign-in outlives EngineHost.Reset, as it is static).
-        public static void SignOut() => _localUser.SignOut();
+        // A launch starts signed out, with no prompt dismissed yet.
+        internal static void ResetState() => _localUser = new LocalUser();
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
