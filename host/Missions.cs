@@ -14,7 +14,7 @@ public static class Missions
         "LifetimeSurf2000 LifetimeDistance 2000|Hit1Swimmer InvincibleCollisionsCount 1 Swimmer|SharkAvoid1 SharkAvoidCount 1",
         "SpotMoon PropSpottingCount 1 Moon|Magnet2 MagnetUsesCount 2|HighScore BreakHighScore 1",
         "Days2 SessionDays 2|Pipe1 SpecialMoveCount 1 Pipe|Coins40 SessionCoins 40",
-        "NightCoins20 SessionCoins 20 Any 0.5-0.75|Coins60 SessionCoins 60|Backflip1 SpecialMoveCount 1 Backflip",
+        "NightCoins20 SessionCoins 20 Any 0.5-0.75|Surf600 SessionDistance 600|Backflip1 SpecialMoveCount 1 Backflip",
         "Surf800 SessionDistance 800|Superman1 SpecialMoveCount 1 Superman|HitAnySurfer2 InvincibleCollisionsCount 2 AnySurfer",
         "Cutback2 SpecialMoveCount 2 Cutback|SpotDolphins PropSpottingCount 1 Dolphins|Coins100 SessionCoins 100",
         "Surf1000 SessionDistance 1000|SharkAvoid3 SharkAvoidCount 3|Gems10 PowerupCount 10 Any",

@@ -68,7 +68,8 @@ public static partial class GameHost
         }
     }
 
-    // The wave tiles from behind to ahead: where each starts and ends and what is on it.
+    // The wave tiles from behind to ahead: where each starts and ends and what is on it, each gem's
+    // kind with its place (x,y).
     private static void ShowTiles(StringBuilder text)
     {
         var tiles = Object.FindObjectsOfType(typeof(WavePartController)).Cast<WavePartController>().OrderBy(t => t.transform.position.x).ToList();
@@ -84,7 +85,8 @@ public static partial class GameHost
             float x = tile.transform.position.x, half = tile.transform.FindChild("WaveModel").localScale.x / 2f;
             text.Append(' ').Append(Number(x - half)).Append("..").Append(Number(x + half)).Append('(')
                 .Append(tile.GetComponentsInChildren<ObstacleController>().Length).Append(" obstacles ")
-                .Append(coins).Append(" coins ").Append(items.Length - coins).Append(" gems)");
+                .Append(coins).Append(" coins ").Append(items.Length - coins).Append(" gems")
+                .Append(string.Concat(items.Where(b => b.Type != BonusController.BonusType.Coin).Select(b => " " + b.Type + "@" + Number(b.transform.position.x) + "," + Number(b.transform.position.y)))).Append(')');
         }
         text.AppendLine();
     }

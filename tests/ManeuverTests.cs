@@ -170,6 +170,15 @@ public class ManeuverTests
         Assert.DoesNotContain("PipeGems:", game.Do("show"));
     }
 
+    [Fact]
+    public void TheTilesLineNamesEachGemsKindWithItsPlace()
+    {
+        using var game = Run(5);
+        string tiles = TestGame.Line(RideUntil(game, "@"), "tiles:");
+        var gem = All<BonusController>().First(b => b.Type != Bonus.Coin);
+        Assert.Contains(FormattableString.Invariant($" {gem.Type}@{gem.transform.position.x:0.##},{gem.transform.position.y:0.##}"), tiles);
+    }
+
     private static T[] All<T>() => UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 
     private static int CoinsInWorld() => All<BonusController>().Count(b => b.Type == Bonus.Coin);
@@ -288,6 +297,14 @@ public class ManeuverTests
     }
 
     [Fact]
+    public void DaytimeCoinsLeaveTheNightCoinMissionOpen()
+    {
+        using var game = Run(6);
+        Collect(game, Bonus.Coin, 21);
+        Assert.Equal(new[] { false, false, false }, game.Save.CurrentMissionsStatuses);
+    }
+
+    [Fact]
     public void SharkModeYesRunsAsAStarvingSharkThatEatsObstaclesAndNoKeepsTheSurfer()
     {
         using var game = Run(play: false);
@@ -348,6 +365,13 @@ public class ManeuverTests
         game.Do("release\nwait 6\nclick MenuButton\nwait 3");
         Assert.Matches("day: FadingToDawn .* stars=hidden", game.Do("wait 40\nshow"));
         Assert.Matches("day: FadingToDay ", game.Do("wait 60\nshow"));
+    }
+
+    [Fact]
+    public void PassingTheDolphinsSpotsThem()
+    {
+        using var game = Run(8);
+        Assert.Contains("MissionCompletedPanel: \"Spot the dolphins\"", RideUntil(game, "Spot the dolphins", 30f));
     }
 
     [Fact]
