@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using UnityEngine;
 
 namespace I2.Loc
@@ -51,8 +50,8 @@ namespace I2.Loc
             {
                 return;
             }
-            List<string[]> rows = ParseCsv(File.ReadAllText(path));
-            if (rows.Count == 0)
+            string[][] rows = Array.ConvertAll(File.ReadAllLines(path), line => line.Split(','));
+            if (rows.Length == 0)
             {
                 return;
             }
@@ -60,68 +59,13 @@ namespace I2.Loc
             {
                 _languages.Add(rows[0][i].Trim());
             }
-            for (int i = 1; i < rows.Count; i++)
+            for (int i = 1; i < rows.Length; i++)
             {
                 if (rows[i][0] != "")
                 {
                     _terms[rows[i][0]] = rows[i];
                 }
             }
-        }
-
-        // RFC 4180 style: fields separated by commas, quoted fields may hold commas, quotes ("") and line breaks.
-        private static List<string[]> ParseCsv(string text)
-        {
-            var rows = new List<string[]>();
-            var row = new List<string>();
-            var field = new StringBuilder();
-            bool quoted = false;
-            for (int i = 0; i < text.Length; i++)
-            {
-                char c = text[i];
-                if (quoted)
-                {
-                    if (c != '"')
-                    {
-                        field.Append(c);
-                    }
-                    else if (i + 1 < text.Length && text[i + 1] == '"')
-                    {
-                        field.Append('"');
-                        i++;
-                    }
-                    else
-                    {
-                        quoted = false;
-                    }
-                }
-                else if (c == '"')
-                {
-                    quoted = true;
-                }
-                else if (c == ',')
-                {
-                    row.Add(field.ToString());
-                    field.Clear();
-                }
-                else if (c == '\n')
-                {
-                    row.Add(field.ToString());
-                    field.Clear();
-                    rows.Add(row.ToArray());
-                    row.Clear();
-                }
-                else if (c != '\r')
-                {
-                    field.Append(c);
-                }
-            }
-            if (field.Length > 0 || row.Count > 0)
-            {
-                row.Add(field.ToString());
-                rows.Add(row.ToArray());
-            }
-            return rows;
         }
     }
 

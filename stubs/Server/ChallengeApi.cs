@@ -7,15 +7,15 @@ using System.Linq;
 public sealed partial class GameServer
 {
     // A challenge is open for this long; the client's card counts down whole days, then h:m:s.
-    static readonly TimeSpan ChallengeDuration = TimeSpan.FromDays(3);
+    private static readonly TimeSpan ChallengeDuration = TimeSpan.FromDays(3);
 
-    sealed class Player
+    private sealed class Player
     {
         public int Id;
         public string Uuid, FacebookId, UniqueId, Name;
     }
 
-    sealed class Match
+    private sealed class Match
     {
         public int Id;
         public Player Creator, Rival;
@@ -32,13 +32,13 @@ public sealed partial class GameServer
         public int? ScoreOf(Player p) => p == Creator ? CreatorScore : RivalScore;
     }
 
-    readonly List<Player> _players = new List<Player>();
-    readonly List<Match> _matches = new List<Match>();
-    readonly HashSet<string> _temporaryTokens = new HashSet<string>();
-    readonly Dictionary<string, Player> _sessions = new Dictionary<string, Player>();
-    readonly Random _random = new Random();
+    private readonly List<Player> _players = new List<Player>();
+    private readonly List<Match> _matches = new List<Match>();
+    private readonly HashSet<string> _temporaryTokens = new HashSet<string>();
+    private readonly Dictionary<string, Player> _sessions = new Dictionary<string, Player>();
+    private readonly Random _random = new Random();
 
-    Dictionary<string, object> Api(string route, string token, Dictionary<string, List<string>> form, out int status)
+    private Dictionary<string, object> Api(string route, string token, Dictionary<string, List<string>> form, out int status)
     {
         status = 200;
         string One(string key) => form.TryGetValue(key, out var v) ? v[0] : null;
@@ -177,7 +177,7 @@ public sealed partial class GameServer
     }
 
     // Wins, draws and losses of 'me' over finished challenges, against 'other' or everyone (other null).
-    Dictionary<string, object> Tally(Player me, Player other, string facebookId, string name)
+    private Dictionary<string, object> Tally(Player me, Player other, string facebookId, string name)
     {
         int win = 0, draw = 0, loss = 0;
         foreach (Match m in _matches.Where(m => m.IsOver && m.Has(me) && (other == null || m.Has(other))))
@@ -201,7 +201,7 @@ public sealed partial class GameServer
     }
 
     // Player* is always the caller, PlayerRival* the other side.
-    static Dictionary<string, object> Item(Match m, Player me)
+    private static Dictionary<string, object> Item(Match m, Player me)
     {
         Player rival = m.Creator == me ? m.Rival : m.Creator;
         return new Dictionary<string, object>
@@ -224,9 +224,9 @@ public sealed partial class GameServer
     }
 
     // UTC wall time without an offset: the client parses it as is and subtracts DateTime.UtcNow.
-    static string Date(DateTime utc) => utc.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+    private static string Date(DateTime utc) => utc.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
 
-    static Dictionary<string, object> Answer(string message, string key = null, object value = null)
+    private static Dictionary<string, object> Answer(string message, string key = null, object value = null)
     {
         var answer = new Dictionary<string, object> { ["ResponseMessage"] = message };
         if (key != null)

@@ -13,10 +13,10 @@ using Newtonsoft.Json.Linq;
 
 public sealed partial class GameServer : IDisposable
 {
-    readonly HttpListener _http = new HttpListener();
-    readonly int _ntpPort;
-    readonly string _bundlesDir;
-    UdpClient _ntp;
+    private readonly HttpListener _http = new HttpListener();
+    private readonly int _ntpPort;
+    private readonly string _bundlesDir;
+    private UdpClient _ntp;
 
     // httpPort 0 picks a free loopback port; ntpPort 0 means no time server.
     public GameServer(int httpPort, int ntpPort, string bundlesDir = null)
@@ -45,10 +45,7 @@ public sealed partial class GameServer : IDisposable
         Task.Run(ServeHttp);
         if (_ntpPort != 0)
         {
-            // The port can be shared with another time server (test runs side by side): either one answers.
-            _ntp = new UdpClient();
-            _ntp.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-            _ntp.Client.Bind(new IPEndPoint(IPAddress.Loopback, _ntpPort));
+            _ntp = new UdpClient(new IPEndPoint(IPAddress.Loopback, _ntpPort));
             Task.Run(ServeNtp);
         }
     }
@@ -60,7 +57,7 @@ public sealed partial class GameServer : IDisposable
     }
 
     // Requests are answered one at a time, so the in-memory state needs no locking.
-    async Task ServeHttp()
+    private async Task ServeHttp()
     {
         while (true)
         {
@@ -77,7 +74,7 @@ public sealed partial class GameServer : IDisposable
         }
     }
 
-    void Handle(HttpListenerContext context)
+    private void Handle(HttpListenerContext context)
     {
         var request = context.Request;
         string path = request.Url.AbsolutePath;
@@ -125,7 +122,7 @@ public sealed partial class GameServer : IDisposable
     }
 
     // The proxy checks only that key, secret and version are present and points the client at this server.
-    Dictionary<string, object> GetUrl(string json)
+    private Dictionary<string, object> GetUrl(string json)
     {
         JObject request = null;
         try
@@ -146,7 +143,7 @@ public sealed partial class GameServer : IDisposable
     }
 
     // A bundle file is plain text, one asset name a line, at <bundles dir>/<platform>/<bundle name>.
-    byte[] ReadBundle(string relative)
+    private byte[] ReadBundle(string relative)
     {
         string[] parts = relative.Split('/');
         if (parts.Length != 2)
@@ -155,16 +152,12 @@ public sealed partial class GameServer : IDisposable
         }
         string platform = Uri.UnescapeDataString(parts[0]);
         string name = Uri.UnescapeDataString(parts[1]);
-        if (platform is "" or "." or ".." || name is "" or "." or ".." || (platform + name).IndexOfAny(new[] { '/', '\\' }) >= 0)
-        {
-            return null;
-        }
         string file = Path.Combine(_bundlesDir, platform, name);
         return File.Exists(file) ? File.ReadAllBytes(file) : null;
     }
 
     // Form fields, url-decoded; array-style names (Players[]) repeat.
-    static Dictionary<string, List<string>> ParseForm(string text)
+    private static Dictionary<string, List<string>> ParseForm(string text)
     {
         var form = new Dictionary<string, List<string>>();
         foreach (string pair in text.Split('&', StringSplitOptions.RemoveEmptyEntries))
@@ -181,7 +174,7 @@ public sealed partial class GameServer : IDisposable
         return form;
     }
 
-    async Task ServeNtp()
+    private async Task ServeNtp()
     {
         while (true)
         {
@@ -215,7 +208,7 @@ public sealed partial class GameServer : IDisposable
     }
 
     // 32 bits of seconds since 1900-01-01 UTC, then 32 bits of fraction, big-endian.
-    static void WriteNtpTime(byte[] data, int offset)
+    private static void WriteNtpTime(byte[] data, int offset)
     {
         long ticks = (DateTime.UtcNow - new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc)).Ticks;
         ulong fraction = (ulong)(ticks % TimeSpan.TicksPerSecond) * 0x100000000UL / TimeSpan.TicksPerSecond;

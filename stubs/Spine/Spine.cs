@@ -135,8 +135,8 @@ namespace Spine
         }
     }
 
-    // Frames are (time, x, y) triples; values are offsets from the bone's setup pose, mixed in by alpha.
-    public class TranslateTimeline : CurveTimeline
+    // Frames are (time, x, y) triples; the game's Scale and Shear timelines apply them.
+    public abstract class TranslateTimeline : CurveTimeline
     {
         public int boneIndex;
         public float[] frames;
@@ -144,31 +144,6 @@ namespace Spine
         public TranslateTimeline(int frameCount) : base(frameCount)
         {
             frames = new float[frameCount * 3];
-        }
-
-        public override void Apply(Skeleton skeleton, float lastTime, float time, ExposedList<Event> firedEvents, float alpha)
-        {
-            if (time < frames[0])
-            {
-                return;
-            }
-            Bone bone = skeleton.bones.Items[boneIndex];
-            float x, y;
-            if (time >= frames[frames.Length - 3])
-            {
-                x = frames[frames.Length - 2];
-                y = frames[frames.Length - 1];
-            }
-            else
-            {
-                int frame = Animation.binarySearch(frames, time, 3);
-                float frameTime = frames[frame];
-                float percent = GetCurvePercent(frame / 3 - 1, 1 - (time - frameTime) / (frames[frame - 3] - frameTime));
-                x = frames[frame - 2] + (frames[frame + 1] - frames[frame - 2]) * percent;
-                y = frames[frame - 1] + (frames[frame + 2] - frames[frame - 1]) * percent;
-            }
-            bone.x += (bone.data.x + x - bone.x) * alpha;
-            bone.y += (bone.data.y + y - bone.y) * alpha;
         }
     }
 }

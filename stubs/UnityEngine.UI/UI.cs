@@ -56,13 +56,10 @@ namespace UnityEngine.UI
     {
         private float _value;
 
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
-
         public float value
         {
             get { return _value; }
-            set { _value = Mathf.Clamp(value, minValue, maxValue); }
+            set { _value = Mathf.Clamp01(value); }
         }
     }
 
@@ -106,7 +103,7 @@ namespace UnityEngine.UI
                     return;
                 }
                 _isOn = value;
-                if (_group != null && IsActive() && (_isOn || (!_group.AnyTogglesOn() && !_group.allowSwitchOff)))
+                if (_group != null && IsActive() && (_isOn || !_group.AnyTogglesOn()))
                 {
                     _isOn = true;
                     _group.NotifyToggleOn(this);
@@ -130,8 +127,6 @@ namespace UnityEngine.UI
     {
         [NonSerialized]
         private readonly List<Toggle> _toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get; set; }
 
         internal void Register(Toggle toggle)
         {

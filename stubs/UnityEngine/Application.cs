@@ -106,14 +106,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
 
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-            {
-                File.WriteAllText(_file, JsonConvert.SerializeObject(_values));
-            }
-        }
-
         public static void DeleteAll()
         {
             Values.Clear();

@@ -16,7 +16,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool mute { get; set; }
         public bool loop { get; set; }
         public bool ignoreListenerVolume { get; set; }
@@ -44,11 +43,10 @@ namespace UnityEngine
         public static float volume { get; set; } = 1f;
     }
 
+    // No clips play, so no state is ever current.
     public struct AnimatorStateInfo
     {
-        internal string _name;
-
-        public bool IsName(string name) => _name == name;
+        public bool IsName(string name) => false;
     }
 
     public class Animator : Behaviour
@@ -56,7 +54,6 @@ namespace UnityEngine
         private readonly HashSet<string> _triggers = new HashSet<string>();
         private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
         private readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
-        private string _state;
 
         public IReadOnlyCollection<string> Triggers => _triggers;
         public string LastTrigger { get; private set; }
@@ -70,14 +67,7 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => _floats[name] = value;
         public float GetFloat(string name) => _floats.TryGetValue(name, out float v) ? v : 0f;
         public void SetLayerWeight(int layerIndex, float weight) => _layerWeights[layerIndex] = weight;
-        public float GetLayerWeight(int layerIndex) => _layerWeights.TryGetValue(layerIndex, out float w) ? w : layerIndex == 0 ? 1f : 0f;
 
-        // No clips play: the current state is whatever Play last named (host/tests set it).
-        public void Play(string stateName)
-        {
-            _state = stateName;
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { _name = _state };
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => default;
     }
 }

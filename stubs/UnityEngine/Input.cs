@@ -85,8 +85,6 @@ namespace UnityEngine
             }
         }
 
-        public static int touchCount => touches.Length;
-
         public static Touch GetTouch(int index) => touches[index];
     }
 

@@ -147,7 +147,5 @@ namespace UnityEngine
                 }
             }
         }
-
-        internal bool isActiveAndEnabled => _enabled && _gameObject != null && _gameObject.activeInHierarchy;
     }
 }

@@ -94,7 +94,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => _floats[name] = value;
         public float GetFloat(string name) => _floats.TryGetValue(name, out float f) ? f : 0f;
         public void SetTextureOffset(string name, Vector2 value) => _offsets[name] = value;
-        public Vector2 GetTextureOffset(string name) => _offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero;
     }
 
     public class Texture : Object

@@ -14,8 +14,6 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float time => (float)(_inFixedStep ? _fixedTime : _time);
         public static float deltaTime => _inFixedStep ? fixedDeltaTime : _deltaTime;
-        public static float unscaledTime => (float)_realTime;
-        public static float unscaledDeltaTime => EngineHost.FrameTime;
         public static float realtimeSinceStartup => (float)_realTime;
 
         internal static void BeginFrame()
