@@ -11,7 +11,6 @@ public static class GameUI
     // The screens `show` lists, in build order.
     internal static readonly List<GameObject> Screens = new List<GameObject>();
 
-    private static readonly string[] SurferNames = { "Rob", "JJ", "Buttons", "Samoa", "Kate" };
     private static GameObject _missionMarker, _friendCard, _randomCard, _pageIcon, _newsPage, _newsItem, _progressBar;
     private static readonly Dictionary<ChallengeCardController.ChallengeCardType, GameObject> ChallengeCards = new Dictionary<ChallengeCardController.ChallengeCardType, GameObject>();
 
@@ -554,7 +553,7 @@ public static class GameUI
         Label("Message", ui._characterUnlockedMsg.transform, "New surfer unlocked!");
         ui._characterUnlockDeathScreen = Panel("CharacterUnlockScreen", parent);
         Transform t = ui._characterUnlockDeathScreen.transform;
-        GameObject[] parts = SurferNames.SelectMany(n => new[] { Img(n + "Image", t, false).gameObject, Label(n + "Name", t, n, false).gameObject }).ToArray();
+        GameObject[] parts = Prefabs.SurferNames.SelectMany(n => new[] { Img(n + "Image", t, false).gameObject, Label(n + "Name", t, n, false).gameObject }).ToArray();
         (ui._robImage, ui._robName, ui._jjImage, ui._jjName, ui._buttonsImage, ui._buttonsName) = (parts[0], parts[1], parts[2], parts[3], parts[4], parts[5]);
         (ui._samoaImage, ui._samoaName, ui._kateImage, ui._kateName) = (parts[6], parts[7], parts[8], parts[9]);
         Btn("CharacterContinueButton", t, ui.SkipCharacterUnlock);
@@ -575,7 +574,7 @@ public static class GameUI
         parent.gameObject.AddComponent<MainMenuController>();
         Transform m = menu.transform;
         ui._mainMenuPanel = menu;
-        ui._headsList = SurferNames.Select(n => Label(n + "Head", m, n, false).gameObject).ToList();
+        ui._headsList = Prefabs.SurferNames.Select(n => Label(n + "Head", m, n, false).gameObject).ToList();
         Btn("PlayButton", m, () => ui._hudController.gameObject.SetActive(true), ui.OnPressStart);
         Btn("ShopButton", m, Open(shop));
         Btn("SettingsButton", m, Open(settings));
@@ -678,10 +677,10 @@ public static class GameUI
         ui._surferCardList = new List<SurferCardController>();
         List<AssetBundleVersion> bundles = Prefabs.SurferBundles();
         Resources.Register("Prefabs/Downloader/Progressbar", ProgressBar());
-        for (int i = 0; i < SurferNames.Length; i++)
+        for (int i = 0; i < Prefabs.SurferNames.Length; i++)
         {
             SurferCardController card = null;
-            Toggle toggle = Switch(SurferNames[i] + "Card", grid.transform, on =>
+            Toggle toggle = Switch(Prefabs.SurferNames[i] + "Card", grid.transform, on =>
             {
                 card.ToggleCharacter(on);
                 if (on)
@@ -695,13 +694,13 @@ public static class GameUI
             card._type = (SurferCardController.CardType)i;
             card._surferIndex = i;
             card._enableLevel = Prefabs.SurferLevels[i];
-            card._name = Label("Name", t, SurferNames[i]);
+            card._name = Label("Name", t, Prefabs.SurferNames[i]);
             card._disabledIcon = Node("Lock", t);
             card._lockedText = Label("Locked", t);
             var download = Node("Download", t, false).AddComponent<DownloadContainerController>();
             download.surferName = card._name;
             download.error = Label("Error", download.transform, "Download failed", false);
-            download.download = Btn("Download" + SurferNames[i] + "Button", download.transform, card.ShowProgressbar).gameObject.AddComponent<Image>();
+            download.download = Btn("Download" + Prefabs.SurferNames[i] + "Button", download.transform, card.ShowProgressbar).gameObject.AddComponent<Image>();
             download.assetBundleVersion = bundles.Find(b => b.index == i);
             download.toggle = toggle;
             download.exit = close;
@@ -739,7 +738,6 @@ public static class GameUI
             Prefab(_pageIcon);
             _newsPage = Scenes.Make("NewsPage");
             _newsPage.AddComponent<RectTransform>();
-            _newsPage.AddComponent<PageLook>();
             Prefab(_newsPage);
             _newsItem = Scenes.Make("NewsItem");
             _newsItem.AddComponent<Image>();
@@ -864,19 +862,6 @@ public sealed class CardLook : MonoBehaviour
         {
             _closed = true;
             GetComponent<ChallengeCardController>().OnCloseAnimEnded();
-        }
-    }
-}
-
-// The What's New screen's mask: a page slid half a screen or more to the side is clipped, so its cards are not seen.
-public sealed class PageLook : MonoBehaviour
-{
-    private void LateUpdate()
-    {
-        bool seen = Mathf.Abs(transform.localPosition.x) < Screen.width / 2f;
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            transform.GetChild(i).gameObject.SetActive(seen);
         }
     }
 }

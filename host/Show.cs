@@ -171,7 +171,9 @@ public static partial class GameHost
     private static void Describe(Transform node, HashSet<GameObject> screens, StringBuilder line, bool top)
     {
         GameObject go = node.gameObject;
-        if (!go.activeInHierarchy || (!top && screens.Contains(go)))
+        // The What's New screen's mask clips a page slid half a screen or more to the side.
+        if (!go.activeInHierarchy || (!top && screens.Contains(go))
+            || (node.parent != null && node.parent.GetComponent<WhatsNewController>() != null && Mathf.Abs(node.localPosition.x) >= Screen.width / 2f))
         {
             return;
         }

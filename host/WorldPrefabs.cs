@@ -15,7 +15,7 @@ public static partial class Prefabs
     {
         generator._obstaclePrefabsList = new List<GameObject>
         {
-            Prefab("Swimmer", () => Hazard("Swimmer", "DeathZone", Obstacle.Swimmer, 5f)),
+            Swimmer(),
             Prefab("DonutFatGuy", () => Hazard("DonutFatGuy", "DonutDeathZone", Obstacle.DonutFatGuy, 5f)),
         };
         generator._leftMovingObstaclesList = new List<GameObject> { Prefab("JetSky", () => Mover("JetSky", Obstacle.JetSky)) };
@@ -213,6 +213,9 @@ public static partial class Prefabs
         return cycle;
     }
 
+    // The swimmer, on the wave and in the tutorial's item track.
+    private static GameObject Swimmer() => Prefab("Swimmer", () => Hazard("Swimmer", "DeathZone", Obstacle.Swimmer, 5f));
+
     // An obstacle: its sprite, sorted around the surfer, and the deadly trigger tagged with its kind
     // of death, which carries the ObstacleController that explodes it.
     private static GameObject Hazard(string name, string tag, Obstacle type, float height = 3.5f)
@@ -330,7 +333,7 @@ public static partial class Prefabs
             controller._mover = TrackMover(track);
             controller._tapButtonPrefab = Prefab("TapButton", TapButton);
             controller._powerUpPrefab = Gem("Gem360", Bonus.Maneuver360, 1);
-            controller._obstaclePrefab = Prefab("Swimmer", () => Hazard("Swimmer", "DeathZone", Obstacle.Swimmer, 5f));
+            controller._obstaclePrefab = Swimmer();
             controller._itemsContainer = Prefab("ItemsContainer", ItemsContainer);
             controller._validHitSound = Blank();
             controller._invalidHitSound = Blank();
