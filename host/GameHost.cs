@@ -27,6 +27,8 @@ public static partial class GameHost
             _registered = true;
         }
         EngineHost.Reset();
+        // A launch starts the scripts afresh, as a new process would: the analytics providers an earlier launch added go.
+        ((System.Collections.IList)typeof(AnalyticManager).GetField("Analytics", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         SceneManager.LoadScene(firstScene);
         EngineHost.Step();
     }
