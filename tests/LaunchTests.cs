@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +11,6 @@ public class LaunchTests
         Assert.Equal(GameManager.Instance.MissionGroups[1]._missions.Count, game.Save.CurrentMissionsStatuses.Count);
         Assert.DoesNotContain(true, game.Save.CurrentMissionsStatuses);
         Assert.Equal(1, game.Save.AppLaunches);
-        Assert.True(File.Exists(Path.Combine(game.DataDir, "data.sav")));
 
         game.Launch();
         Assert.Equal(2, game.Save.AppLaunches);

@@ -13,8 +13,7 @@ public class ManeuverTests
     // A run from the menu of a save whose tutorials are done, at a level (relaunched with that save).
     private static TestGame Run(int level = 1, Action<SaveGame> setup = null, int seed = 7, bool play = true)
     {
-        var game = new TestGame().Launch();
-        game.Do(TestGame.SkipToMenu);
+        var game = TestGame.Menu();
         if (level != 1 || setup != null)
         {
             game.Save.PlayerLevel = level;
@@ -50,17 +49,6 @@ public class ManeuverTests
             Drop(Gem(type));
             game.Do("ride 0.6");
         }
-    }
-
-    // Rides on until the screen shows the text (or the time is up); returns what it showed.
-    private static string RideUntil(TestGame game, string text, float seconds = 60f)
-    {
-        string show = "";
-        for (float t = 0f; t < seconds && !show.Contains(text); t += 0.25f)
-        {
-            show = game.Do("ride 0.25\nshow");
-        }
-        return show;
     }
 
     // Rides at the lane until the shark from behind is about to stop homing, then jumps over it.
@@ -174,9 +162,20 @@ public class ManeuverTests
     public void TheTilesLineNamesEachGemsKindWithItsPlace()
     {
         using var game = Run(5);
-        string tiles = TestGame.Line(RideUntil(game, "@"), "tiles:");
+        string tiles = TestGame.Line(game.Until("@", 60f, "ride 0.25"), "tiles:");
         var gem = All<BonusController>().First(b => b.Type != Bonus.Coin);
         Assert.Contains(FormattableString.Invariant($" {gem.Type}@{gem.transform.position.x:0.##},{gem.transform.position.y:0.##}"), tiles);
+    }
+
+    [Fact]
+    public void UnderInvertedControlsThePipeBrakeAndItsEndKeepTheGravityUpward()
+    {
+        using var game = Run(5, save => save.IsControlInverted = true);
+        Collect(game, Bonus.Pipe, 4);
+        game.Do("swipe left\nride 0.5");
+        Assert.Equal(11f, Physics.gravity.y);
+        game.Do("ride 2.5");
+        Assert.True(Surfer.GetDistanceToBreakingWave() <= 5f && Physics.gravity.y == 13f, game.Do("show"));
     }
 
     private static T[] All<T>() => UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
@@ -254,7 +253,7 @@ public class ManeuverTests
         Collect(game, Bonus.Coin, 20);
         Collect(game, Bonus.Maneuver360, 3);
         Assert.Equal(new[] { false, true, true }, game.Save.CurrentMissionsStatuses);
-        string show = RideUntil(game, "LevelUpPanel:", 30f);
+        string show = game.Until("LevelUpPanel:", 30f, "ride 0.25");
         Assert.Contains("\"LEVEL 1\" \"LEVEL 2\"", TestGame.Line(show, "LevelUpPanel:"));
         Assert.Equal(new[] { true, true, true }, game.Save.CurrentMissionsStatuses);
         show = game.Do("release\nwait 5\nclick RetryButton\nwait 1\nshow");
@@ -326,13 +325,13 @@ public class ManeuverTests
     public void AfterAnEmptyTileTheChasingSharkWarnsComesAndLeavesAndPassingItCounts()
     {
         using var game = Run(3, seed: 5);
-        string show = RideUntil(game, "runner:", 100f);
+        string show = game.Until("runner:", 100f, "ride 0.25");
         Assert.Contains("runner: warning=behind", show);
         Assert.True(Surfer.TravelledDistance > 500);
         Dodge(game);
         Assert.Matches("runner: RunnerSharkLeft x=", game.Do("show"));
         Assert.Equal(1, Surfer.SharkAvoidCount);
-        Assert.Contains("\"Get away from the shark\"", RideUntil(game, "Get away from the shark", 5f));
+        Assert.Contains("\"Get away from the shark\"", game.Until("Get away from the shark", 5f, "ride 0.25"));
         show = game.Do("ride 8\nshow");
         Assert.DoesNotContain("runner:", show);
         Assert.Equal(1, Surfer.SharkAvoidCount);
@@ -361,7 +360,7 @@ public class ManeuverTests
         Assert.Matches("day: FadingToNight .* stars=shown", game.Do("wait 100\nshow"));
         Assert.True(light.color.b > light.color.r);
         game.Do("click PlayButton\nwait 3\nride 1");
-        Assert.Contains("\"Spot the moon\"", RideUntil(game, "Spot the moon", 5f));
+        Assert.Contains("\"Spot the moon\"", game.Until("Spot the moon", 5f, "ride 0.25"));
         game.Do("release\nwait 6\nclick MenuButton\nwait 3");
         Assert.Matches("day: FadingToDawn .* stars=hidden", game.Do("wait 40\nshow"));
         Assert.Matches("day: FadingToDay ", game.Do("wait 60\nshow"));
@@ -371,7 +370,7 @@ public class ManeuverTests
     public void PassingTheDolphinsSpotsThem()
     {
         using var game = Run(8);
-        Assert.Contains("MissionCompletedPanel: \"Spot the dolphins\"", RideUntil(game, "Spot the dolphins", 30f));
+        Assert.Contains("MissionCompletedPanel: \"Spot the dolphins\"", game.Until("Spot the dolphins", 30f, "ride 0.25"));
     }
 
     [Fact]
@@ -381,8 +380,8 @@ public class ManeuverTests
         game.Do("ride 10\nrelease\nwait 6\nclick RetryButton\nwait 4\nride 5\nrelease\nwait 6\nclick RetryButton\nwait 4");
         int best = game.Save.LongestRun, last = GameManager.Instance.LastDeathPosition;
         Assert.True(last < best);
-        Assert.Contains("LastWipeoutMsg: \"LAST WIPEOUT " + last + "M\"", RideUntil(game, "LastWipeoutMsg:", 10f));
-        Assert.Contains("HighScoreMarkerMsg: \"HIGH SCORE " + best + "M\"", RideUntil(game, "HighScoreMarkerMsg:", 10f));
+        Assert.Contains("LastWipeoutMsg: \"LAST WIPEOUT " + last + "M\"", game.Until("LastWipeoutMsg:", 10f, "ride 0.25"));
+        Assert.Contains("HighScoreMarkerMsg: \"HIGH SCORE " + best + "M\"", game.Until("HighScoreMarkerMsg:", 10f, "ride 0.25"));
     }
 
     [Fact]

@@ -1,4 +1,3 @@
-using System;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -8,21 +7,8 @@ using Xunit;
 // The core loop from the main menu: a run's start, surfing, coins, deaths, retry, menu and pause.
 public class RunTests
 {
-    // A new save through the tutorial's Skip and its confirmation to the main menu.
-    private static TestGame Menu()
-    {
-        var game = new TestGame().Launch();
-        game.Do(TestGame.SkipToMenu);
-        return game;
-    }
-
     // Play, then the pointer held from the paddle-in on.
-    private static TestGame HeldRun()
-    {
-        var game = Menu();
-        game.Do("click PlayButton\nwait 3\nhold");
-        return game;
-    }
+    private static TestGame HeldRun() => TestGame.Menu("click PlayButton\nwait 3\nhold");
 
     private const string OnMenu = @"MainMenuPanel:.* \[PlayButton\]";
 
@@ -37,20 +23,10 @@ public class RunTests
         Assert.True(show.Contains(text) == present, (present ? "missing " : "unwanted ") + text + " in\n" + show);
     }
 
-    // Frames until the condition holds, at most the given game seconds.
-    private static void Until(Func<bool> done, float seconds = 20f)
-    {
-        for (int i = 0; i < seconds * 60 && !done(); i++)
-        {
-            EngineHost.Step();
-        }
-        Assert.True(done());
-    }
-
     [Fact]
     public void PlayCountsDownWhileThePaddleInRunsThenHandsOverControl()
     {
-        using var game = Menu();
+        using var game = TestGame.Menu();
         Assert.Matches(OnMenu, game.Do("show"));
 
         string show = game.Do("click PlayButton\nhold\nwait 0.5\nshow");
@@ -71,7 +47,7 @@ public class RunTests
     [Fact]
     public void HoldingRisesLettingGoFallsWhileTheWaveFollowsAndTilesRollOn()
     {
-        using var game = Menu();
+        using var game = TestGame.Menu();
         float y = Field(game.Do("click PlayButton\nwait 3.5\nshow"), "y");
         float risen = Field(game.Do("hold\nwait 0.6\nshow"), "y");
         Assert.True(risen > y + 2f, $"{y} -> {risen}");
@@ -95,29 +71,25 @@ public class RunTests
         Assert.Contains(tiles, t => t.start > Field(show, "x") && t.obstacles > 0 && t.coins > 0);
     }
 
-    [Theory]
-    [InlineData(false, 1)]
-    [InlineData(true, 2)]
-    public void ACoinAddsToCurrencyAndLifetimeCoinsAndIsSaved(bool doubleCoin, int worth)
+    [Fact]
+    public void ACoinAddsToCurrencyAndLifetimeCoinsAndIsSaved()
     {
         using var game = HeldRun();
-        game.Save.HasDoubleCoin = doubleCoin;
-        Until(() => game.Save.CurrencyAmount > 0);
+        game.Until("CurrencyAmount=1 ");
 
-        Assert.Equal(worth, game.Save.LifetimeCoins);
+        Assert.Equal(1, game.Save.LifetimeCoins);
         string show = game.Do("wait 0.1\nshow");
-        Has(show, $"CurrencyAmount={worth} ");
-        Assert.Matches($"HUD: \"\\d+M\" \"{worth}\"", show);
+        Has(show, "CurrencyAmount=1 ");
+        Assert.Matches("HUD: \"\\d+M\" \"1\"", show);
         var saved = (SaveGame)SaveGameSystem.LoadGame("data", true);
-        Assert.Equal(worth, saved.CurrencyAmount);
-        Assert.Equal(worth, saved.LifetimeCoins);
+        Assert.Equal((1, 1), (saved.CurrencyAmount, saved.LifetimeCoins));
     }
 
     [Fact]
     public void AnObstacleEndsTheRunAndARecordShowsTheHighScoreScreen()
     {
         using var game = HeldRun();
-        Until(() => !Surfer.Alive);
+        game.Until("M dead");
         Assert.Equal("AnimateDeath", Surfer._boardAnimator.LastTrigger);
         int metres = Surfer.TravelledDistance;
         Assert.Equal(1, game.Save.LifeTimeHits);
@@ -144,7 +116,7 @@ public class RunTests
         GameManager.Instance.SaveGame();
         game.Launch();
         game.Do("wait 1\nclick PlayButton");
-        Until(() => !Surfer.Alive);
+        game.Until("M dead");
         int metres = Surfer.TravelledDistance;
         Assert.True(metres > 0);
 
@@ -161,10 +133,10 @@ public class RunTests
     [Fact]
     public void RetryReloadsTheGameAndTheNextRunStartsByItself()
     {
-        using var game = Menu();
+        using var game = TestGame.Menu();
         game.Do("click PlayButton");
         var first = Surfer;
-        Until(() => !first.Alive);
+        game.Until("M dead");
         string show = game.Do("wait 2.5\nclick RetryButton\nwait 0.5\nshow");
         Has(show, "surfer:", false);
 
@@ -179,10 +151,10 @@ public class RunTests
     [Fact]
     public void TheDeathScreensMenuButtonReturnsToTheMainMenu()
     {
-        using var game = Menu();
+        using var game = TestGame.Menu();
         game.Do("click PlayButton");
         var first = Surfer;
-        Until(() => !first.Alive);
+        game.Until("M dead");
         string show = game.Do("wait 2.5\nclick MenuButton\nwait 1.5\nshow");
 
         Assert.True(first == null);

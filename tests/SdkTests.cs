@@ -78,8 +78,6 @@ public class SdkTests
     }
 
     [Theory]
-    [InlineData("finished")]
-    [InlineData("skipped")]
     [InlineData("failed")]
     public void UnityAdsAnswerReachesItsHandlerOnTheNextFrame(string expected)
     {

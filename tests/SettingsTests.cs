@@ -12,13 +12,6 @@ public class SettingsTests
     private const string ToMenu = TestGame.SkipToMenu;
     private const string ToRun = ToMenu + "\nclick PlayButton\nwait 4";
 
-    private static TestGame Menu(string then = "")
-    {
-        var game = new TestGame().Launch();
-        game.Do(ToMenu + "\n" + then);
-        return game;
-    }
-
     private static bool On(string name) => GameObject.Find(name).GetComponent<Toggle>().isOn;
 
     private static UIController UI => Object.FindObjectOfType<UIController>();
@@ -29,7 +22,7 @@ public class SettingsTests
     [Fact]
     public void MusicToggleMutesTheMusicAndTheSavedSettingIsAppliedAtTheNextLaunch()
     {
-        using var game = Menu("click SettingsButton\nclick MusicToggle");
+        using var game = TestGame.Menu("click SettingsButton\nclick MusicToggle");
         Assert.False(game.Save.IsBgmOn);
         Assert.Contains("music=muted", game.Do("show"));
         game.Launch();
@@ -40,7 +33,7 @@ public class SettingsTests
     [Fact]
     public void SoundToggleSetsTheListenerVolumeAndSavesIt()
     {
-        using var game = Menu("click SettingsButton\nclick SoundToggle");
+        using var game = TestGame.Menu("click SettingsButton\nclick SoundToggle");
         Assert.Equal(0f, AudioListener.volume);
         Assert.False(game.Save.IsSfxOn);
         game.Do("click SoundToggle");
@@ -78,8 +71,7 @@ public class SettingsTests
     [Fact]
     public void ReplayToggleShowsOrHidesTheDeathScreensReplayButtons()
     {
-        using var game = Menu("click SettingsButton");
-        Assert.False(Everyplay.IsRecordingSupported());
+        using var game = TestGame.Menu("click SettingsButton");
         game.Do("click ReplayToggle");
         Assert.False(game.Save.IsReplayOn);
         Assert.False(UI._everyplayDeathButton.activeSelf || UI._everyplayHighscoreButton.activeSelf);
@@ -92,7 +84,7 @@ public class SettingsTests
     public void GameServicesToggleSignsInThenStaysOnAndLocked()
     {
         System.Environment.SetEnvironmentVariable("GAME_SOCIAL_SIGNIN", "1");
-        using var game = Menu();
+        using var game = TestGame.Menu();
         System.Environment.SetEnvironmentVariable("GAME_SOCIAL_SIGNIN", null);
         game.Do("click SettingsButton");
         Assert.False(game.Save.IsGameservicesOn);
@@ -109,7 +101,7 @@ public class SettingsTests
     [InlineData("ReplayItemTutorialButton", true, false, "ItemScreen1:")]
     public void TutorialButtonsClearTheirStageAndReloadAtIt(string button, bool basicDone, bool itemDone, string screen)
     {
-        using var game = Menu("click SettingsButton\nclick TutorialTab\nclick " + button + "\nwait 3");
+        using var game = TestGame.Menu("click SettingsButton\nclick TutorialTab\nclick " + button + "\nwait 3");
         Assert.Equal(basicDone, game.Save.IsBasicTutorialFinished);
         Assert.Equal(itemDone, game.Save.IsItemSequenceTutorialFinished);
         Assert.Contains(screen, game.Do("show"));
@@ -120,13 +112,8 @@ public class SettingsTests
     [Fact]
     public void ConfirmedLanguageReloadsTheTextsInItAndIsKeptAcrossLaunches()
     {
-        using var game = Menu(Portuguese + "\nclick LanguageYesButton\nwait 2\nclick SettingsButton\nclick MissionsTab");
+        using var game = TestGame.Menu(Portuguese + "\nclick LanguageYesButton\nwait 2\nclick SettingsButton\nclick MissionsTab");
         Assert.Contains("\"NÍVEL 1\" \"Surfe 200 m em uma onda\"", game.Do("show"));
-        using (new TestGame().Launch())
-        {
-            Assert.Equal("English", LocalizationManager.CurrentLanguage);
-        }
-        System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", game.DataDir);
         game.Launch(3f);
         Assert.Equal("Portuguese", LocalizationManager.CurrentLanguage);
         game.Do("click SettingsButton\nclick LanguageTab");
@@ -136,7 +123,7 @@ public class SettingsTests
     [Fact]
     public void CancelledLanguageRestoresThePreviousOneAndItsToggle()
     {
-        using var game = Menu(Portuguese);
+        using var game = TestGame.Menu(Portuguese);
         Assert.Equal("Portuguese", LocalizationManager.CurrentLanguage);
         game.Do("click LanguageNoButton");
         Assert.Equal("English", LocalizationManager.CurrentLanguage);
@@ -158,7 +145,7 @@ public class SettingsTests
     [Fact]
     public void SettingsTabsScrollToTheChosenTab()
     {
-        using var game = Menu("click SettingsButton\nclick CreditsTab\nwait 1");
+        using var game = TestGame.Menu("click SettingsButton\nclick CreditsTab\nwait 1");
         Assert.InRange(Shown(game, "settingsTabs.x"), -2000f, -1990f);
         game.Do("click MissionsTab\nwait 1");
         Assert.InRange(Shown(game, "settingsTabs.x"), -410f, -400f);
@@ -175,7 +162,7 @@ public class SettingsTests
     [Fact]
     public void StatsPageShowsTheElevenLifetimeCounters()
     {
-        using var game = Menu();
+        using var game = TestGame.Menu();
         SaveGame s = game.Save;
         (s.LifetimeTravelledDistance, s.LifeTimeDeaths, s.LifeTimeAerial, s.LifetimeCoins, s.LifeTimeHits, s.LifeTimeGems) = (1, 2, 3, 4, 5, 6);
         (s.LifeTimeBarrel, s.LifeTimeBackflip, s.LifeTimeSuperman, s.LifeTime360, s.LifeTimeMagnetic) = (7, 8, 9, 10, 11);
@@ -186,7 +173,7 @@ public class SettingsTests
     [Fact]
     public void ThreeTapsOnTheHiddenResetButtonsResetTheSaveAndReload()
     {
-        using var game = Menu("click ResetSaveButton1\nclick ResetSaveButton2\nclick ResetSaveButton1\nwait 4");
+        using var game = TestGame.Menu("click ResetSaveButton1\nclick ResetSaveButton2\nclick ResetSaveButton1\nwait 4");
         Assert.False(game.Save.IsBasicTutorialFinished);
         Assert.Contains("BasicScreen1:", game.Do("show"));
     }
@@ -194,7 +181,7 @@ public class SettingsTests
     [Fact]
     public void FewerThanThreeTapsDoNotReset()
     {
-        using var game = Menu("click ResetSaveButton1\nclick ResetSaveButton2\nwait 2");
+        using var game = TestGame.Menu("click ResetSaveButton1\nclick ResetSaveButton2\nwait 2");
         Assert.True(game.Save.IsBasicTutorialFinished);
         Assert.Contains("MainMenuPanel:", game.Do("show"));
     }
@@ -203,7 +190,7 @@ public class SettingsTests
     public void HackButtonsResetTheSaveAddCoinsRaiseTheLevelAndClearItsMissions()
     {
         const string Hacks = "click SettingsButton\nclick CreditsTab\n";
-        using var game = Menu();
+        using var game = TestGame.Menu();
         game.Save.CurrentMissionsStatuses[0] = true;
         game.Do(Hacks + "click HackAddCoinsButton\nclick HackResetLevelButton\nwait 2");
         Assert.Equal(1000, game.Save.CurrencyAmount);

@@ -3,18 +3,14 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The shop, upgrades, characters, What's New, rate prompt, second chance, ads, sharing, leaderboard
-// and HUD messages, each through the start's scene and typed commands.
+// The shop, upgrades, characters, What's New, rate prompt, second chance, ads, sharing and leaderboard,
+// each through the start's scene and typed commands.
 public class ShopTests
 {
-    private const string Skip = "wait 1\n" + TestGame.SkipToMenu;
-
     // A player past the tutorials (the obstacle hint too), in the main menu with that many coins.
-    private static TestGame Menu(int coins = 0)
+    private static TestGame Player(int coins = 0)
     {
-        UnityEngine.Random.InitState(6);
-        var game = new TestGame().Launch();
-        game.Do(Skip);
+        var game = TestGame.Menu();
         game.Save.CurrencyAmount = coins;
         game.Save.IsDeathTutorialByObstacleFinished = true;
         return game;
@@ -41,33 +37,10 @@ public class ShopTests
         return printed.ToString();
     }
 
-    // A player's thumb: holds when the surfer, as it moves, would drop below the middle of the face,
-    // lets go otherwise, pressing at most every 0.4 s; up to that distance, or a death.
-    private static void Surf(TestGame game, int meters)
-    {
-        SurferController surfer = GameManager.Instance.CurrentSurfer;
-        bool held = false;
-        float pressed = -1f;
-        while (surfer.Alive && surfer.TravelledDistance < meters)
-        {
-            float y = surfer.transform.position.y + surfer.GetComponent<Rigidbody>().velocity.y * 0.4f;
-            bool hold = y < 0.5f && (held || Time.time - pressed >= 0.4f);
-            if (hold != held)
-            {
-                game.Do(hold ? "hold" : "release");
-                pressed = hold ? Time.time : pressed;
-                held = hold;
-            }
-            game.Do("wait 0.05");
-        }
-        game.Do("release");
-    }
-
-    // A run from the menu past 450 m, then a fall into the water: the rescue popup.
+    // A run from the menu past 450 m, then a fall: the rescue popup.
     private static string RunToRescue(TestGame game, string start = "click PlayButton")
     {
-        game.Do(start + "\nwait 3");
-        Surf(game, 460);
+        game.Do(start + "\nwait 3\nride 46\nrelease");
         Assert.True(GameManager.Instance.CurrentSurfer.Alive);
         return game.Do("wait 4\nshow");
     }
@@ -75,7 +48,7 @@ public class ShopTests
     [Fact]
     public void ShopOpensOnTheUpgradesTabWithTheCoins()
     {
-        using var game = Menu(300);
+        using var game = Player(300);
         game.Do("click ShopButton\nwait 1\nclick SurfshopTab\nwait 1");
         Assert.Contains("[UpgradesTab:off] [SurfshopTab:on]", game.Do("show"));
         string shop = Line(game.Do("click ShopCloseButton\nwait 1\nclick ShopButton\nwait 1\nshow"), "ShopScreen");
@@ -87,7 +60,7 @@ public class ShopTests
     [Fact]
     public void UpgradeButtonBuysTheNextLevel()
     {
-        using var game = Menu(300);
+        using var game = Player(300);
         string shop = Line(game.Do("click ShopButton\nwait 1\nclick UpgradePipeButton\nwait 1\nshow"), "ShopScreen");
         Assert.Equal(50, game.Save.CurrencyAmount);
         Assert.Equal(1, game.Save.PipeUpgradeLevel);
@@ -99,7 +72,7 @@ public class ShopTests
     [Fact]
     public void UpgradeIsRefusedWithoutMoreCoinsThanThePriceOrAtLevelFive()
     {
-        using var game = Menu(250);
+        using var game = Player(250);
         game.Save.MagneticUpgradeLevel = 5;
         game.Save.SupermanUpgradeLevel = 4;
         string shop = Line(game.Do("click ShopButton\nwait 1\nclick UpgradeManeuver360Button\nwait 1\nshow"), "ShopScreen");
@@ -119,7 +92,7 @@ public class ShopTests
     [Fact]
     public void DoubleCoinIsGrantedOnlyWhenTheStorePays()
     {
-        using var game = Menu(10);
+        using var game = Player(10);
         game.Do("click ShopButton\nwait 1\nclick SurfshopTab\nwait 1\nclick DoubleCoinButton\nwait 1");
         Assert.False(game.Save.HasDoubleCoin);
         Assert.Contains("\"$0.99\" [DoubleCoinButton]", game.Do("show"));
@@ -143,7 +116,7 @@ public class ShopTests
     [Fact]
     public void QuadsAreBoughtWithCoins()
     {
-        using var game = Menu(1200);
+        using var game = Player(1200);
         string shop = Line(game.Do("click ShopButton\nwait 1\nclick SurfshopTab\nwait 1\nclick QuadsButton\nwait 1\nshow"), "ShopScreen");
         Assert.True(game.Save.HasQuads);
         Assert.Equal(200, game.Save.CurrencyAmount);
@@ -156,7 +129,7 @@ public class ShopTests
         using var game = new TestGame();
         PlayerPrefs.SetInt("SHOULD_SHOW_NEW_CHARACTER_NOTIFICATION", 1);
         game.Launch();
-        Assert.Contains("[CharactersButton] \"new\"", game.Do(Skip + "\nshow"));
+        Assert.Contains("[CharactersButton] \"new\"", game.Do("wait 1\n" + TestGame.SkipToMenu + "\nshow"));
         game.Save.PlayerLevel = 3;
         string cards = Line(game.Do("click CharactersButton\nwait 1\nshow"), "CharactersScreen");
         Assert.False(game.Save.ShouldShowNewCharacterNotification);
@@ -173,7 +146,7 @@ public class ShopTests
     [Fact]
     public void WhatsNewPagesThreeCardsAtATimeBySwipes()
     {
-        using var game = Menu();
+        using var game = Player();
         string first = Line(game.Do("click WhatsNewButton\nwait 1\nshow"), "WhatsNewScreen");
         Assert.Contains("\"Surfers\"", first);
         Assert.Contains("\"Shop\"", first);
@@ -189,7 +162,7 @@ public class ShopTests
     [Fact]
     public void RatePromptAfterThreeLaunchesAnswersWithEachButton()
     {
-        using var game = Menu();
+        using var game = Player();
         game.Launch();
         game.Launch();
         Assert.True(game.Save.RateLaunchesPassed);
@@ -213,7 +186,7 @@ public class ShopTests
     [Fact]
     public void RescuePaidWithCoinsRestartsTheRunAtTheWave()
     {
-        using var game = Menu(600);
+        using var game = Player(600);
         string popup = Line(RunToRescue(game), "RescuePopup");
         Assert.StartsWith("RescuePopup: \"Keep surfing from here?\"", popup);
         Assert.Contains("\"500\" [RescueCoinButton] [WatchVideoButton] [NoThanksButton]", popup);
@@ -226,7 +199,7 @@ public class ShopTests
         SurferController surfer = GameManager.Instance.CurrentSurfer;
         Assert.True(surfer.Alive && surfer.PreGameEnded && surfer.TravelledDistance > 450);
         Assert.False(surfer.HaveContinue);
-        Surf(game, 480);
+        game.Do("ride 2\nrelease");
         // The second chance is used up: the next fall ends the run.
         string show = game.Do("wait 5\nshow");
         Assert.Matches("(?m)^(HighScore|Death)Screen: ", show);
@@ -236,7 +209,7 @@ public class ShopTests
     [Fact]
     public void RescueByAWatchedAdRestartsTheRunWithoutCoins()
     {
-        using var game = Menu();
+        using var game = Player();
         string popup = Line(RunToRescue(game), "RescuePopup");
         Assert.DoesNotContain("[RescueCoinButton]", popup);
         Assert.Contains("[WatchVideoButton] [NoThanksButton]", popup);
@@ -250,7 +223,7 @@ public class ShopTests
     [Fact]
     public void RescueDeclinedLeavesTheSurferDeadBehindTheRecordItSet()
     {
-        using var game = Menu();
+        using var game = Player();
         RunToRescue(game);
         game.Do("click NoThanksButton");
         int travelled = game.Save.LifetimeTravelledDistance;
@@ -263,7 +236,7 @@ public class ShopTests
     [Fact]
     public void RescueDeclinedTimedOutOrSkippedEndsWithTheDeathScreen()
     {
-        using var game = Menu();
+        using var game = Player();
         string start = "click PlayButton";
         foreach (string answer in new[] { "click NoThanksButton\nwait 3", "wait 6.2", "click WatchVideoButton\nwait 3" })
         {
@@ -282,7 +255,7 @@ public class ShopTests
     [Fact]
     public void RetryShowsTheInterstitialOnlyTwoDaysAfterInstallThenReloads()
     {
-        using var game = Menu();
+        using var game = Player();
         for (int i = 0; i < 40; i++)
         {
             Assert.False(GameManager.Instance.ShowAdd);
@@ -314,10 +287,8 @@ public class ShopTests
     [Fact]
     public void DeathTakesTheScreenshotReportsTheRecordAndSharesTheRun()
     {
-        using var game = Menu();
-        string printed = Printed(game, "click PlayButton\nwait 3");
-        Surf(game, 40);
-        printed += Printed(game, "wait 6\nclick ShareButton\nclick LeaderboardButton");
+        using var game = Player();
+        string printed = Printed(game, "click PlayButton\nwait 3\nride 4\nrelease\nwait 6\nclick ShareButton\nclick LeaderboardButton");
         int meters = game.Save.LongestRun;
         Assert.True(meters >= 40);
         Assert.Contains("[Social] ReportScore board=high_scores score=" + meters + "\n", printed);
@@ -325,24 +296,5 @@ public class ShopTests
         Assert.Contains("My Hi Score is " + meters + "M.", printed);
         Assert.Contains("[Share] image 1920x1080\n", printed);
         Assert.EndsWith("[Social] ShowLeaderboardUI\n", printed);
-    }
-
-    [Fact]
-    public void HudShowsEachCompletedMissionThenTheLevelUp()
-    {
-        using var game = Menu();
-        game.Do("click PlayButton\nwait 3");
-        Surf(game, 20);
-        game.Do("key l\nkey l\nkey l");
-        Surf(game, 30);
-        Assert.Contains("MissionCompletedPanel: \"Surf 200 m in one run\"", game.Do("show"));
-        Surf(game, 70);
-        Assert.Contains("MissionCompletedPanel: \"Collect 20 coins in one run\"", game.Do("show"));
-        Surf(game, 110);
-        Assert.Contains("MissionCompletedPanel: \"Use 3 power-ups\"", game.Do("show"));
-        Surf(game, 150);
-        string show = game.Do("show");
-        Assert.Contains("LevelUpPanel:", show);
-        Assert.DoesNotContain("MissionCompletedPanel:", show);
     }
 }

@@ -28,6 +28,15 @@ public sealed class TestGame : IDisposable
     // The tutorial's Skip and its confirmation, which lead a new save to the main menu.
     public const string SkipToMenu = "click SkipButton\nclick SkipYesButton\nwait 2";
 
+    // A new save through the tutorial's Skip to the main menu, then the commands; the same random numbers each time.
+    public static TestGame Menu(string then = "")
+    {
+        UnityEngine.Random.InitState(6);
+        var game = new TestGame().Launch();
+        game.Do("wait 1\n" + SkipToMenu + "\n" + then);
+        return game;
+    }
+
     public SaveGame Save => GameManager.Instance.GoSurfSave;
 
     // The first line of show's output that starts with start, or "".
@@ -52,7 +61,8 @@ public sealed class TestGame : IDisposable
     }
 
     // "ride SECONDS [HEIGHT]": a player steering for that long, pressing while the surfer is headed
-    // below the height (where he will be a fifth of a second on), letting go while headed above it.
+    // below the height (where he will be a fifth of a second on), letting go while headed above it;
+    // the other way round with inverted controls.
     private static void Ride(float seconds, float height)
     {
         var centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
@@ -61,9 +71,22 @@ public sealed class TestGame : IDisposable
         {
             var surfer = UnityEngine.Object.FindObjectOfType<SurferController>();
             var body = surfer == null ? null : surfer.SurferRigidBody;
-            EngineHost.SetPointer(body != null && surfer.transform.position.y + 0.2f * body.velocity.y < height, centre);
+            EngineHost.SetPointer(body != null && surfer.transform.position.y + 0.2f * body.velocity.y < height != GameManager.Instance.GoSurfSave.IsControlInverted, centre);
             EngineHost.Step();
         }
+    }
+
+    // Plays the step until the screen shows the text, failing after that many seconds; returns what it showed.
+    public string Until(string text, float seconds = 30f, string step = "wait 0.05")
+    {
+        float end = Time.realtimeSinceStartup + seconds;
+        string show;
+        while (!(show = Do("show")).Contains(text))
+        {
+            Assert.True(Time.realtimeSinceStartup < end, "never shown: " + text);
+            Do(step);
+        }
+        return show;
     }
 
     public void Dispose()

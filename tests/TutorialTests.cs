@@ -19,25 +19,10 @@ public class TutorialTests
     private static readonly Action<SaveGame> Taught = save => save.IsBasicTutorialFinished = save.IsFinalTutorialFinished
         = save.IsItemSequenceGuidedTutorialFinished = save.IsItemSequenceTutorialFinished = true;
 
-    private static string Until(TestGame game, string text, float seconds = 30f)
-    {
-        for (float t = 0f; t < seconds; t += 0.05f)
-        {
-            string screen = game.Do("show");
-            if (screen.Contains(text))
-            {
-                return screen;
-            }
-            game.Do("wait 0.05");
-        }
-        Assert.Fail("never shown: " + text);
-        return null;
-    }
-
     // A typed screen: the first tap finishes the typing, the next closes it.
     private static void Next(TestGame game, string screen)
     {
-        Until(game, screen + ":");
+        game.Until(screen + ":");
         game.Do("wait 0.05\nclick NextButton\nwait 0.6\nclick NextButton");
         Assert.DoesNotContain(screen + ":", game.Do("show"));
     }
@@ -47,30 +32,20 @@ public class TutorialTests
     {
         for (int i = 0; i < pairs; i++)
         {
-            Until(game, right ? " onPress" : " onRelease");
+            game.Until(right ? " onPress" : " onRelease");
             game.Do("hold");
-            Until(game, right ? " onRelease" : " onPress");
+            game.Until(right ? " onRelease" : " onPress");
             game.Do("release");
-        }
-    }
-
-    // Keeps the surfer up on the face with short presses, never pressing in the sky.
-    private static void Ride(TestGame game, float seconds, float height = 3.2f)
-    {
-        for (float t = 0f; t < seconds; t += 0.05f)
-        {
-            SurferController surfer = GameManager.Instance.CurrentSurfer;
-            game.Do(surfer.transform.position.y < height && !surfer.InsideSkyZone ? "hold\nwait 0.02\nrelease" : "wait 0.05");
         }
     }
 
     private static void ToButtons(TestGame game)
     {
-        Until(game, "BasicScreen1:");
+        game.Until("BasicScreen1:");
         game.Do("click NextButton");
         Assert.Contains("\"Welcome to the waves! Tap to start.\" [NextButton]", game.Do("show"));
         game.Do("wait 0.6\nclick NextButton");
-        Until(game, "BasicScreen2:");
+        game.Until("BasicScreen2:");
         Next(game, "BasicScreen3");
     }
 
@@ -80,18 +55,18 @@ public class TutorialTests
         using var game = new TestGame().Launch();
         ToButtons(game);
         Buttons(game, 3);
-        Until(game, "BasicScreen5: \"Well done!\"");
+        game.Until("BasicScreen5: \"Well done!\"");
         Next(game, "BasicScreen6");
-        Until(game, "\"3\"");
-        Until(game, "\"GO!\"");
+        game.Until("\"3\"");
+        game.Until("\"GO!\"");
         Assert.True(GameManager.Instance.CurrentSurfer.AutoSurfMode);
-        Ride(game, 3.5f);
+        game.Do("ride 3.5 3.2");
         Assert.False(GameManager.Instance.CurrentSurfer.AutoSurfMode);
         Assert.False(game.Save.IsBasicTutorialFinished);
-        Ride(game, 3f);
+        game.Do("ride 3 3.2");
         Assert.Contains("BasicScreen7:", game.Do("show"));
         Assert.True(game.Save.IsBasicTutorialFinished);
-        Ride(game, 5f);
+        game.Do("ride 5 3.2");
         string screen = game.Do("show");
         Assert.DoesNotContain("BasicScreen7:", screen);
         Assert.Contains("[PauseButton]", screen);
@@ -105,9 +80,9 @@ public class TutorialTests
         Buttons(game, 2, right: false);
         Assert.Contains("BasicScreen4b:", game.Do("show"));
         Assert.DoesNotContain("BasicScreen5:", game.Do("show"));
-        Until(game, " onRelease");
+        game.Until(" onRelease");
         Buttons(game, 3);
-        Until(game, "BasicScreen5:");
+        game.Until("BasicScreen5:");
     }
 
     [Theory]
@@ -117,10 +92,10 @@ public class TutorialTests
     {
         using var game = At(save => save.IsBasicTutorialFinished = save.IsDeathTutorialFinished = true);
         game.Do("wait 1\nclick PlayButton");
-        Until(game, " surfing");
+        game.Until(" surfing");
         Assert.Contains(" inSky", game.Do("hold\nwait 1.5\nshow"));
         game.Do("release");
-        Until(game, "[" + button + "]");
+        game.Until("[" + button + "]");
         game.Do("click " + button);
         string screen = game.Do("show");
         Assert.Contains("BasicScreenFinal: \"You are ready to surf!\" [NextButton]", screen);
@@ -128,7 +103,7 @@ public class TutorialTests
         Assert.True(game.Save.IsFinalTutorialFinished);
         game.Do("wait 0.3\nclick NextButton");
         Assert.True(game.Save.IsItemSequenceTutorialStarted);
-        Until(game, "ItemScreen1: \"Time for power-ups!\"");
+        game.Until("ItemScreen1: \"Time for power-ups!\"");
     }
 
     [Fact]
@@ -136,23 +111,23 @@ public class TutorialTests
     {
         using var game = At(save => save.IsBasicTutorialFinished = save.IsFinalTutorialFinished = save.IsDeathTutorialFinished = save.IsItemSequenceTutorialStarted = true);
         game.Do("wait 1\nclick PlayButton");
-        Until(game, "ItemScreen1:");
+        game.Until("ItemScreen1:");
         Next(game, "ItemScreen2");
         Next(game, "ItemScreen3");
         Next(game, "ItemScreen4");
-        Assert.Contains("bonus=Maneuver360x3", Until(game, "ItemScreen5:"));
+        Assert.Contains("bonus=Maneuver360x3", game.Until("ItemScreen5:"));
         Next(game, "ItemScreen5");
         Next(game, "ItemScreen6");
-        Until(game, " inSky");
+        game.Until(" inSky");
         game.Do("tap");
         Assert.Equal(1, game.Save.LifeTime360);
         Next(game, "ItemScreen7");
         int hits = game.Save.LifeTimeHits;
-        Until(game, "ItemScreen8:");
+        game.Until("ItemScreen8:");
         Assert.Equal(hits + 1, game.Save.LifeTimeHits);
         Assert.False(game.Save.IsItemSequenceGuidedTutorialFinished);
         Next(game, "ItemScreen8");
-        Until(game, "ItemScreen9:");
+        game.Until("ItemScreen9:");
         Assert.True(game.Save.IsItemSequenceGuidedTutorialFinished);
     }
 
@@ -162,12 +137,9 @@ public class TutorialTests
         using var game = At(save => save.IsBasicTutorialFinished = save.IsFinalTutorialFinished = save.IsDeathTutorialFinished
             = save.IsItemSequenceTutorialStarted = save.IsItemSequenceGuidedTutorialFinished = true);
         game.Do("wait 1\nclick PlayButton");
-        Until(game, "\"GO!\"");
+        game.Until("\"GO!\"");
         SurferController surfer = GameManager.Instance.CurrentSurfer;
-        for (float t = 0f; surfer.CurrentBonusCount < 3 && t < 30f; t += 1f)
-        {
-            Ride(game, 1f);
-        }
+        game.Until("bonus=Maneuver360x3", 30f, "ride 1 3.2");
         Assert.DoesNotContain("ItemScreen10:", game.Do("show"));
         for (float t = 0f; !surfer.InsideSkyZone && t < 3f; t += 0.1f)
         {
@@ -176,11 +148,11 @@ public class TutorialTests
         game.Do("tap");
         Assert.Contains("ItemScreen10: \"Great!\"", game.Do("show"));
         Assert.Equal(1, game.Save.LifeTime360);
-        Ride(game, 3.5f);
+        game.Do("ride 3.5 3.2");
         Assert.True(game.Save.IsItemSequenceTutorialFinished);
         Assert.False(game.Save.IsItemSequenceTutorialStarted);
         Assert.Contains("ItemScreen11:", game.Do("show"));
-        Ride(game, 5.5f);
+        game.Do("ride 5.5 3.2");
         string screen = game.Do("show");
         Assert.DoesNotContain("ItemScreen11:", screen);
         Assert.Contains("[PauseButton]", screen);
@@ -194,11 +166,7 @@ public class TutorialTests
         using var game = At(Taught);
         UnityEngine.Random.InitState(1);
         game.Do("wait 1\nclick PlayButton");
-        for (float t = 0f; !game.Do("show").Contains("ObstacleDeathHint:") && t < 60f; t += 1f)
-        {
-            Ride(game, 1f, 0f);
-        }
-        Assert.Contains("timeScale=0", Until(game, "ObstacleDeathHint: \"Watch out for the obstacles!\" [NextButton]"));
+        Assert.Contains("timeScale=0", game.Until("ObstacleDeathHint: \"Watch out for the obstacles!\" [NextButton]", 60f, "ride 1 3.2"));
         Assert.True(game.Save.IsDeathTutorialByObstacleFinished);
         game.Do("wait 0.3\nclick NextButton");
         string screen = game.Do("show");
@@ -206,7 +174,7 @@ public class TutorialTests
         Assert.Contains("timeScale=1", screen);
 
         game.Do("click RetryButton");
-        Assert.Contains("timeScale=0", Until(game, "WaterDeathHint:"));
+        Assert.Contains("timeScale=0", game.Until("WaterDeathHint:"));
         Assert.False(game.Save.IsDeathTutorialFinished);
         game.Do("wait 0.3\nclick NextButton");
         Assert.True(game.Save.IsDeathTutorialFinished);
@@ -220,10 +188,10 @@ public class TutorialTests
         game.Do("wait 31\nclick PlayButton");
         for (int death = 0; death < 3; death++)
         {
-            Assert.DoesNotContain("WaterDeathHint:", Until(game, "[RetryButton]"));
+            Assert.DoesNotContain("WaterDeathHint:", game.Until("[RetryButton]"));
             game.Do("click RetryButton");
         }
-        Assert.Contains("WaterDeathHint:", Until(game, "[RetryButton]"));
+        Assert.Contains("WaterDeathHint:", game.Until("[RetryButton]"));
     }
 
     [Fact]
@@ -248,7 +216,7 @@ public class TutorialTests
         SaveGame save = game.Save;
         Assert.True(save.IsBasicTutorialFinished && save.IsFinalTutorialFinished && save.IsItemSequenceGuidedTutorialFinished
             && save.IsItemSequenceTutorialFinished && save.IsDeathTutorialFinished && !save.IsItemSequenceTutorialStarted);
-        Assert.DoesNotContain("BasicScreen1:", Until(game, "MainMenuPanel:"));
+        Assert.DoesNotContain("BasicScreen1:", game.Until("MainMenuPanel:"));
     }
 
     // Each reload of "game" brings a second tutorial manager, destroyed at the end of its first frame.
@@ -257,12 +225,12 @@ public class TutorialTests
     {
         using var game = At(save => save.IsBasicTutorialFinished = save.IsDeathTutorialFinished = true);
         game.Do("wait 1\nclick PlayButton\nwait 1\nclick PauseButton\nclick LanguageTab\nclick SpanishToggle\nclick LanguageYesButton");
-        Until(game, "[PlayButton]");
+        game.Until("[PlayButton]");
         game.Do("click PlayButton");
-        Until(game, "[RetryButton]");
+        game.Until("[RetryButton]");
         game.Do("click RetryButton\nwait 0.3\nclick NextButton");
         string log = File.ReadAllText(Path.Combine(game.DataDir, "analytics.log"));
-        Assert.Equal(Count(log, "FINAL_TUTORIAL_FINISHED"), Count(log, "ITEM_SEQUENCE_TUTORIAL_STARTED"));
+        Assert.Equal((1, 1), (Count(log, "FINAL_TUTORIAL_FINISHED"), Count(log, "ITEM_SEQUENCE_TUTORIAL_STARTED")));
     }
 
     private static int Count(string log, string name) => log.Split('\n').Count(line => line.EndsWith("name=" + name));
