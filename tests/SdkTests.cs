@@ -77,22 +77,21 @@ public class SdkTests
         Assert.Equal(2, bone.scaleX);
     }
 
-    [Theory]
-    [InlineData("failed")]
-    public void UnityAdsAnswerReachesItsHandlerOnTheNextFrame(string expected)
+    [Fact]
+    public void AFailedUnityAdReachesItsHandlerOnTheNextFrame()
     {
         using var game = new TestGame();
         var handled = string.Empty;
         var ads = AdvertisingFactory.GetAdvertising("UNITY");
         ads.Init();
         ads.SetDelegate(() => handled = "finished", () => handled = "skipped", () => handled = "failed");
-        System.Environment.SetEnvironmentVariable("GAME_ADS_ANSWER", expected);
+        System.Environment.SetEnvironmentVariable("GAME_ADS_ANSWER", "failed");
         ads.Show(AdvertsingType.REWARDED_VIDEO, AdvertsingZone.REWARD_ZONE, () => handled = "default", true);
         System.Environment.SetEnvironmentVariable("GAME_ADS_ANSWER", null);
         Assert.Equal(0, Time.timeScale);
         Assert.Equal(string.Empty, handled);
         EngineHost.Step();
-        Assert.Equal(expected, handled);
+        Assert.Equal("failed", handled);
     }
 
     [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 public class SettingsTests
 {
     private const string ToMenu = TestGame.SkipToMenu;
-    private const string ToRun = ToMenu + "\nclick PlayButton\nwait 4";
+    private const string Run = "click PlayButton\nwait 4";
 
     private static bool On(string name) => GameObject.Find(name).GetComponent<Toggle>().isOn;
 
@@ -60,8 +60,7 @@ public class SettingsTests
     [Fact]
     public void InvertedControlsFlipGravityAtOnceAndHoldingThenPushesDown()
     {
-        using var game = new TestGame().Launch();
-        game.Do(ToRun + "\nclick PauseButton\nclick InvertControlsToggle");
+        using var game = TestGame.Menu(Run + "\nclick PauseButton\nclick InvertControlsToggle");
         Assert.True(Physics.gravity.y > 0);
         Assert.True(game.Save.IsControlInverted);
         game.Do("click ResumeButton\nwait 3.5\nhold\nwait 0.3");
@@ -134,8 +133,7 @@ public class SettingsTests
     [Fact]
     public void PausePagesMoveInRealTimeWhileTheGameIsPaused()
     {
-        using var game = new TestGame().Launch();
-        game.Do(ToRun + "\nclick PauseButton\nclick StatsTab\nwait 1");
+        using var game = TestGame.Menu(Run + "\nclick PauseButton\nclick StatsTab\nwait 1");
         Assert.Equal(0f, Time.timeScale);
         Assert.InRange(Shown(game, "pausePages.x"), -4800f, -4790f);
         game.Do("click MissionsTab\nwait 1");
@@ -154,8 +152,7 @@ public class SettingsTests
     [Fact]
     public void MissionsPageShowsTheLevelAndMarksTheDoneMissions()
     {
-        using var game = new TestGame().Launch();
-        game.Do(ToRun + "\nkey l\nclick PauseButton\nclick MissionsTab");
+        using var game = TestGame.Menu(Run + "\nkey l\nclick PauseButton\nclick MissionsTab");
         Assert.Contains("\"LEVEL 1\" \"Surf 200 m in one run\" \"done\" \"Collect 20 coins in one run\" \"Use 3 power-ups\"", game.Do("show"));
     }
 
