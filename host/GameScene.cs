@@ -102,10 +102,6 @@ public static partial class Scenes
         reflectionController._cameraTransform = mainCamera.transform;
         reflectionController._particlesList = new List<ParticleSystem>();
 
-        // Dolphins out in the bay, 200 along the surfer's way: the mission view passes them in a run.
-        var dolphins = Prefabs.Node("Dolphins", null, 200f, 0f, 20f);
-        dolphins.AddComponent<MissionPropController>()._name = SurfMission.PropType.Dolphins;
-
         // The tile grid starts 1.5 behind the surfer, so that for a Play on a whole or half second no
         // tile is added (14 ahead on a landscape screen) in the 0.3 s between the paddle-in's end,
         // which turns obstacles on, and the surfer's control, which turns fixed coins on.
@@ -114,6 +110,7 @@ public static partial class Scenes
         var skyLayer = Layer("SkyLayer", breaking, Prefabs.SkyPart(), 60f);
         skyLayer.GetComponent<ParallaxLayerController>()._isSky = true;
         var beachLayer = Layer("BeachLayer", breaking, Prefabs.BeachPart(), 30f);
+        beachLayer.GetComponent<ParallaxLayerController>()._availableParts.Add(Prefabs.BeachPart(true));
 
         var seagulls = Make("Seagulls");
         seagulls.AddComponent<AudioSource>();
@@ -123,7 +120,7 @@ public static partial class Scenes
         var fps = Make("FPSDisplay");
         fps.AddComponent<FPSDisplay>();
 
-        return new List<GameObject> { dayNight, light, wave, dolly, reflection, dolphins, initialPart, skyLayer, beachLayer, seagulls, input, fps };
+        return new List<GameObject> { dayNight, light, wave, dolly, reflection, initialPart, skyLayer, beachLayer, seagulls, input, fps };
     }
 
     // The chasing shark's spawner: from behind (left) or ahead (right) of the view, each announced

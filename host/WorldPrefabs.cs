@@ -407,14 +407,19 @@ public static partial class Prefabs
         });
     }
 
-    public static GameObject BeachPart()
+    // A beach part with dolphins out in the bay is the one the "Spot the dolphins" mission's view passes.
+    public static GameObject BeachPart(bool dolphins = false)
     {
-        return Prefab("BeachPart", () =>
+        return Prefab(dolphins ? "DolphinsBeachPart" : "BeachPart", () =>
         {
             var part = Background("BeachPart");
             var controller = part.AddComponent<BeachPartController>();
             controller._topDNCController = Tint(Node("Top", part));
             controller._bottonDNCController = Tint(Node("Bottom", part));
+            if (dolphins)
+            {
+                Node("Dolphins", part).AddComponent<MissionPropController>()._name = SurfMission.PropType.Dolphins;
+            }
             return part;
         });
     }

@@ -369,7 +369,8 @@ public class ManeuverTests
     [Fact]
     public void PassingTheDolphinsSpotsThem()
     {
-        using var game = Run(8);
+        using var game = Run(8, play: false);
+        game.Do("wait 30\nclick PlayButton\nwait 3\nride 1");
         Assert.Contains("MissionCompletedPanel: \"Spot the dolphins\"", game.Until("Spot the dolphins", 30f, "ride 0.25"));
     }
 
