@@ -1,5 +1,4 @@
 using System.IO;
-using ChartboostSDK;
 using Spine;
 using Spine.Unity;
 using UnityEngine;
@@ -105,8 +104,9 @@ public class SdkTests
         ads.Show(AdvertsingType.REWARDED_VIDEO, AdvertsingZone.REWARD_ZONE, null, true);
         EngineHost.Step();
         Assert.Equal("finished", handled);
-        Chartboost.NextFails = true;
+        System.Environment.SetEnvironmentVariable("GAME_ADS_ANSWER", "failed");
         ads.Show(AdvertsingType.VIDEO_INTERSTITIAL, AdvertsingZone.INTERSTITIAL_ZONE, null, true);
+        System.Environment.SetEnvironmentVariable("GAME_ADS_ANSWER", null);
         EngineHost.Step();
         Assert.Equal("failed", handled);
         ads.UnLoad();

@@ -1,4 +1,5 @@
-// Stand-in for the Chartboost ads SDK (ChartboostSDK): shows nothing; a shown ad ends on the next frame.
+// Stand-in for the Chartboost ads SDK (ChartboostSDK): shows nothing; a shown ad answers on the next frame what
+// GAME_ADS_ANSWER says: finished (default), skipped or failed.
 using System;
 using StubSupport;
 using UnityEngine;
@@ -33,9 +34,6 @@ namespace ChartboostSDK
 
     public class Chartboost : MonoBehaviour
     {
-        // Test hook: the next shown ad fails to load instead of playing; reset once used.
-        public static bool NextFails;
-
         public static event Action<CBLocation> didCloseInterstitial;
         public static event Action<CBLocation> didCloseMoreApps;
         public static event Action<CBLocation> didCloseRewardedVideo;
@@ -63,12 +61,13 @@ namespace ChartboostSDK
         {
         }
 
+        // An interstitial fails to load or closes.
         public static void showInterstitial(CBLocation location)
         {
-            bool fails = TakeFailure();
+            string answer = Environment.GetEnvironmentVariable("GAME_ADS_ANSWER");
             NextFrame.Run(() =>
             {
-                if (fails)
+                if (answer == "failed")
                 {
                     didFailToLoadInterstitial?.Invoke(location, CBImpressionError.NoAdFound);
                 }
@@ -79,28 +78,25 @@ namespace ChartboostSDK
             });
         }
 
-        // A watched rewarded video raises only the completion (the game treats close as a skip).
+        // A watched rewarded video raises only the completion, a skipped one only the close.
         public static void showRewardedVideo(CBLocation location)
         {
-            bool fails = TakeFailure();
+            string answer = Environment.GetEnvironmentVariable("GAME_ADS_ANSWER");
             NextFrame.Run(() =>
             {
-                if (fails)
+                if (answer == "failed")
                 {
                     didFailToLoadRewardedVideo?.Invoke(location, CBImpressionError.NoAdFound);
+                }
+                else if (answer == "skipped")
+                {
+                    didCloseRewardedVideo?.Invoke(location);
                 }
                 else
                 {
                     didCompleteRewardedVideo?.Invoke(location, 0);
                 }
             });
-        }
-
-        private static bool TakeFailure()
-        {
-            bool fails = NextFails;
-            NextFails = false;
-            return fails;
         }
     }
 }
