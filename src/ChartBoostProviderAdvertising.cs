@@ -9,6 +9,7 @@ public class ChartBoostProviderAdvertising : IAdvertisingBehavior
     private GenericCallBack _callbackHandleFinished;
     private GenericCallBack _callbackHandleSkipped;
     private GenericCallBack _callbackHandleFailed;
+    private bool _rewardCompleted;
     private static Chartboost _instance;
     private Hashtable zones = new Hashtable();
     #endregion
@@ -57,7 +58,7 @@ public class ChartBoostProviderAdvertising : IAdvertisingBehavior
 
         if (!show)
         {
-            _callbackHandleFinished();
+            (_callbackHandleFinished ?? _defaultCallBack)();
             return;
         }
 
@@ -106,12 +107,13 @@ public class ChartBoostProviderAdvertising : IAdvertisingBehavior
 
     void didCloseRewardedVideo(CBLocation location)
     {
-        (_callbackHandleSkipped ?? _defaultCallBack)();
+        var callback = _rewardCompleted ? _callbackHandleFinished : _callbackHandleSkipped;
+        _rewardCompleted = false;
+        (callback ?? _defaultCallBack)();
     }
 
     void didCompleteRewardedVideo(CBLocation location, int reward)
     {
-        _callbackHandleSkipped = _callbackHandleFinished;
-        (_callbackHandleSkipped ?? _defaultCallBack)();
+        _rewardCompleted = true;
     }
 }

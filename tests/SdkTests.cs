@@ -94,22 +94,25 @@ public class SdkTests
     }
 
     [Fact]
-    public void ChartboostRewardedVideoCompletesOrFailsToLoad()
+    public void ChartboostAnswersEachAdOnceThroughItsOwnHandler()
     {
         using var game = new TestGame();
         var handled = string.Empty;
         var ads = AdvertisingFactory.GetAdvertising("CHARTBOOST");
         ads.Init();
-        ads.SetDelegate(() => handled = "finished", () => handled = "skipped", () => handled = "failed");
+        ads.Show(AdvertsingType.VIDEO_INTERSTITIAL, AdvertsingZone.INTERSTITIAL_ZONE, () => handled += "default ", false);
+        ads.SetDelegate(() => handled += "finished ", () => handled += "skipped ", () => handled += "failed ");
         ads.Show(AdvertsingType.REWARDED_VIDEO, AdvertsingZone.REWARD_ZONE, null, true);
         EngineHost.Step();
-        Assert.Equal("finished", handled);
+        System.Environment.SetEnvironmentVariable("GAME_ADS_ANSWER", "skipped");
+        ads.Show(AdvertsingType.REWARDED_VIDEO, AdvertsingZone.REWARD_ZONE, null, true);
+        EngineHost.Step();
         System.Environment.SetEnvironmentVariable("GAME_ADS_ANSWER", "failed");
         ads.Show(AdvertsingType.VIDEO_INTERSTITIAL, AdvertsingZone.INTERSTITIAL_ZONE, null, true);
         System.Environment.SetEnvironmentVariable("GAME_ADS_ANSWER", null);
         EngineHost.Step();
-        Assert.Equal("failed", handled);
         ads.UnLoad();
+        Assert.Equal("default finished skipped failed ", handled);
     }
 
     [Fact]

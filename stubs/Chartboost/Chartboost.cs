@@ -78,7 +78,7 @@ namespace ChartboostSDK
             });
         }
 
-        // A watched rewarded video raises only the completion, a skipped one only the close.
+        // A watched rewarded video raises the completion, then the close; a skipped one only the close.
         public static void showRewardedVideo(CBLocation location)
         {
             string answer = Environment.GetEnvironmentVariable("GAME_ADS_ANSWER");
@@ -95,6 +95,7 @@ namespace ChartboostSDK
                 else
                 {
                     didCompleteRewardedVideo?.Invoke(location, 0);
+                    didCloseRewardedVideo?.Invoke(location);
                 }
             });
         }
