@@ -94,6 +94,10 @@ public class DownloadContainerController : MonoBehaviour {
 	
 	void CreateProgressBar()
 	{
+		if(progressbar != null)
+		{
+			Destroy(progressbar.gameObject);
+		}
 		progressbar = Instantiate(Resources.Load("Prefabs/Downloader/Progressbar", typeof(Slider))) as Slider;
 		progressbar.transform.parent = gameObject.transform;
 		

@@ -247,6 +247,7 @@ public sealed class OnlineTests : IDisposable
         string bundle = Path.Combine(_dir, "Android", "surfer_buttons");
         File.WriteAllText(bundle, "Buttons\n");
         Assert.Contains("\"Buttons\" [DownloadButtonsButton]", _alice.Do("wait 2\nshow"));
+        Assert.All(Find<DownloadContainerController>(), container => Assert.Single(container.GetComponentsInChildren<UnityEngine.UI.Slider>()));
         Assert.Contains("[ButtonsCard:on] \"Buttons\"", _alice.Do("click DownloadButtonsButton\nwait 1\nshow"));
         _alice.Do("click CharactersCloseButton\nwait 3");
         Assert.Equal(2, _alice.Save.CurrentSurferIndex);
