@@ -2,6 +2,7 @@ using Facebook.Unity;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -451,11 +452,11 @@ public class MultiplayerUiController : MonoBehaviour
             pendingChallenge.FacebookPlayerRivalID = data["FacebookPlayerRivalID"] as string;
             pendingChallenge.ScorePlayerRival = Convert.ToInt32(data["ScorePlayerRival"]);
             // Format: 8/27/2017 4:34:23 PM
-            pendingChallenge.EndDate = DateTime.Parse(data["EndDate"] as string);
+            pendingChallenge.EndDate = DateTime.Parse(data["EndDate"] as string, CultureInfo.InvariantCulture);
             string seenDate = data["SeenAt"] as string;
             if (seenDate != null)
             {
-                pendingChallenge.SeenAt = DateTime.Parse(seenDate);
+                pendingChallenge.SeenAt = DateTime.Parse(seenDate, CultureInfo.InvariantCulture);
             }
             else
             {
@@ -464,7 +465,7 @@ public class MultiplayerUiController : MonoBehaviour
             string pokedDate = data["PokedAt"] as string;
             if (pokedDate != null)
             {
-                pendingChallenge.PokedAt = DateTime.Parse(pokedDate);
+                pendingChallenge.PokedAt = DateTime.Parse(pokedDate, CultureInfo.InvariantCulture);
             }
             else
             {

@@ -154,7 +154,17 @@ public sealed class OnlineTests : IDisposable
         _alice.Do("click WaitingCard Bob Swell\nclick WaitingCard Bob Swell\nclick ReloadButton\nwait 3\nclick WaitingTab\nwait 1");
         Assert.Contains("AnimatePoke", Find<ChallengeCardController>().Single()._pokeAnimator.Triggers);
 
-        Assert.Contains("[MyTurnTab:on] \"new\" [WaitingTab:off] [MyTurnCard Alice Reef] \"2 Days\" \"Alice Reef\" \"" + score + "\"", As(_bob, "bob", MyTurn));
+        // Bob's phone writes dates day first.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("pt-BR");
+        try
+        {
+            Assert.Contains("[MyTurnTab:on] \"new\" [WaitingTab:off] [MyTurnCard Alice Reef] \"2 Days\" \"Alice Reef\" \"" + score + "\"", As(_bob, "bob", MyTurn));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         Assert.Equal(tiles, Find<ChallengeCardController>().Single().CardChallenge.SpawnedSequence);
     }
 

@@ -223,8 +223,8 @@ public sealed partial class GameServer
         };
     }
 
-    // UTC wall time without an offset: the client parses it as is and subtracts DateTime.UtcNow.
-    private static string Date(DateTime utc) => utc.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
+    // UTC wall time without an offset, month first as the client reads it (8/27/2017 4:34:23 PM); it subtracts DateTime.UtcNow.
+    private static string Date(DateTime utc) => utc.ToString("M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture);
 
     private static Dictionary<string, object> Answer(string message, string key = null, object value = null)
     {
