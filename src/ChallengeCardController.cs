@@ -118,6 +118,10 @@ public class ChallengeCardController : MonoBehaviour
             if (_type == ChallengeCardType.Waiting || _type == ChallengeCardType.MyTurn)
             {
                 var RemainingDate = CardChallenge.EndDate - DateTime.UtcNow;
+                if (RemainingDate < TimeSpan.Zero)
+                {
+                    RemainingDate = TimeSpan.Zero;
+                }
 
                 if (RemainingDate.Days > 0)
                 {

@@ -1386,7 +1386,7 @@ public class GameManager : MonoBehaviour
 			// The first resolved address is used with the standard NTP port, 123.
 			var ipEndPoint = new IPEndPoint(addresses[0], 123);
 
-			var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+			using var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
 			// Connect the socket
 			socket.Connect(ipEndPoint);

@@ -44,6 +44,7 @@ public class ServerManager : MonoBehaviour
             }
         }
 
+        serverRequest.Dispose();
         callback();
     }
 }

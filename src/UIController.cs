@@ -1349,6 +1349,10 @@ public class UIController : MonoBehaviour
 		AdvertisingManager.Instance.UnLoad ();
 	}
 
+	void OnDestroy(){
+		Everyplay.ThumbnailTextureReady -= ThumbnailTextureReady;
+	}
+
 	public void SurferRestartGame(){
 		DeathScreenClick (false);
 		AdvertisingManager.Instance.Show(AdvertsingType.VIDEO_INTERSTITIAL, AdvertsingZone.INTERSTITIAL_ZONE, HandleResultInterstitial, GameManager.Instance.ShowAdd);

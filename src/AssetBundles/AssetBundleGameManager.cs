@@ -86,6 +86,7 @@ namespace AssetBundles
             {
                 bundleRef.assetBundle.Unload(allObjects);
                 bundleRef.assetBundle = null;
+                bundleRef._www.Dispose();
                 assetBundleRefs.Remove(keyName);
                 assetErrors.Remove(keyName);
             }

@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private static readonly HttpClient Client = new HttpClient(new SocketsHttpHandler { ConnectTimeout = TimeSpan.FromSeconds(3), UseProxy = false })
         {
@@ -61,6 +61,12 @@ namespace UnityEngine
         public string error => isDone ? _error : null;
         public string text => isDone ? Encoding.UTF8.GetString(_bytes) : null;
         public AssetBundle assetBundle => error == null ? new AssetBundle(text.Split('\n').Select(s => s.Trim()).Where(s => s.Length > 0)) : null;
+
+        // The answer's buffer is let go.
+        public void Dispose()
+        {
+            _bytes = Array.Empty<byte>();
+        }
 
         public static WWW LoadFromCacheOrDownload(string url, int version)
         {
