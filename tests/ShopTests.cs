@@ -154,9 +154,10 @@ public class ShopTests
         string second = Line(game.Do("swipe left\nwait 2\nshow"), "WhatsNewScreen");
         Assert.Contains("\"Shark\"", second);
         Assert.DoesNotContain("\"Surfers\"", second);
-        // A swipe past the last page is ignored, and the next swipe back still pages.
+        // A swipe past the last or the first page is ignored, and the next swipe the other way still pages.
         Assert.Equal(second, Line(game.Do("swipe left\nwait 2\nshow"), "WhatsNewScreen"));
         Assert.Equal(first, Line(game.Do("swipe right\nwait 2\nshow"), "WhatsNewScreen"));
+        Assert.Equal(second, Line(game.Do("swipe right\nwait 2\nswipe left\nwait 2\nshow"), "WhatsNewScreen"));
     }
 
     [Fact]
