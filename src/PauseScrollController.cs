@@ -86,7 +86,7 @@ public class PauseScrollController : MonoBehaviour {
                 0.2f, float.PositiveInfinity, _realDeltaTime);
             _transform.localPosition = position;
 
-            if (_transform.localPosition.x == -_itemsDistance)
+            if (_transform.localPosition.x == -2*_itemsDistance)
             {
                 _goingToTutorial = false;
             }
@@ -100,7 +100,7 @@ public class PauseScrollController : MonoBehaviour {
                 0.2f, float.PositiveInfinity, _realDeltaTime);
             _transform.localPosition = position;
 
-            if (_transform.localPosition.x == -_itemsDistance)
+            if (_transform.localPosition.x == - 3*_itemsDistance)
             {
                 _goingToStatistics = false;
             }
@@ -114,7 +114,7 @@ public class PauseScrollController : MonoBehaviour {
                 0.2f, float.PositiveInfinity, _realDeltaTime);
             _transform.localPosition = position;
 
-            if (_transform.localPosition.x == -_itemsDistance)
+            if (_transform.localPosition.x == - 4 * _itemsDistance)
             {
                 _goingToCredits = false;
             }

@@ -20,7 +20,7 @@ public class RescuePOPController : MonoBehaviour
     void Start ()
     {
         _rescueTimerValue = 6.1f;
-        if (_valueOfRescue < GameManager.Instance.GoSurfSave.CurrencyAmount)
+        if (_valueOfRescue <= GameManager.Instance.GoSurfSave.CurrencyAmount)
         {
             _coinButton.SetActive(true);
         }

@@ -34,7 +34,12 @@ public class ScreenTransitionAnimator : MonoBehaviour
 	public void EnableScreen()
 	{
 		if(!gameObject.activeSelf)
+		{
 			gameObject.SetActive(true);
+			// OnEnable has already played the in animation and sound.
+			if(!_disableAutoIn)
+				return;
+		}
 
 		_animator.SetTrigger(_inAnim);
 		

@@ -16,6 +16,7 @@ public class SubScreenTransitionAnimator : MonoBehaviour
 	public void EnableScreen()
 	{
 		gameObject.SetActive(true);
+		CancelInvoke("DisableGO");
 		
 		_animator.SetTrigger(_inAnim);
 	}

@@ -51,6 +51,10 @@ public class SurferCardController : MonoBehaviour
 		{
 			gameObject.GetComponent<Toggle>().interactable = false;
 		}
+		else
+		{
+			gameObject.GetComponent<Toggle>().interactable = true;
+		}
 
 		if(_surferIndex == GameManager.Instance.GoSurfSave.CurrentSurferIndex)
 		{

@@ -63,7 +63,7 @@ public class UpgradeBarController : MonoBehaviour
 
   public void UpgradePipe()
   {
-    if (this._currentLevel >= 5 || GameManager.Instance.GoSurfSave.CurrencyAmount <= this._upgradeValuesList[this._currentLevel])
+    if (this._currentLevel >= 5 || GameManager.Instance.GoSurfSave.CurrencyAmount < this._upgradeValuesList[this._currentLevel])
       return;
     GameManager.Instance.RemoveCoin(this._upgradeValuesList[this._currentLevel]);
     ++this._currentLevel;
@@ -73,7 +73,7 @@ public class UpgradeBarController : MonoBehaviour
 
   public void Upgrade360()
   {
-    if (this._currentLevel >= 5 || GameManager.Instance.GoSurfSave.CurrencyAmount <= this._upgradeValuesList[this._currentLevel])
+    if (this._currentLevel >= 5 || GameManager.Instance.GoSurfSave.CurrencyAmount < this._upgradeValuesList[this._currentLevel])
       return;
     GameManager.Instance.RemoveCoin(this._upgradeValuesList[this._currentLevel]);
     ++this._currentLevel;
@@ -83,7 +83,7 @@ public class UpgradeBarController : MonoBehaviour
 
   public void UpgradeBackflip()
   {
-    if (this._currentLevel >= 5 || GameManager.Instance.GoSurfSave.CurrencyAmount <= this._upgradeValuesList[this._currentLevel])
+    if (this._currentLevel >= 5 || GameManager.Instance.GoSurfSave.CurrencyAmount < this._upgradeValuesList[this._currentLevel])
       return;
     GameManager.Instance.RemoveCoin(this._upgradeValuesList[this._currentLevel]);
     ++this._currentLevel;
@@ -93,7 +93,7 @@ public class UpgradeBarController : MonoBehaviour
 
   public void UpgradeSuperman()
   {
-    if (this._currentLevel >= 5 || GameManager.Instance.GoSurfSave.CurrencyAmount <= this._upgradeValuesList[this._currentLevel])
+    if (this._currentLevel >= 5 || GameManager.Instance.GoSurfSave.CurrencyAmount < this._upgradeValuesList[this._currentLevel])
       return;
     GameManager.Instance.RemoveCoin(this._upgradeValuesList[this._currentLevel]);
     ++this._currentLevel;
@@ -103,7 +103,7 @@ public class UpgradeBarController : MonoBehaviour
 
   public void UpgradeMagnet()
   {
-    if (this._currentLevel >= 5 || GameManager.Instance.GoSurfSave.CurrencyAmount <= this._upgradeValuesList[this._currentLevel])
+    if (this._currentLevel >= 5 || GameManager.Instance.GoSurfSave.CurrencyAmount < this._upgradeValuesList[this._currentLevel])
       return;
     GameManager.Instance.RemoveCoin(this._upgradeValuesList[this._currentLevel]);
     ++this._currentLevel;

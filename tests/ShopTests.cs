@@ -70,13 +70,13 @@ public class ShopTests
     }
 
     [Fact]
-    public void UpgradeIsRefusedWithoutMoreCoinsThanThePriceOrAtLevelFive()
+    public void UpgradeIsRefusedWithFewerCoinsThanThePriceOrAtLevelFive()
     {
-        using var game = Player(250);
+        using var game = Player(249);
         game.Save.MagneticUpgradeLevel = 5;
         game.Save.SupermanUpgradeLevel = 4;
         string shop = Line(game.Do("click ShopButton\nwait 1\nclick UpgradeManeuver360Button\nwait 1\nshow"), "ShopScreen");
-        Assert.Equal(250, game.Save.CurrencyAmount);
+        Assert.Equal(249, game.Save.CurrencyAmount);
         Assert.Equal(0, game.Save.InvincibleUpgradeLevel);
         Assert.Contains("\"250\" [UpgradeManeuver360Button]", shop);
 
