@@ -70,13 +70,13 @@ public class ShopTests
     }
 
     [Fact]
-    public void UpgradeIsRefusedWithoutMoreCoinsThanThePriceOrAtLevelFive()
+    public void UpgradeIsRefusedWithFewerCoinsThanThePriceOrAtLevelFive()
     {
-        using var game = Player(250);
+        using var game = Player(249);
         game.Save.MagneticUpgradeLevel = 5;
         game.Save.SupermanUpgradeLevel = 4;
         string shop = Line(game.Do("click ShopButton\nwait 1\nclick UpgradeManeuver360Button\nwait 1\nshow"), "ShopScreen");
-        Assert.Equal(250, game.Save.CurrencyAmount);
+        Assert.Equal(249, game.Save.CurrencyAmount);
         Assert.Equal(0, game.Save.InvincibleUpgradeLevel);
         Assert.Contains("\"250\" [UpgradeManeuver360Button]", shop);
 
@@ -154,9 +154,10 @@ public class ShopTests
         string second = Line(game.Do("swipe left\nwait 2\nshow"), "WhatsNewScreen");
         Assert.Contains("\"Shark\"", second);
         Assert.DoesNotContain("\"Surfers\"", second);
-        // A swipe past the last page is ignored, and the next swipe back still pages.
+        // A swipe past the last or the first page is ignored, and the next swipe the other way still pages.
         Assert.Equal(second, Line(game.Do("swipe left\nwait 2\nshow"), "WhatsNewScreen"));
         Assert.Equal(first, Line(game.Do("swipe right\nwait 2\nshow"), "WhatsNewScreen"));
+        Assert.Equal(second, Line(game.Do("swipe right\nwait 2\nswipe left\nwait 2\nshow"), "WhatsNewScreen"));
     }
 
     [Fact]
