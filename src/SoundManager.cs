@@ -106,7 +106,7 @@ public class SoundManager : MonoBehaviour
     //doesnt cross fade
     public IEnumerator LowerVolume(AudioSource audio, float finalValue)
     {
-        while (audio.volume > finalValue)
+        while (audio.volume > finalValue + 0.1f)
         {
             audio.volume = Mathf.Lerp(audio.volume, finalValue, 1f * Time.deltaTime);
             yield return null;
@@ -116,7 +116,7 @@ public class SoundManager : MonoBehaviour
 
     public IEnumerator IncreaseVolume(AudioSource audio, float finalValue)
     {
-        while (audio.volume < finalValue)
+        while (audio.volume < finalValue - 0.1f)
         {
             audio.volume = Mathf.Lerp(audio.volume, finalValue, 1f * Time.deltaTime);
             yield return null;

@@ -66,6 +66,8 @@ public class TutorialTests
         game.Do("ride 3 3.2");
         Assert.Contains("BasicScreen7:", game.Do("show"));
         Assert.True(game.Save.IsBasicTutorialFinished);
+        // The music lowered on screen 2 is back up.
+        Assert.Equal(1f, SoundManager.Instance._bgMusic.volume);
         game.Do("ride 5 3.2");
         string screen = game.Do("show");
         Assert.DoesNotContain("BasicScreen7:", screen);
