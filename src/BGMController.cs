@@ -17,6 +17,7 @@ public class BGMController : MonoBehaviour {
 			if (_instance == null)
 			{
 		GameObject go = new GameObject("GameManager");
+		go.AddComponent<AudioSource>();
 		_instance = go.AddComponent<BGMController>();
 			}
 			return _instance;
