@@ -72,7 +72,7 @@ public class IngamePopupController : MonoBehaviour {
             if (_isHighscore)
             {
                 int index = UnityEngine.Random.Range(0, _highScoreMsgList.Count);
-                while (GameManager.Instance.RandomListController == index)
+                while (_highScoreMsgList.Count > 1 && GameManager.Instance.RandomListController == index)
                 {
                     index = UnityEngine.Random.Range(0, _highScoreMsgList.Count);
                 }
@@ -85,7 +85,7 @@ public class IngamePopupController : MonoBehaviour {
                 {
 
                     int index = UnityEngine.Random.Range(0, _fastDeathMsgsList.Count);
-                    while (GameManager.Instance.RandomListController == index)
+                    while (_fastDeathMsgsList.Count > 1 && GameManager.Instance.RandomListController == index)
                     {
                         index = UnityEngine.Random.Range(0, _fastDeathMsgsList.Count);
                     }
@@ -95,7 +95,7 @@ public class IngamePopupController : MonoBehaviour {
                 else if (GameManager.Instance.CurrentSurfer.TravelledDistance > GameManager.Instance.CurrentSurfer.LongestRun * (_regularDeathPercentage / 100f))
                 {
                     int index = UnityEngine.Random.Range(0, _closeToHSDeathMsgList.Count);
-                    while (GameManager.Instance.RandomListController == index)
+                    while (_closeToHSDeathMsgList.Count > 1 && GameManager.Instance.RandomListController == index)
                     {
                         index = UnityEngine.Random.Range(0, _closeToHSDeathMsgList.Count);
                     }
@@ -105,7 +105,7 @@ public class IngamePopupController : MonoBehaviour {
                 else
                 {
                     int index = UnityEngine.Random.Range(0, _regularDeathMsgList.Count);
-                    while (GameManager.Instance.RandomListController == index)
+                    while (_regularDeathMsgList.Count > 1 && GameManager.Instance.RandomListController == index)
                     {
                         index = UnityEngine.Random.Range(0, _regularDeathMsgList.Count);
                     }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -89,6 +90,8 @@ public class RunTests
     public void AnObstacleEndsTheRunAndARecordShowsTheHighScoreScreen()
     {
         using var game = HeldRun();
+        // A record screen with a single message shows it (a new save's last pick is 0 too).
+        Surfer._uiController._highScoreDeathScreen.GetComponent<IngamePopupController>()._highScoreMsgList = new List<string> { "HighScoreMsg2" };
         game.Until("M dead");
         Assert.Equal("AnimateDeath", Surfer._boardAnimator.LastTrigger);
         int metres = Surfer.TravelledDistance;
@@ -98,7 +101,7 @@ public class RunTests
         string show = game.Do("wait 2.2\nshow");
         Has(show, "ObstacleDeathHint: \"Watch out for the obstacles!\" [NextButton]");
         Has(show, "timeScale=0");
-        Has(show, $"HighScoreScreen: \"{metres}M\" \"HIGH SCORE {metres}M\"");
+        Has(show, $"HighScoreScreen: \"{metres}M\" \"HIGH SCORE {metres}M\" \"+{metres}M\" \"Legendary ride!\"");
         Has(show, "[RetryButton] [MenuButton]");
         var saved = (SaveGame)SaveGameSystem.LoadGame("data", true);
         Assert.Equal((1, 1, metres), (saved.LifeTimeDeaths, saved.LifeTimeHits, saved.LongestRun));
