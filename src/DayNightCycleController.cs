@@ -46,7 +46,7 @@ public class DayNightCycleController : MonoBehaviour
 	void Awake()
 	{
 		// Get day night manager instance
-		_manager = GameObject.Find("DayNightManager").GetComponent<DayNightManager>();
+		_manager = DayNightManager.Instance;
 
 		// Register to day state events
 		_manager.OnFadeToEventide +=  FadeToEventide;
@@ -77,6 +77,9 @@ public class DayNightCycleController : MonoBehaviour
 		_manager.OnFadeToDawn -= FadeToDawn;
 		_manager.OnFadeToDay -= FadeToDay;
 		_manager.SetSpecificFade -= SetSpecificFade;
+
+		// Destroy the material copy made in Awake
+		Destroy(_material);
 	}
 	
 	void LateUpdate() 

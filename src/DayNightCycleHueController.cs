@@ -47,7 +47,7 @@ public class DayNightCycleHueController : MonoBehaviour
 	void Awake()
 	{
 		// Get day night manager instance
-		_manager = GameObject.Find("DayNightManager").GetComponent<DayNightManager>();
+		_manager = DayNightManager.Instance;
 
 		// Register to day state events
 		_manager.OnFadeToEventide +=  FadeToEventide;
@@ -78,6 +78,9 @@ public class DayNightCycleHueController : MonoBehaviour
 		_manager.OnFadeToDawn -= FadeToDawn;
 		_manager.OnFadeToDay -= FadeToDay;
 		_manager.SetSpecificFade -= SetSpecificFade;
+
+		// Destroy the material copy made in Awake
+		Destroy(_material);
 	}
 	
 	void LateUpdate() 
