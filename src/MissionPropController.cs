@@ -28,6 +28,8 @@ public class MissionPropController : MonoBehaviour {
 		{
 			//verify if it is PropSpottingCount mission
 			int size = GameManager.Instance.CurrentSurfer.mgroup._missions.Count;
+			//one sighting counts for every matching mission
+			bool triggered = _triggered;
 
 			for(int i = 0; i < size; i++)
 			{
@@ -53,7 +55,7 @@ public class MissionPropController : MonoBehaviour {
 										{
 											if (mission._propName == _name)
 											{
-												if (_triggered == false)
+												if (triggered == false)
 												{
 													GameManager.Instance.CurrentSurfer.PropSpottingCount[i] = GameManager.Instance.CurrentSurfer.PropSpottingCount[i] + 1;
 													_triggered = true;
@@ -63,7 +65,7 @@ public class MissionPropController : MonoBehaviour {
 									}
 									else //not surfer limitation
 									{
-										if (_triggered == false)
+										if (triggered == false)
 										{
 											GameManager.Instance.CurrentSurfer.PropSpottingCount[i] = GameManager.Instance.CurrentSurfer.PropSpottingCount[i] + 1;
 
@@ -82,7 +84,7 @@ public class MissionPropController : MonoBehaviour {
 									{
 										if (mission._propName == _name)
 										{
-											if (_triggered == false)
+											if (triggered == false)
 											{
 												GameManager.Instance.CurrentSurfer.PropSpottingCount[i] = GameManager.Instance.CurrentSurfer.PropSpottingCount[i] + 1;
 
@@ -93,7 +95,7 @@ public class MissionPropController : MonoBehaviour {
 								}
 								else //not surfer limitation
 								{
-									if (_triggered == false)
+									if (triggered == false)
 									{
 										GameManager.Instance.CurrentSurfer.PropSpottingCount[i] = GameManager.Instance.CurrentSurfer.PropSpottingCount[i] + 1;
 

@@ -370,8 +370,10 @@ public class ManeuverTests
     public void PassingTheDolphinsSpotsThem()
     {
         using var game = Run(8, play: false);
+        Surfer.mgroup._missions[2] = new SurfMission { name = "SpotDolphinsToo", _description = "SpotDolphins", _type = SurfMission.MissionType.PropSpottingCount, _amountToComplete = 1, _propName = SurfMission.PropType.Dolphins };
         game.Do("wait 30\nclick PlayButton\nwait 3\nride 1");
         Assert.Contains("MissionCompletedPanel: \"Spot the dolphins\"", game.Until("Spot the dolphins", 30f, "ride 0.25"));
+        Assert.Equal(new[] { false, true, true }, game.Save.CurrentMissionsStatuses);
     }
 
     [Fact]
