@@ -1119,8 +1119,8 @@ public class GameManager : MonoBehaviour
 		for(int i=0; i<lenght; i++)
 		{
 			SurfMission currentMission = _currentMissionGroup._missions [i];
-			// SessionCoins grows by the amount once for each qualifying SessionCoins mission in
-			// the current group, so two matching missions add it twice.
+			// SessionCoins grows by the amount once when any SessionCoins mission in the current
+			// group qualifies, however many do.
 			if(currentMission != null && currentMission._type == SurfMission.MissionType.SessionCoins)
 			{
 				if(!currentMission._hasDayTimeLimit)
@@ -1128,6 +1128,7 @@ public class GameManager : MonoBehaviour
 					if(!currentMission._hasSurferLimit || currentMission._surferIndex == _goSurfSave.CurrentSurferIndex)
 					{
 						SessionCoins += amount;
+						break;
 					}
 				}
 				else
@@ -1139,6 +1140,7 @@ public class GameManager : MonoBehaviour
 						if(!currentMission._hasSurferLimit || currentMission._surferIndex == _goSurfSave.CurrentSurferIndex)
 						{
 							SessionCoins += amount;
+							break;
 						}
 					}
 				}

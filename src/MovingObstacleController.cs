@@ -14,7 +14,7 @@ public class MovingObstacleController : MonoBehaviour {
 
     void OnBecameVisible()
     {
-        if (_minSpeed != 1 && _maxSpeed != 1)
+        if (_minSpeed != 1 || _maxSpeed != 1)
         {
             _animator.SetFloat("AnimationSpeed", Random.Range(_minSpeed, _maxSpeed));
         }

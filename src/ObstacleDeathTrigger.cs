@@ -38,6 +38,8 @@ public class ObstacleDeathTrigger : MonoBehaviour
 				else
 			        _moverAnimator.SetTrigger ("Stop");
 			}
+
+			_isDead = true;
 		}
 
         if (_collideWithOtherObstacles == true)

@@ -34,9 +34,9 @@ public class SeagulSoundController : MonoBehaviour
 
     void PlayRandomSound()
     {
-        var randomIndex = UnityEngine.Random.Range(0, 3);
+        var randomIndex = UnityEngine.Random.Range(0, _soundsList.Count);
 
-        while (randomIndex == _lastSoundIndex)
+        while (_soundsList.Count > 1 && randomIndex == _lastSoundIndex)
         {
             randomIndex = UnityEngine.Random.Range(0, _soundsList.Count);
         }

@@ -1061,6 +1061,7 @@ public class SurferController : MonoBehaviour
                     if (mission != null && mission._type == SurfMission.MissionType.SessionDistance && (!mission._hasSurferLimit || mission._surferIndex == GameManager.Instance.GoSurfSave.CurrentSurferIndex))
                     {
                         _sessionValidDistance += _travelledDistance - oldTravelledDistance;
+                        break;
                     }
                 }
                 GameManager.Instance.GoSurfSave.LifetimeTravelledDistance += _travelledDistance - oldTravelledDistance;

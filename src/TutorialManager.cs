@@ -72,8 +72,8 @@ public class TutorialManager : MonoBehaviour
     /// </summary>
     public float _closeDeathsMaxCount = 3f;
     /// <summary>
-    /// Water deaths counted since _timeOfDeath. It is reset to 0 only when the death screen is
-    /// scheduled again.
+    /// Water deaths counted since _timeOfDeath. It is reset to 0 when the death screen is scheduled
+    /// again or a death outside the window starts a new one.
     /// </summary>
     private int _closeDeathsCount;
 
@@ -1136,9 +1136,9 @@ public class TutorialManager : MonoBehaviour
             }
             else
             {
-                // A death outside the window starts a new window from now. The count carries over
-                // unchanged.
+                // A death outside the window starts a new window from now, with the count back at 0.
                 _timeOfDeath = Time.time;
+                _closeDeathsCount = 0;
             }
         }
     }

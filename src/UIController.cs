@@ -1497,7 +1497,8 @@ public class UIController : MonoBehaviour
 
 	void ResetInGameMsgs(){
 		if (_isIngameMsgShowing) {
-			CancelInvoke ();
+			CancelInvoke ("HideCharacterUnlock");
+			CancelInvoke ("NotShowingIngameMsg");
 			if (_characterUnlockedMsg.activeSelf) { 
 				_characterUnlockedMsg.GetComponent<Animator> ().SetTrigger ("Reset");
 				_characterUnlockedMsg.SetActive (false);
