@@ -5,11 +5,11 @@ public static class AdvertisingFactory
     switch (provider)
     {
       case "CHARTBOOST":
-        return (IAdvertisingBehavior) new ChartBoostProviderAdvertising();
+        return new ChartBoostProviderAdvertising();
       case "UNITY":
-        return (IAdvertisingBehavior) new UnityProviderAdvertising();
+        return new UnityProviderAdvertising();
       default:
-        return (IAdvertisingBehavior) null;
+        return null;
     }
   }
 }

@@ -9,7 +9,7 @@ public class AdvertisingManager : MonoBehaviour
   {
     get
     {
-      if ((Object) AdvertisingManager._instance == (Object) null)
+      if (AdvertisingManager._instance == null)
         AdvertisingManager._instance = new GameObject("AdvertisingManager").AddComponent<AdvertisingManager>();
       return AdvertisingManager._instance;
     }

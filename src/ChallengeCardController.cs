@@ -126,17 +126,17 @@ public class ChallengeCardController : MonoBehaviour
                 if (RemainingDate.Days > 0)
                 {
                     _remainingTimeText.text = RemainingDate.Days + " Days";
-                    ((Graphic)_remainingTimeText).color = Color.white;
+                    _remainingTimeText.color = Color.white;
                 }
                 else if (RemainingDate.Hours > 0)
                 {
                     _remainingTimeText.text = RemainingDate.Hours + ":" + RemainingDate.Minutes + ":" + RemainingDate.Seconds;
-                    ((Graphic)_remainingTimeText).color = Color.white;
+                    _remainingTimeText.color = Color.white;
                 }
                 else
                 {
                     _remainingTimeText.text = RemainingDate.Hours + ":" + RemainingDate.Minutes + ":" + RemainingDate.Seconds;
-                    ((Graphic)_remainingTimeText).color = Color.red;
+                    _remainingTimeText.color = Color.red;
                 }
             }
         }

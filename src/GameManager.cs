@@ -423,7 +423,7 @@ public class GameManager : MonoBehaviour
 		{
 			// The save's PlayerLevel picks the mission group, and the stored mission statuses are
 			// expected to line up with that group's missions.
-			_goSurfSave = (SaveGame)SaveGameSystem.LoadGame("data", true);
+			_goSurfSave = SaveGameSystem.LoadGame("data", true);
 			_currentMissionGroup = _missionsGroups[_goSurfSave.PlayerLevel];
 			Debug.Log("Local data loaded!");
 		}
