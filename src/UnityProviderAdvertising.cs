@@ -57,9 +57,7 @@ public class UnityProviderAdvertising : IAdvertisingBehavior
         var options = new ShowOptions();
         options.resultCallback = HandleResult;
 
-        var zone_ = zones[zone].ToString();
-
-        Advertisement.Show(zone_, options);
+        Advertisement.Show(zones[zone].ToString(), options);
     }
 
     void HandleResult(ShowResult result)
