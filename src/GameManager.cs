@@ -722,9 +722,9 @@ public class GameManager : MonoBehaviour
 		// The temporary session token travels in a custom header, so form.data and form.headers
 		// are used to build the POST by hand.
 		headers["GoSurfTokenAPI"] = _currentSessionToken;
-		WWW tokenRequestWWW = new WWW(_serverAddPlayerUrl, data, headers);
+		WWW addUserRequestWWW = new WWW(_serverAddPlayerUrl, data, headers);
 
-		StartCoroutine(WaitForAddUserRequest(tokenRequestWWW));
+		StartCoroutine(WaitForAddUserRequest(addUserRequestWWW));
 	}
 
 	IEnumerator WaitForAddUserRequest(WWW www)
@@ -1004,15 +1004,15 @@ public class GameManager : MonoBehaviour
 		// with weights 100, 90.25, 81 and so on, a draw of 150 passes 100 and stops at 190.25,
 		// giving index 1.
 		int index = 0;
-		float weightOffside = 0; 
+		float cumulativeWeight = 0; 
 		float rand = UnityEngine.Random.Range(0, _giftWeightTotal);
 
 		for(index=0;index<_giftWeightsList.Count;index++)
 		{
-			weightOffside += _giftWeightsList[index];
+			cumulativeWeight += _giftWeightsList[index];
 			// The first cumulative sum that reaches the draw picks the index, so heavier early
 			// weights cover wider ranges.
-			if(weightOffside >= rand)
+			if(cumulativeWeight >= rand)
 			{
 				break;
 			}

@@ -232,9 +232,9 @@ public class MultiplayerUiController : MonoBehaviour
             foreach (object obj in data)
             {
                 Dictionary<string, object> friend = (Dictionary<string, object>)obj;
-                FbUser friendId = new FbUser(friend["id"].ToString(), friend["name"].ToString());
-                Debug.Log("Adding - " + friendId.name);
-                _friendsList.Add(friendId);
+                FbUser friendUser = new FbUser(friend["id"].ToString(), friend["name"].ToString());
+                Debug.Log("Adding - " + friendUser.name);
+                _friendsList.Add(friendUser);
             }
             _checkedFriends = true;
         }
