@@ -79,7 +79,7 @@ public class RunnerSpawnController : MonoBehaviour {
     void SpawnRightRunner()
     {
         _rightWarningSign.SetActive(false);
-        _currentRunner = Instantiate(_rightRunnerPrefab, _rightSpawnPoint.position, _rightSpawnPoint.rotation) as GameObject;
+        _currentRunner = Instantiate(_rightRunnerPrefab, _rightSpawnPoint.position, _rightSpawnPoint.rotation);
         _currentRunner.transform.parent = null;
         Invoke("DespawnRunner", 2);
     }
@@ -87,7 +87,7 @@ public class RunnerSpawnController : MonoBehaviour {
     void SpawnLeftRunner()
     {
         _leftWarningSign.SetActive(false);
-        _currentRunner = Instantiate(_leftRunnerPrefab, _leftSpawnPoint.position, _leftSpawnPoint.rotation) as GameObject;
+        _currentRunner = Instantiate(_leftRunnerPrefab, _leftSpawnPoint.position, _leftSpawnPoint.rotation);
         _currentRunner.transform.parent = null;
         Invoke("DespawnRunner", 9);
     }

@@ -151,20 +151,20 @@ public class WaveGenerator : MonoBehaviour
             // have to spawn the tutorial part
             if (_surfer.ShouldSpawnBonusTutorialTile)
             {
-                wavePartInstance = Instantiate(_initialItemTutorialPart) as GameObject;
+                wavePartInstance = Instantiate(_initialItemTutorialPart);
 
                 _surfer.ShouldSpawnBonusTutorialTile = false;
             }
             else
             {
-                wavePartInstance = Instantiate(_initialTutorialPart) as GameObject;
+                wavePartInstance = Instantiate(_initialTutorialPart);
             }
         }
         else if (_isInPipeMode)
         {
             // pipes require their own set of tiles
             randomWavePartIndex = Random.Range(0, _availablePipeParts.Count);
-            wavePartInstance = Instantiate(_availablePipeParts[randomWavePartIndex]) as GameObject;
+            wavePartInstance = Instantiate(_availablePipeParts[randomWavePartIndex]);
         }
         else if (GameManager.Instance.IsPerformingChallenge && 
                  !GameManager.Instance.IsChallengeCreator && 
@@ -174,12 +174,12 @@ public class WaveGenerator : MonoBehaviour
             if (_challengeSpawnedSequence[_challengeSpawnedSequenceReadingIndex] == 9999)
             {
                 // empty
-                wavePartInstance = Instantiate(_emptyWavePart) as GameObject;
+                wavePartInstance = Instantiate(_emptyWavePart);
                 _canSpawnEmptyTile = false;
             }
             else
             {
-                wavePartInstance = Instantiate(_challengeWaveParts[_challengeSpawnedSequence[_challengeSpawnedSequenceReadingIndex]]) as GameObject;
+                wavePartInstance = Instantiate(_challengeWaveParts[_challengeSpawnedSequence[_challengeSpawnedSequenceReadingIndex]]);
             }
             _challengeSpawnedSequenceReadingIndex ++;
         }
@@ -191,7 +191,7 @@ public class WaveGenerator : MonoBehaviour
                 !_isInPipeMode && _surfer.TravelledDistance > _initialPartPeriod && !_surfer.IsInSharkMode)
             {
                 // have to spawn an empty tile
-                wavePartInstance = Instantiate(_emptyWavePart) as GameObject;
+                wavePartInstance = Instantiate(_emptyWavePart);
                 _canSpawnEmptyTile = false;
 
                 if (GameManager.Instance.IsPerformingChallenge && GameManager.Instance.IsChallengeCreator && GameStarted)
@@ -203,7 +203,7 @@ public class WaveGenerator : MonoBehaviour
             {
                 // spawn the challenge sequence
                 randomWavePartIndex = Random.Range(0, _challengeWaveParts.Count);
-                wavePartInstance = Instantiate(_challengeWaveParts[randomWavePartIndex]) as GameObject;
+                wavePartInstance = Instantiate(_challengeWaveParts[randomWavePartIndex]);
                     
                 _challengeSpawnedSequence.Add(randomWavePartIndex);
 
@@ -223,11 +223,11 @@ public class WaveGenerator : MonoBehaviour
 
                 if (_surfer.TravelledDistance < _initialPartPeriod)
                 {
-                    wavePartInstance = Instantiate(_availableInitialWaveParts[randomWavePartIndex]) as GameObject;
+                    wavePartInstance = Instantiate(_availableInitialWaveParts[randomWavePartIndex]);
                 }
                 else
                 {
-                    wavePartInstance = Instantiate(_availableWaveParts[randomWavePartIndex]) as GameObject;
+                    wavePartInstance = Instantiate(_availableWaveParts[randomWavePartIndex]);
                 }
 
                 if (GameManager.Instance.IsPerformingChallenge && GameManager.Instance.IsChallengeCreator && GameStarted)
@@ -280,28 +280,28 @@ public class WaveGenerator : MonoBehaviour
                         // normal static obstacles
 
                         int randomIndex = Random.Range(0, _obstaclePrefabsList.Count);
-                        newItem = Instantiate(_obstaclePrefabsList[randomIndex]) as GameObject;
+                        newItem = Instantiate(_obstaclePrefabsList[randomIndex]);
 
                     }
                     else if (spawner.Type == SpawnPointController.SpawnPointType.LeftMovingObstacle)
                     {
                         int randomIndex = Random.Range(0, _leftMovingObstaclesList.Count);
-                        newItem = Instantiate(_leftMovingObstaclesList[randomIndex]) as GameObject;
+                        newItem = Instantiate(_leftMovingObstaclesList[randomIndex]);
                     }
                     else if (spawner.Type == SpawnPointController.SpawnPointType.RightMovingObstacle)
                     {
                         int randomIndex = Random.Range(0, _rightMovingObstaclesList.Count);
-                        newItem = Instantiate(_rightMovingObstaclesList[randomIndex]) as GameObject;
+                        newItem = Instantiate(_rightMovingObstaclesList[randomIndex]);
                     }
                     else if (spawner.Type == SpawnPointController.SpawnPointType.UpMovingObstacle)
                     {
                         int randomIndex = Random.Range(0, _upMovingObstaclesList.Count);
-                        newItem = Instantiate(_upMovingObstaclesList[randomIndex]) as GameObject;
+                        newItem = Instantiate(_upMovingObstaclesList[randomIndex]);
                     }
                     else if (spawner.Type == SpawnPointController.SpawnPointType.DownMovingObstacle)
                     {
                         int randomIndex = Random.Range(0, _downMovingObstaclesList.Count);
-                        newItem = Instantiate(_downMovingObstaclesList[randomIndex]) as GameObject;
+                        newItem = Instantiate(_downMovingObstaclesList[randomIndex]);
                     }
                     else if (spawner.Type == SpawnPointController.SpawnPointType.EnemySurfer)
                     {
@@ -316,13 +316,13 @@ public class WaveGenerator : MonoBehaviour
                         }
 
                         int randomIndex = validSurfers[Random.Range(0, validSurfers.Count)];
-                        newItem = Instantiate(_enemySurferList[randomIndex]) as GameObject;
+                        newItem = Instantiate(_enemySurferList[randomIndex]);
 
                     }
                     else if (spawner.Type == SpawnPointController.SpawnPointType.AirObstacle)
                     {
                         int randomIndex = Random.Range(0, _airObstaclesList.Count);
-                        newItem = Instantiate(_airObstaclesList[randomIndex]) as GameObject;
+                        newItem = Instantiate(_airObstaclesList[randomIndex]);
                     }
 
                     // item properties
@@ -363,28 +363,28 @@ public class WaveGenerator : MonoBehaviour
                         // normal static obstacles
 
                         int randomIndex = Random.Range(0, _obstaclePrefabsList.Count);
-                        newItem = Instantiate(_obstaclePrefabsList[randomIndex]) as GameObject;
+                        newItem = Instantiate(_obstaclePrefabsList[randomIndex]);
 
                     }
                     else if (spawner.Type == SpawnPointController.SpawnPointType.LeftMovingObstacle)
                     {
                         int randomIndex = Random.Range(0, _leftMovingObstaclesList.Count);
-                        newItem = Instantiate(_leftMovingObstaclesList[randomIndex]) as GameObject;
+                        newItem = Instantiate(_leftMovingObstaclesList[randomIndex]);
                     }
                     else if (spawner.Type == SpawnPointController.SpawnPointType.RightMovingObstacle)
                     {
                         int randomIndex = Random.Range(0, _rightMovingObstaclesList.Count);
-                        newItem = Instantiate(_rightMovingObstaclesList[randomIndex]) as GameObject;
+                        newItem = Instantiate(_rightMovingObstaclesList[randomIndex]);
                     }
                     else if (spawner.Type == SpawnPointController.SpawnPointType.UpMovingObstacle)
                     {
                         int randomIndex = Random.Range(0, _upMovingObstaclesList.Count);
-                        newItem = Instantiate(_upMovingObstaclesList[randomIndex]) as GameObject;
+                        newItem = Instantiate(_upMovingObstaclesList[randomIndex]);
                     }
                     else if (spawner.Type == SpawnPointController.SpawnPointType.DownMovingObstacle)
                     {
                         int randomIndex = Random.Range(0, _downMovingObstaclesList.Count);
-                        newItem = Instantiate(_downMovingObstaclesList[randomIndex]) as GameObject;
+                        newItem = Instantiate(_downMovingObstaclesList[randomIndex]);
                     }
                     else if (spawner.Type == SpawnPointController.SpawnPointType.EnemySurfer)
                     {
@@ -399,13 +399,13 @@ public class WaveGenerator : MonoBehaviour
                         }
 
                         int randomIndex = validSurfers[Random.Range(0, validSurfers.Count)];
-                        newItem = Instantiate(_enemySurferList[randomIndex]) as GameObject;
+                        newItem = Instantiate(_enemySurferList[randomIndex]);
 
                     }
                     else if (spawner.Type == SpawnPointController.SpawnPointType.AirObstacle)
                     {
                         int randomIndex = Random.Range(0, _airObstaclesList.Count);
-                        newItem = Instantiate(_airObstaclesList[randomIndex]) as GameObject;
+                        newItem = Instantiate(_airObstaclesList[randomIndex]);
                     }
 
                     // item properties
@@ -442,7 +442,7 @@ public class WaveGenerator : MonoBehaviour
                 {
                     int randomIndex = Random.Range(0, _bottonObstaclesList.Count);
 
-                    GameObject newItem = Instantiate(_bottonObstaclesList[randomIndex]) as GameObject;
+                    GameObject newItem = Instantiate(_bottonObstaclesList[randomIndex]);
 
                     Vector3 spawnPoint = newWaveScript.BottonSpawnPoint.transform.position;
                     newItem.transform.position = spawnPoint;
@@ -482,7 +482,7 @@ public class WaveGenerator : MonoBehaviour
                         // choose random bonus
                         int randomBonusIndex = Random.Range(0, maxUnlockedIndex + 1);
 
-                        newBonus = Instantiate(_internalBonusesList[randomBonusIndex]) as GameObject;
+                        newBonus = Instantiate(_internalBonusesList[randomBonusIndex]);
 
 				        Vector3 newBonusPosition = column.SpawnPointList[randomSpawnIndex].transform.position;
 
@@ -520,7 +520,7 @@ public class WaveGenerator : MonoBehaviour
 				                {
 				                    if (_internalAllBonusesList [i].GetComponent <BonusController> ().Type == BonusController.BonusType.Maneuver360) 
 				                    {
-							            newBonus = Instantiate(_internalAllBonusesList[i]) as GameObject;
+							            newBonus = Instantiate(_internalAllBonusesList[i]);
 				                    }
 				                }
                             break;
@@ -530,7 +530,7 @@ public class WaveGenerator : MonoBehaviour
 				                {
                                     if (_internalAllBonusesList[i].GetComponent<BonusController>().Type == BonusController.BonusType.Pipe)
 				                    {
-							            newBonus = Instantiate(_internalAllBonusesList[i]) as GameObject;
+							            newBonus = Instantiate(_internalAllBonusesList[i]);
 				                    }
 				                }
                             break;
@@ -540,7 +540,7 @@ public class WaveGenerator : MonoBehaviour
 				                {
 				                    if (_internalAllBonusesList [i].GetComponent <BonusController> ().Type == BonusController.BonusType.Magnet) 
 				                    {
-							            newBonus = Instantiate(_internalAllBonusesList[i]) as GameObject;
+							            newBonus = Instantiate(_internalAllBonusesList[i]);
 				                    }
 				                }
                             break;
@@ -550,7 +550,7 @@ public class WaveGenerator : MonoBehaviour
 				                {
                                     if (_internalAllBonusesList[i].GetComponent<BonusController>().Type == BonusController.BonusType.Superman)
 				                    {
-							            newBonus = Instantiate(_internalAllBonusesList[i]) as GameObject;
+							            newBonus = Instantiate(_internalAllBonusesList[i]);
 				                    }
 				                }      
                             break;                          
@@ -560,7 +560,7 @@ public class WaveGenerator : MonoBehaviour
 				                {
                                     if (_internalAllBonusesList[i].GetComponent<BonusController>().Type == BonusController.BonusType.Backflip)
 				                    {
-							            newBonus = Instantiate(_internalAllBonusesList[i]) as GameObject;
+							            newBonus = Instantiate(_internalAllBonusesList[i]);
 				                    }
 				                }      
                             break;
@@ -570,7 +570,7 @@ public class WaveGenerator : MonoBehaviour
 				                {
                                     if (_internalAllBonusesList[i].GetComponent<BonusController>().Type == BonusController.BonusType.Maneuver360)
 				                    {
-							            newBonus = Instantiate(_internalAllBonusesList[i]) as GameObject;
+							            newBonus = Instantiate(_internalAllBonusesList[i]);
 				                    }
 				                }
                             break;
@@ -608,7 +608,7 @@ public class WaveGenerator : MonoBehaviour
         {
             foreach (GameObject coinSpawnPoint in newWaveScript.CoinSpawnList)
             {
-                GameObject newCoin = Instantiate(_coinPrefab) as GameObject;
+                GameObject newCoin = Instantiate(_coinPrefab);
 
                 newCoin.transform.position = coinSpawnPoint.transform.position;
 
@@ -627,7 +627,7 @@ public class WaveGenerator : MonoBehaviour
                 {
                     int randomSpawnPoint = Random.Range(0, newWaveScript.RandomCoinSpawnList.Count);
 
-                    GameObject newCoin = Instantiate(_coinPrefab) as GameObject;
+                    GameObject newCoin = Instantiate(_coinPrefab);
 
                     newCoin.transform.position = newWaveScript.RandomCoinSpawnList[randomSpawnPoint].transform.position;
 
@@ -667,7 +667,7 @@ public class WaveGenerator : MonoBehaviour
                 {
                     if (obstacle != null)
                     {
-                        GameObject newExplosion = Instantiate(_obstacleExplosionPrefab) as GameObject;
+                        GameObject newExplosion = Instantiate(_obstacleExplosionPrefab);
                         ObstacleController controller = obstacle.GetComponent<ObstacleController>();
 
                         if (controller == null)
@@ -697,7 +697,7 @@ public class WaveGenerator : MonoBehaviour
                 {
                     if (bonus != null)
                     {
-                        GameObject newExplosion = Instantiate(_obstacleExplosionPrefab) as GameObject;
+                        GameObject newExplosion = Instantiate(_obstacleExplosionPrefab);
                         newExplosion.transform.position = bonus.transform.position;
 
                         _spawnedExplosionsList.Add(newExplosion); 
@@ -723,7 +723,7 @@ public class WaveGenerator : MonoBehaviour
         {
             if (explosion != null && explosion.transform.parent != null)
             {
-                GameObject newCoin = Instantiate(_coinPrefab) as GameObject;
+                GameObject newCoin = Instantiate(_coinPrefab);
                 newCoin.transform.position = explosion.transform.position;
                 newCoin.transform.parent = explosion.transform.parent;
             }
@@ -779,7 +779,7 @@ public class WaveGenerator : MonoBehaviour
                 {
                     if (bonus != null)
                     {
-                        GameObject newExplosion = Instantiate(_obstacleExplosionPrefab) as GameObject;
+                        GameObject newExplosion = Instantiate(_obstacleExplosionPrefab);
                         newExplosion.transform.position = bonus.transform.position;
                         newExplosion.transform.SetParent(bonus.transform.parent);
                         _spawnedExplosionsList.Add(newExplosion); 
