@@ -66,7 +66,7 @@ public class DayNightCycleHueController : MonoBehaviour
 		_currentState = DayNightManager.DayState.None;
 
 		// Get transition duration
-		TransitionDuration = (float)_manager._dayDuration * 0.25f;
+		TransitionDuration = _manager._dayDuration * 0.25f;
 
 	}
 
