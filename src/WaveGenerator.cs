@@ -510,10 +510,10 @@ public class WaveGenerator : MonoBehaviour
                 
                 foreach (GameObject bonus in newWaveScript.SpawnBonusFixedList)
                 {
-                    SpawnPointController temp = bonus.GetComponent<SpawnPointController>();
-                    if(temp.Type == SpawnPointController.SpawnPointType.Bonus)
+                    SpawnPointController spawner = bonus.GetComponent<SpawnPointController>();
+                    if(spawner.Type == SpawnPointController.SpawnPointType.Bonus)
                     {
-                        switch (temp.BonusType)
+                        switch (spawner.BonusType)
                         {
                             case SpawnPointController.SpawnBonusType.Maneuver360:
 				                for (int i = 0; i < _internalAllBonusesList.Count; i++)
