@@ -669,12 +669,12 @@ public class SurferController : MonoBehaviour
             _autoSurfMode = !TutorialManager.Instance.IsBasicTutorialFinished || TutorialManager.Instance.IsItemSequenceTutorialStarted;
             GameObject qteTrack = Instantiate(TutorialManager.Instance.QteTrackPrefab);
             TutorialManager.Instance.QteTrackController = qteTrack.GetComponent<TutorialQteTrackController>();
-            GameObject itemSequenceQteTrackPrefab = Instantiate(TutorialManager.Instance.ItemSequenceQteTrackPrefab);
-            TutorialManager.Instance.ItemSequenceQteTrackController = itemSequenceQteTrackPrefab.GetComponent<TutorialItemSequenceQteTrackController>();
+            GameObject itemSequenceQteTrack = Instantiate(TutorialManager.Instance.ItemSequenceQteTrackPrefab);
+            TutorialManager.Instance.ItemSequenceQteTrackController = itemSequenceQteTrack.GetComponent<TutorialItemSequenceQteTrackController>();
             qteTrack.transform.parent = this.transform;
             qteTrack.transform.localPosition = Vector3.zero;
-            itemSequenceQteTrackPrefab.transform.parent = this.transform;
-            itemSequenceQteTrackPrefab.transform.localPosition = Vector3.zero;
+            itemSequenceQteTrack.transform.parent = this.transform;
+            itemSequenceQteTrack.transform.localPosition = Vector3.zero;
         }
 
         GameManager.Instance.LevelUp(false);
@@ -2287,9 +2287,9 @@ public class SurferController : MonoBehaviour
     #endregion
 
     #region Animations
-    public void CallSurferAnimation(string index)
+    public void CallSurferAnimation(string trick)
     {
-        switch (index)
+        switch (trick)
         {
             case "360":
                 _boardAnimator.SetTrigger("Animate360");
