@@ -96,7 +96,7 @@ public class ParallaxLayerController : MonoBehaviour {
 		float height = 2 * cam.orthographicSize;
 		_screenWidthInPoints = height * cam.aspect;
 
-		GenerateWavePartIfRequired();
+		GeneratePartIfRequired();
 	}
 
 	#endregion
@@ -157,7 +157,7 @@ public class ParallaxLayerController : MonoBehaviour {
 	}
 	
 	// Add or remove parts depending on the position of the surfer
-	void GenerateWavePartIfRequired () {
+	void GeneratePartIfRequired () {
 		List<GameObject> partsToRemove = new List<GameObject>();
 
 		bool shouldAddNewPart = true;
