@@ -20,9 +20,9 @@ public class ExplotionAtMouseclick : MonoBehaviour
 	{
 		if (Input.GetMouseButtonDown (0))
 		{
-			Vector3 vector = Input.mousePosition;
-			vector.z = transform.position.z;
-			Vector3 explodePos = Camera.main.ScreenToWorldPoint(vector);
+			Vector3 clickPos = Input.mousePosition;
+			clickPos.z = transform.position.z;
+			Vector3 explodePos = Camera.main.ScreenToWorldPoint(clickPos);
 			
 			foreach(Rigidbody obj in rigidbodies) 
 			{
