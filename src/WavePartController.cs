@@ -115,7 +115,7 @@ public class WavePartController : MonoBehaviour
 
   private void Start()
   {
-    if (!(this._previousPart != null))
+    if (this._previousPart == null)
       return;
     this._dayNightCycleController = this.gameObject.GetComponentInChildren<DayNightCycleController>();
     this._gradientDNCController = this.gameObject.GetComponentInChildren<DayNightCycleHueController>();
