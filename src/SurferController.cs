@@ -1187,7 +1187,7 @@ public class SurferController : MonoBehaviour
             }
             else
             {
-                _forwardVelocity = BreakingWave.ForwardSpeed; ;
+                _forwardVelocity = BreakingWave.ForwardSpeed;
             }
 
             _spriteRotator.SetFloat("VerticalSpeed", _rigidbody.velocity.y);
@@ -2209,7 +2209,7 @@ public class SurferController : MonoBehaviour
         TutorialManager.Instance.CancelInvokes();
         GameManager.Instance.IsFirstRun = true;
         TutorialManager.Instance.Interactive(false);
-        UnityEngine.SceneManagement.SceneManager.LoadScene("empty"); ;
+        UnityEngine.SceneManagement.SceneManager.LoadScene("empty");
         SetSharkMode(false);
     }
 
@@ -2217,7 +2217,7 @@ public class SurferController : MonoBehaviour
     {
         TutorialManager.Instance.CancelInvokes();
         GameManager.Instance.IsFirstRun = false;
-        UnityEngine.SceneManagement.SceneManager.LoadScene("empty"); ;
+        UnityEngine.SceneManagement.SceneManager.LoadScene("empty");
     }
 
     #endregion
