@@ -2,16 +2,16 @@
  * Classifies a width and height as one of a few named screen ratios. Each GetAspectRatio overload
  * divides width by height and searches for the smallest whole multiplier that makes the quotient a
  * whole number to two decimal places. It then builds an enum name such as ASPECT16BY9 from the
- * result, and Tranform parses that name, falling back to ASPECT_UNKNOWN. The overloads differ only
- * in taking ints or a Vector2 and in optionally logging the ratio.
+ * result, and RatioToOption parses that name, falling back to ASPECT_UNKNOWN. The overloads differ
+ * only in taking ints or a Vector2 and in optionally logging the ratio.
  */
 using System;
 using UnityEngine;
 
 public static class AspectRatio {
     /// <summary>
-    /// The member names are matched as text by Tranform, so renaming one changes which ratios can
-    /// be returned.
+    /// The member names are matched as text by RatioToOption, so renaming one changes which ratios
+    /// can be returned.
     /// </summary>
     public enum AspectRatioOptions {
         ASPECT4BY3, 
@@ -26,7 +26,7 @@ public static class AspectRatio {
     /// Formats the pair as ASPECT{width}BY{height}; whole floats such as 16 and 9 print without
     /// decimals, giving ASPECT16BY9, and any name not in AspectRatioOptions yields ASPECT_UNKNOWN.
     /// </summary>
-    private static AspectRatioOptions Tranform(Vector2 ratio) {
+    private static AspectRatioOptions RatioToOption(Vector2 ratio) {
         return String.Format("ASPECT{0}BY{1}", ratio.x, ratio.y).ToEnum(AspectRatioOptions.ASPECT_UNKNOWN);
     }
 
@@ -54,7 +54,7 @@ public static class AspectRatio {
         }
 
         // The rounded product and the multiplier become the two numbers in the enum name.
-        return Tranform(new Vector2((float)Math.Round(aspect * i, 2), i));
+        return RatioToOption(new Vector2((float)Math.Round(aspect * i, 2), i));
     }
 
     /// <summary>
@@ -76,7 +76,7 @@ public static class AspectRatio {
                 break;
         }
 
-        return Tranform(new Vector2((float)Math.Round(aspect * i, 2), i));
+        return RatioToOption(new Vector2((float)Math.Round(aspect * i, 2), i));
     }
 
     /// <summary>
@@ -104,7 +104,7 @@ public static class AspectRatio {
         if (debug)
             Debug.Log("Aspect ratio is " + aspect*i + ":" + i + " (Resolution: " + x + "x" + y + ")");
 
-        return Tranform(new Vector2((float)Math.Round(aspect * i, 2), i));
+        return RatioToOption(new Vector2((float)Math.Round(aspect * i, 2), i));
     }
 
     /// <summary>
@@ -129,7 +129,7 @@ public static class AspectRatio {
         if (debug)
             Debug.Log("Aspect ratio is " + aspect*i + ":" + i + " (Resolution: " + xy.x + "x" + xy.y + ")");
 
-        return Tranform(new Vector2((float)Math.Round(aspect * i, 2), i));
+        return RatioToOption(new Vector2((float)Math.Round(aspect * i, 2), i));
     }
 
     /// <summary>
