@@ -42,7 +42,7 @@ public static class AspectRatio {
     public static AspectRatioOptions GetAspectRatio(int x, int y) {
         // For 1920x1080 the quotient is about 1.7778; multiplier 1 gives 1.78 against 2, and the
         // first match is 9, where 16.00 equals 16, so the ratio becomes 16 by 9.
-        float aspect = (float)x/(float)y;
+        float aspect = (float)x/y;
 
         int i = 0;
         while (true) {
@@ -90,7 +90,7 @@ public static class AspectRatio {
     /// <param name="debug">Log to console / debug window</param>
     /// <returns>Type of ratio from provided 'AspectRatioOptions'</returns>
     public static AspectRatioOptions GetAspectRatio(int x, int y, bool debug) {
-        float aspect = (float)x/(float)y;
+        float aspect = (float)x/y;
 
         int i = 0;
         while (true) {

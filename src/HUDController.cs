@@ -300,7 +300,7 @@ public class HUDController : MonoBehaviour {
 		
 		for(int i = 0; i < GameManager.Instance.CurrentMissionGroup._missions.Count; i++)
 		{
-			GameObject marker  = Instantiate(_missionMarkerPrefab) as GameObject;
+			GameObject marker  = Instantiate(_missionMarkerPrefab);
 			marker.transform.SetParent(_startMissionMarkerList.transform);
 			marker.GetComponent<RectTransform>().localScale = Vector3.one;
 			if(i < GameManager.Instance.LvlCompletedMissions)
@@ -369,7 +369,7 @@ public class HUDController : MonoBehaviour {
 
 		for(int i = 0; i < GameManager.Instance.CurrentMissionGroup._missions.Count; i++)
 		{
-			GameObject marker  = Instantiate(_missionMarkerPrefab) as GameObject;
+			GameObject marker  = Instantiate(_missionMarkerPrefab);
 			marker.transform.SetParent(_missionCompletedList.transform);
 			marker.GetComponent<RectTransform>().localScale = Vector3.one;
 			if(i < GameManager.Instance.LvlCompletedMissions)
@@ -415,7 +415,7 @@ public class HUDController : MonoBehaviour {
 		
 		for(int i = 0; i < lastAmount; i++)
 		{
-			GameObject marker  = Instantiate(_missionMarkerPrefab) as GameObject;
+			GameObject marker  = Instantiate(_missionMarkerPrefab);
 			marker.transform.SetParent(_levelUpMissionMarkerList.transform);
 			marker.GetComponent<RectTransform>().localScale = Vector3.one;
 			if(i < lastAmount-1)

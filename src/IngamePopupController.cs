@@ -245,7 +245,7 @@ public class IngamePopupController : MonoBehaviour {
         {
         	SurfMission aux = GameManager.Instance.CurrentMissionGroup._missions[i];
 
-            GameObject miss = (GameObject)Instantiate(_missionListItem);
+            GameObject miss = Instantiate(_missionListItem);
             miss.transform.SetParent(_missionsList.transform);
             miss.GetComponent<Text>().text = aux._description;
 
