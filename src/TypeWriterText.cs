@@ -43,14 +43,14 @@ public class TypeWriterText : MonoBehaviour
     {
         _typingText = ObjectOnType.text;
 
-        if(_arrayType[_indexNow].ToString() == "#")
+        if(_arrayType[_indexNow] == "#")
         {
             _typingText += '\n';
             _indexNow++;
         }
         else
         {
-            _typingText += _arrayType[_indexNow++].ToString();
+            _typingText += _arrayType[_indexNow++];
         }
 
         ObjectOnType.text = _typingText;
