@@ -34,7 +34,7 @@ public class WhatsNewController : MonoBehaviour
   {
     this._pagesSpawneds = new List<GameObject>();
     this._pagesIconsSpawneds = new List<GameObject>();
-    this._pagesActived = Mathf.CeilToInt((float) this._listWhatsNew.Count / 3f);
+    this._pagesActived = Mathf.CeilToInt(this._listWhatsNew.Count / 3f);
     this._pageIndexNow = 0;
     for (int index = 0; index < this._pagesActived; ++index)
     {
@@ -55,13 +55,13 @@ public class WhatsNewController : MonoBehaviour
       else
       {
         gameObject1.GetComponent<CanvasGroup>().alpha = 0.2f;
-        gameObject2.GetComponent<RectTransform>().anchoredPosition = new Vector2(1720f, -100f);
+        gameObject2.GetComponent<RectTransform>().anchoredPosition = new Vector2(this._xDistance, -100f);
       }
     }
     for (int index = 0; index < this._listWhatsNew.Count; ++index)
     {
       GameObject gameObject = Object.Instantiate<GameObject>(this._newsItem);
-      gameObject.transform.parent = this._pagesSpawneds[Mathf.FloorToInt((float) index / 3f)].transform;
+      gameObject.transform.parent = this._pagesSpawneds[Mathf.FloorToInt(index / 3f)].transform;
       gameObject.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
       gameObject.GetComponent<RectTransform>().localScale = Vector3.one;
       gameObject.GetComponentInChildren<Image>().sprite = this._listWhatsNew[index]._image;
@@ -86,13 +86,13 @@ public class WhatsNewController : MonoBehaviour
         this._changePageUP = false;
         return;
       }
-      Vector2 localPosition1 = (Vector2) this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition;
+      Vector2 localPosition1 = this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition;
       localPosition1.x = Mathf.SmoothDamp(localPosition1.x, -this._xDistance, ref this._currentVelocity, 0.2f, float.PositiveInfinity, this._realDeltaTime);
-      this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition = (Vector3) localPosition1;
+      this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition = localPosition1;
       this._pagesIconsSpawneds[this._pageIndexNow].GetComponent<CanvasGroup>().alpha = 0.2f;
-      Vector2 localPosition2 = (Vector2) this._pagesSpawneds[this._pageIndexNow + 1].GetComponent<RectTransform>().localPosition;
+      Vector2 localPosition2 = this._pagesSpawneds[this._pageIndexNow + 1].GetComponent<RectTransform>().localPosition;
       localPosition2.x = Mathf.SmoothDamp(localPosition2.x, 0.0f, ref this._currentVelocity, 0.2f, float.PositiveInfinity, this._realDeltaTime);
-      this._pagesSpawneds[this._pageIndexNow + 1].GetComponent<RectTransform>().localPosition = (Vector3) localPosition2;
+      this._pagesSpawneds[this._pageIndexNow + 1].GetComponent<RectTransform>().localPosition = localPosition2;
       this._pagesIconsSpawneds[this._pageIndexNow + 1].GetComponent<CanvasGroup>().alpha = 1f;
       if (this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition.x <= -(this._xDistance - this._gapAnimation) && this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition.x >= -(this._xDistance + this._gapAnimation))
       {
@@ -107,15 +107,15 @@ public class WhatsNewController : MonoBehaviour
       this._changePageDown = false;
       return;
     }
-    Vector2 localPosition3 = (Vector2) this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition;
+    Vector2 localPosition3 = this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition;
     localPosition3.x = Mathf.SmoothDamp(localPosition3.x, this._xDistance, ref this._currentVelocity, 0.2f, float.PositiveInfinity, this._realDeltaTime);
-    this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition = (Vector3) localPosition3;
+    this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition = localPosition3;
     this._pagesIconsSpawneds[this._pageIndexNow].GetComponent<CanvasGroup>().alpha = 0.2f;
-    Vector2 localPosition4 = (Vector2) this._pagesSpawneds[this._pageIndexNow - 1].GetComponent<RectTransform>().localPosition;
+    Vector2 localPosition4 = this._pagesSpawneds[this._pageIndexNow - 1].GetComponent<RectTransform>().localPosition;
     localPosition4.x = Mathf.SmoothDamp(localPosition4.x, 0.0f, ref this._currentVelocity, 0.2f, float.PositiveInfinity, this._realDeltaTime);
-    this._pagesSpawneds[this._pageIndexNow - 1].GetComponent<RectTransform>().localPosition = (Vector3) localPosition4;
+    this._pagesSpawneds[this._pageIndexNow - 1].GetComponent<RectTransform>().localPosition = localPosition4;
     this._pagesIconsSpawneds[this._pageIndexNow - 1].GetComponent<CanvasGroup>().alpha = 1f;
-    if ((double) this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition.x < (double) this._xDistance - (double) this._gapAnimation || (double) this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition.x > (double) this._xDistance + (double) this._gapAnimation)
+    if (this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition.x < this._xDistance - this._gapAnimation || this._pagesSpawneds[this._pageIndexNow].GetComponent<RectTransform>().localPosition.x > this._xDistance + this._gapAnimation)
       return;
     --this._pageIndexNow;
     this._changePageDown = false;
@@ -135,18 +135,18 @@ public class WhatsNewController : MonoBehaviour
 
   private void CheckDirection(Vector2 currentSwipe)
   {
-    if ((double) currentSwipe.y > 0.0 && (double) currentSwipe.x > -0.5 && (double) currentSwipe.x < 0.5)
-      Debug.Log((object) "up swipe");
-    if ((double) currentSwipe.y < 0.0 && (double) currentSwipe.x > -0.5 && (double) currentSwipe.x < 0.5)
-      Debug.Log((object) "down swipe");
-    if ((double) currentSwipe.x < 0.0 && (double) currentSwipe.y > -0.5 && (double) currentSwipe.y < 0.5 && (!this._changePageUP && !this._changePageDown))
+    if (currentSwipe.y > 0.0 && currentSwipe.x > -0.5 && currentSwipe.x < 0.5)
+      Debug.Log("up swipe");
+    if (currentSwipe.y < 0.0 && currentSwipe.x > -0.5 && currentSwipe.x < 0.5)
+      Debug.Log("down swipe");
+    if (currentSwipe.x < 0.0 && currentSwipe.y > -0.5 && currentSwipe.y < 0.5 && (!this._changePageUP && !this._changePageDown))
     {
-      Debug.Log((object) "left swipe");
+      Debug.Log("left swipe");
       this._changePageUP = true;
     }
-    if ((double) currentSwipe.x <= 0.0 || (double) currentSwipe.y <= -0.5 || ((double) currentSwipe.y >= 0.5 || this._changePageUP) || this._changePageDown)
+    if (currentSwipe.x <= 0.0 || currentSwipe.y <= -0.5 || (currentSwipe.y >= 0.5 || this._changePageUP) || this._changePageDown)
       return;
-    Debug.Log((object) "right swipe");
+    Debug.Log("right swipe");
     this._changePageDown = true;
   }
 }
