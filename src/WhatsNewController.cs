@@ -38,35 +38,35 @@ public class WhatsNewController : MonoBehaviour
     this._pageIndexNow = 0;
     for (int index = 0; index < this._pagesActived; ++index)
     {
-      GameObject gameObject1 = Object.Instantiate<GameObject>(this._gridPageIcon);
-      gameObject1.transform.parent = this._gridPage.transform;
-      gameObject1.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-      gameObject1.GetComponent<RectTransform>().localScale = Vector3.one;
-      this._pagesIconsSpawneds.Add(gameObject1);
-      GameObject gameObject2 = Object.Instantiate<GameObject>(this._grid);
-      gameObject2.transform.parent = this.transform;
-      gameObject2.GetComponent<RectTransform>().localScale = Vector3.one;
-      this._pagesSpawneds.Add(gameObject2);
+      GameObject pageIcon = Object.Instantiate<GameObject>(this._gridPageIcon);
+      pageIcon.transform.parent = this._gridPage.transform;
+      pageIcon.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+      pageIcon.GetComponent<RectTransform>().localScale = Vector3.one;
+      this._pagesIconsSpawneds.Add(pageIcon);
+      GameObject page = Object.Instantiate<GameObject>(this._grid);
+      page.transform.parent = this.transform;
+      page.GetComponent<RectTransform>().localScale = Vector3.one;
+      this._pagesSpawneds.Add(page);
       if (index == 0)
       {
-        gameObject1.GetComponent<CanvasGroup>().alpha = 1f;
-        gameObject2.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, -100f);
+        pageIcon.GetComponent<CanvasGroup>().alpha = 1f;
+        page.GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, -100f);
       }
       else
       {
-        gameObject1.GetComponent<CanvasGroup>().alpha = 0.2f;
-        gameObject2.GetComponent<RectTransform>().anchoredPosition = new Vector2(this._xDistance, -100f);
+        pageIcon.GetComponent<CanvasGroup>().alpha = 0.2f;
+        page.GetComponent<RectTransform>().anchoredPosition = new Vector2(this._xDistance, -100f);
       }
     }
     for (int index = 0; index < this._listWhatsNew.Count; ++index)
     {
-      GameObject gameObject = Object.Instantiate<GameObject>(this._newsItem);
-      gameObject.transform.parent = this._pagesSpawneds[Mathf.FloorToInt(index / 3f)].transform;
-      gameObject.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-      gameObject.GetComponent<RectTransform>().localScale = Vector3.one;
-      gameObject.GetComponentInChildren<Image>().sprite = this._listWhatsNew[index]._image;
-      gameObject.GetComponentsInChildren<Text>()[0].text = this._listWhatsNew[index]._name;
-      gameObject.GetComponentsInChildren<Text>()[1].text = this._listWhatsNew[index]._msg;
+      GameObject newsItem = Object.Instantiate<GameObject>(this._newsItem);
+      newsItem.transform.parent = this._pagesSpawneds[Mathf.FloorToInt(index / 3f)].transform;
+      newsItem.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+      newsItem.GetComponent<RectTransform>().localScale = Vector3.one;
+      newsItem.GetComponentInChildren<Image>().sprite = this._listWhatsNew[index]._image;
+      newsItem.GetComponentsInChildren<Text>()[0].text = this._listWhatsNew[index]._name;
+      newsItem.GetComponentsInChildren<Text>()[1].text = this._listWhatsNew[index]._msg;
     }
   }
 
