@@ -34,10 +34,10 @@ public class HUDController : MonoBehaviour {
 	
 	private delegate void FunctionToCall();
 	private bool _isIngameMsgShowing;
-	private List<FunctionToCall> _listMsg1;
-	private List<FunctionToCall> _listMsg2;
-	private List<FunctionToCall> _listMsg3;
-	private List<FunctionToCall> _listMsg4;
+	private List<FunctionToCall> _missionMsgs;
+	private List<FunctionToCall> _missionCompletedMsgs;
+	private List<FunctionToCall> _levelUpMsgs;
+	private List<FunctionToCall> _markerMsgs;
 	
 	private bool _canShowMsg;
 	
@@ -70,10 +70,10 @@ public class HUDController : MonoBehaviour {
 		
 		_missionLabel.fontSize = (_is4By3) ? 40 : 50;
 		
-		_listMsg1 = new List<FunctionToCall>();
-		_listMsg2 = new List<FunctionToCall>();
-		_listMsg3 = new List<FunctionToCall>();
-		_listMsg4 = new List<FunctionToCall>();
+		_missionMsgs = new List<FunctionToCall>();
+		_missionCompletedMsgs = new List<FunctionToCall>();
+		_levelUpMsgs = new List<FunctionToCall>();
+		_markerMsgs = new List<FunctionToCall>();
 		_listMsgCompleted = new List<string>();
 	}
 		// Update is called once per frame
@@ -81,52 +81,52 @@ public class HUDController : MonoBehaviour {
 	{
 		if (_canShowMsg) 
 		{
-			if (_listMsg1.Count > 0) 
+			if (_missionMsgs.Count > 0) 
 			{
 				_canShowMsg = false;
-				int count = _listMsg1.Count;
+				int count = _missionMsgs.Count;
 				for (int i = 0; i < count; i++) 
 				{
-					msgNow = _listMsg1[i];
-					_listMsg1.Remove(msgNow);
+					msgNow = _missionMsgs[i];
+					_missionMsgs.Remove(msgNow);
 					msgNow();
 					return;
 				}
 			} 
-			else if (_listMsg2.Count > 0)
+			else if (_missionCompletedMsgs.Count > 0)
 			{
 				_canShowMsg = false;
-				int count = _listMsg2.Count;
+				int count = _missionCompletedMsgs.Count;
 				for (int i = 0; i < count; i++) 
 				{
-					msgNow = _listMsg2[i];
+					msgNow = _missionCompletedMsgs[i];
 					missionCompleted = _listMsgCompleted[i];
 					_listMsgCompleted.Remove(missionCompleted);
-					_listMsg2.Remove(msgNow);
+					_missionCompletedMsgs.Remove(msgNow);
 					msgNow();
 					return;
 				}
 			}
-			else if (_listMsg3.Count > 0)
+			else if (_levelUpMsgs.Count > 0)
 			{
 				_canShowMsg = false;
-				int count = _listMsg3.Count;
+				int count = _levelUpMsgs.Count;
 				for (int i = 0; i < count; i++) 
 				{
-					msgNow = _listMsg3[i];
-					_listMsg3.Remove(msgNow);
+					msgNow = _levelUpMsgs[i];
+					_levelUpMsgs.Remove(msgNow);
 					msgNow();
 					return;
 				}
 			}
-			else if (_listMsg4.Count > 0)
+			else if (_markerMsgs.Count > 0)
 			{
 				_canShowMsg = false;
-				int count = _listMsg4.Count;
+				int count = _markerMsgs.Count;
 				for (int i = 0; i < count; i++) 
 				{
-					msgNow = _listMsg4[i];
-					_listMsg4.Remove(msgNow);
+					msgNow = _markerMsgs[i];
+					_markerMsgs.Remove(msgNow);
 					msgNow();
 					return;
 				}
@@ -310,7 +310,7 @@ public class HUDController : MonoBehaviour {
 
 	public void EnableMissions()
 	{
-		_listMsg1.Add (new FunctionToCall(ShowMissionNow));
+		_missionMsgs.Add (new FunctionToCall(ShowMissionNow));
 	}
 
 	private void ShowMissionNow()
@@ -381,7 +381,7 @@ public class HUDController : MonoBehaviour {
 
 	public void ShowMissionCompleted(string mission)
 	{
-		_listMsg2.Add (new FunctionToCall(MissionCompleteMsg));
+		_missionCompletedMsgs.Add (new FunctionToCall(MissionCompleteMsg));
 		_listMsgCompleted.Add (mission);
 	}
 
@@ -429,7 +429,7 @@ public class HUDController : MonoBehaviour {
 	public void ShowLevelUp(string mission)
 	{
 		ShowMissionCompleted (mission);
-		_listMsg3.Add(new FunctionToCall(AnimationLevelUP));
+		_levelUpMsgs.Add(new FunctionToCall(AnimationLevelUP));
 	}
 
 	private void AnimationLevelUP()
@@ -454,12 +454,12 @@ public class HUDController : MonoBehaviour {
 
 	public void ShowDeathMarkerMsg()
 	{
-		_listMsg4.Add (new FunctionToCall(DeathMsg));
+		_markerMsgs.Add (new FunctionToCall(DeathMsg));
 	}
 
 	public void ShowHighScoreMarkerMsg()
 	{
-		_listMsg4.Add (new FunctionToCall(HighScoreMsg));
+		_markerMsgs.Add (new FunctionToCall(HighScoreMsg));
 	}
 
 	private void DeathMsg()
