@@ -11,21 +11,21 @@ public class LanguageController : MonoBehaviour {
     private Toggle _languageNow;
     private Toggle _languageLast;
 
-    private int _index;
+    private int _buttonCount;
     private bool _automaticToggle;
 
     void Awake()
     {
         _popConfirmation.SetActive(false);
         _allButtons = gameObject.GetComponentsInChildren<Toggle>();
-        _index = _allButtons.Length;
+        _buttonCount = _allButtons.Length;
 
         _automaticToggle = true;
-        for (int i = 0; i < _index; i++)
+        for (int i = 0; i < _buttonCount; i++)
         {
             _allButtons[i].isOn = false;
-            string dropDownText = _allButtons[i].gameObject.GetComponent<ButtonLanguageContoller>()._languageName;
-            if (LocalizationManager.CurrentLanguage == dropDownText)
+            string languageName = _allButtons[i].gameObject.GetComponent<ButtonLanguageContoller>()._languageName;
+            if (LocalizationManager.CurrentLanguage == languageName)
             {
                 _allButtons[i].isOn = true;
                 _languageNow = _allButtons[i];
@@ -37,11 +37,11 @@ public class LanguageController : MonoBehaviour {
     void OnEnable()
     {
         _automaticToggle = true;
-        for (int i = 0; i < _index; i++)
+        for (int i = 0; i < _buttonCount; i++)
         {
             _allButtons[i].isOn = false;
-            string dropDownText = _allButtons[i].gameObject.GetComponent<ButtonLanguageContoller>()._languageName;
-            if (LocalizationManager.CurrentLanguage == dropDownText)
+            string languageName = _allButtons[i].gameObject.GetComponent<ButtonLanguageContoller>()._languageName;
+            if (LocalizationManager.CurrentLanguage == languageName)
             {
                 _allButtons[i].isOn = true;
                 _languageNow = _allButtons[i];
