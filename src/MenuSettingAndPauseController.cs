@@ -53,10 +53,10 @@ public class MenuSettingAndPauseController : MonoBehaviour {
     {
         Vector3 pivotLocalPos = _scrollTransform.localPosition;
 
-        float diffY = (_scrollRect.content).InverseTransformPoint(_scrollTransform.position).x - 
+        float diffX = (_scrollRect.content).InverseTransformPoint(_scrollTransform.position).x - 
                         (_scrollRect.content).InverseTransformPoint(objTransform.position).x;
         
-        Vector3 targetLocalPos = new Vector3(diffY, pivotLocalPos.y, pivotLocalPos.z);
+        Vector3 targetLocalPos = new Vector3(diffX, pivotLocalPos.y, pivotLocalPos.z);
         return targetLocalPos;
     }
 }
