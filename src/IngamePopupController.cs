@@ -243,16 +243,16 @@ public class IngamePopupController : MonoBehaviour {
 
 		for (int i = 0; i < GameManager.Instance.CurrentMissionGroup._missions.Count; i++)
         {
-        	SurfMission aux = GameManager.Instance.CurrentMissionGroup._missions[i];
+        	SurfMission mission = GameManager.Instance.CurrentMissionGroup._missions[i];
 
-            GameObject miss = Instantiate(_missionListItem);
-            miss.transform.SetParent(_missionsList.transform);
-            miss.GetComponent<Text>().text = aux._description;
+            GameObject item = Instantiate(_missionListItem);
+            item.transform.SetParent(_missionsList.transform);
+            item.GetComponent<Text>().text = mission._description;
 
             //trace o que completou e o que não
             if (GameManager.Instance.GoSurfSave.CurrentMissionsStatuses[i])
             {
-            	miss.transform.GetChild(0).gameObject.SetActive(true);
+            	item.transform.GetChild(0).gameObject.SetActive(true);
             }
         }
 	}
