@@ -65,12 +65,12 @@ public class ScreenTransitionAnimator : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 	
-	public void ScreenTransition(ScreenTransitionAnimator refer)
+	public void ScreenTransition(ScreenTransitionAnimator previous)
 	{
-		refer.EnableDisableButton (false);
+		previous.EnableDisableButton (false);
 		
-		Invoker.InvokeDelayed(refer.DisableGO, refer._outAnimTime);
-		Invoker.InvokeDelayed(EnableScreen, refer._outAnimTime);
+		Invoker.InvokeDelayed(previous.DisableGO, previous._outAnimTime);
+		Invoker.InvokeDelayed(EnableScreen, previous._outAnimTime);
 	}
 
 	public void EnableDisableButton(bool enable)
