@@ -594,15 +594,15 @@ public class UIController : MonoBehaviour
 		}
 	}
 
-	IEnumerator ActiveManeuverText(Animator anima)
+	IEnumerator ActiveManeuverText(Animator animator)
 	{
 		ResetInGameMsgs ();
 		_isIngameMsgShowing = true;
 
-		anima.gameObject.SetActive(true);
+		animator.gameObject.SetActive(true);
 
 		yield return new WaitForSeconds(_delayAnimationManeuversOUT);
-		anima.gameObject.SetActive(false);
+		animator.gameObject.SetActive(false);
 		_isIngameMsgShowing = false;
 	}
 
