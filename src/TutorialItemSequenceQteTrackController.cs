@@ -92,21 +92,21 @@ public class TutorialItemSequenceQteTrackController : MonoBehaviour
         bool shouldUpper = true;
         for(int i = 0; i < amount; i++) {
             if (shouldUpper) {
-                GameObject btn = Instantiate(_powerUpPrefab);
-                btn.transform.parent = _mover.transform;
+                GameObject powerUp = Instantiate(_powerUpPrefab);
+                powerUp.transform.parent = _mover.transform;
                 Vector3 position = Vector3.zero;
                 position.x = _lowerTrackCurrentX;
                 position.y = -1.3f;
-                btn.transform.localPosition = position;
+                powerUp.transform.localPosition = position;
                 _lowerTrackCurrentX += _horizontalSpacing;
                 shouldUpper = false;
             }else {
-                GameObject btn = Instantiate(_powerUpPrefab);
-                btn.transform.parent = _mover.transform;
+                GameObject powerUp = Instantiate(_powerUpPrefab);
+                powerUp.transform.parent = _mover.transform;
                 Vector3 position = Vector3.zero;
                 position.x = _upperTrackCurrentX;
                 position.y = 2.6f;
-                btn.transform.localPosition = position;
+                powerUp.transform.localPosition = position;
                 _upperTrackCurrentX += _horizontalSpacing;
                 shouldUpper = true;
             }
@@ -138,21 +138,21 @@ public class TutorialItemSequenceQteTrackController : MonoBehaviour
 
     public void SpawnObstacle(Vector3 surferPos) {
         _lowerTrackCurrentX = _mover.transform.InverseTransformPoint(surferPos).x + _horizontalSpacing;
-        GameObject btn = Instantiate(_obstaclePrefab);
-        btn.transform.parent = _mover.transform;
+        GameObject obstacle = Instantiate(_obstaclePrefab);
+        obstacle.transform.parent = _mover.transform;
         Vector3 position = Vector3.zero;
         position.x = _lowerTrackCurrentX;
         position.y = -1.3f;
-        btn.transform.localPosition = position;
+        obstacle.transform.localPosition = position;
         _lowerTrackCurrentX += _horizontalSpacing;
     }
 
     public void SpawnPlayerControlledPowersUps(Vector3 surferPos) {
-        GameObject btn = Instantiate(_itemsContainer);
-        btn.transform.parent = _mover.transform;
+        GameObject items = Instantiate(_itemsContainer);
+        items.transform.parent = _mover.transform;
         Vector3 position = Vector3.zero;
         position.x = _mover.transform.InverseTransformPoint(surferPos).x + 50f;
-        btn.transform.localPosition = position;
+        items.transform.localPosition = position;
 
         if (!_moving) {
             StartMoving();
