@@ -42,8 +42,7 @@ public class MenuSettingAndPauseController : MonoBehaviour {
 
     public void SetTargetPosition(GameObject element)
     {
-        Vector3 targetLocalPos = GetTargetPosition(element.GetComponent<RectTransform>());
-        _scrollTransform.localPosition = targetLocalPos;
+        _scrollTransform.localPosition = GetTargetPosition(element.GetComponent<RectTransform>());
         _elementToMove = null;
     }
 
@@ -56,7 +55,6 @@ public class MenuSettingAndPauseController : MonoBehaviour {
         float diffX = (_scrollRect.content).InverseTransformPoint(_scrollTransform.position).x - 
                         (_scrollRect.content).InverseTransformPoint(objTransform.position).x;
         
-        Vector3 targetLocalPos = new Vector3(diffX, pivotLocalPos.y, pivotLocalPos.z);
-        return targetLocalPos;
+        return new Vector3(diffX, pivotLocalPos.y, pivotLocalPos.z);
     }
 }
