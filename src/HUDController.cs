@@ -41,7 +41,7 @@ public class HUDController : MonoBehaviour {
 	
 	private bool _canShowMsg;
 	
-	private List<string> _listMsgCompleted;
+	private List<string> _completedMissions;
 	private string missionCompleted;
 	
 	private FunctionToCall msgNow;
@@ -74,7 +74,7 @@ public class HUDController : MonoBehaviour {
 		_missionCompletedMsgs = new List<FunctionToCall>();
 		_levelUpMsgs = new List<FunctionToCall>();
 		_markerMsgs = new List<FunctionToCall>();
-		_listMsgCompleted = new List<string>();
+		_completedMissions = new List<string>();
 	}
 		// Update is called once per frame
 	void Update () 
@@ -100,8 +100,8 @@ public class HUDController : MonoBehaviour {
 				for (int i = 0; i < count; i++) 
 				{
 					msgNow = _missionCompletedMsgs[i];
-					missionCompleted = _listMsgCompleted[i];
-					_listMsgCompleted.Remove(missionCompleted);
+					missionCompleted = _completedMissions[i];
+					_completedMissions.Remove(missionCompleted);
 					_missionCompletedMsgs.Remove(msgNow);
 					msgNow();
 					return;
@@ -382,7 +382,7 @@ public class HUDController : MonoBehaviour {
 	public void ShowMissionCompleted(string mission)
 	{
 		_missionCompletedMsgs.Add (new FunctionToCall(MissionCompleteMsg));
-		_listMsgCompleted.Add (mission);
+		_completedMissions.Add (mission);
 	}
 
 	private void MissionCompleteMsg()
