@@ -42,8 +42,7 @@ public class MenuSettingAndPauseController : MonoBehaviour {
 
     public void SetTargetPosition(GameObject element)
     {
-        Vector3 targetLocalPos = GetTargetPosition(element.GetComponent<RectTransform>());
-        _scrollTransform.localPosition = targetLocalPos;
+        _scrollTransform.localPosition = GetTargetPosition(element.GetComponent<RectTransform>());
         _elementToMove = null;
     }
 
@@ -53,10 +52,9 @@ public class MenuSettingAndPauseController : MonoBehaviour {
     {
         Vector3 pivotLocalPos = _scrollTransform.localPosition;
 
-        float diffY = (_scrollRect.content).InverseTransformPoint(_scrollTransform.position).x - 
+        float diffX = (_scrollRect.content).InverseTransformPoint(_scrollTransform.position).x - 
                         (_scrollRect.content).InverseTransformPoint(objTransform.position).x;
         
-        Vector3 targetLocalPos = new Vector3(diffY, pivotLocalPos.y, pivotLocalPos.z);
-        return targetLocalPos;
+        return new Vector3(diffX, pivotLocalPos.y, pivotLocalPos.z);
     }
 }
