@@ -54,9 +54,9 @@ public class TutorialItemSequenceQteTrackController : MonoBehaviour
         this.transform.position = pos;
         
         if (_shouldMove) {
-            Vector3 pos2 = _mover.transform.localPosition;
-            pos2.x = pos2.x - _surfer.BreakingWave.ForwardSpeed * Time.deltaTime;
-            _mover.transform.localPosition = pos2;
+            Vector3 moverPos = _mover.transform.localPosition;
+            moverPos.x = moverPos.x - _surfer.BreakingWave.ForwardSpeed * Time.deltaTime;
+            _mover.transform.localPosition = moverPos;
         }
     }
 

@@ -55,9 +55,9 @@ public class TutorialQteTrackController : MonoBehaviour
         this.transform.position = pos;
         
         if (_shouldMove) {
-            Vector3 pos2 = _mover.transform.localPosition;
-            pos2.x = pos2.x - _surfer.BreakingWave.ForwardSpeed * Time.deltaTime;
-            _mover.transform.localPosition = pos2;
+            Vector3 moverPos = _mover.transform.localPosition;
+            moverPos.x = moverPos.x - _surfer.BreakingWave.ForwardSpeed * Time.deltaTime;
+            _mover.transform.localPosition = moverPos;
         }
 
         if (_buttonsList.Count > 0 && !_qteHasBegun) {
@@ -274,22 +274,22 @@ public class TutorialQteTrackController : MonoBehaviour
 
     private void SpawnButtonPairs(int amount) {
         for(int i = 0; i < amount; i++) {
-            GameObject btn = Instantiate(_pressButtonPrefab);
-            btn.transform.parent = _mover.transform;
-            Vector3 position = Vector3.zero;
-            position.x = _lowerTrackCurrentX;
-            position.y = -1.3f;
-            btn.transform.localPosition = position;
-            _buttonsList.Add(btn);
+            GameObject pressButton = Instantiate(_pressButtonPrefab);
+            pressButton.transform.parent = _mover.transform;
+            Vector3 pressPosition = Vector3.zero;
+            pressPosition.x = _lowerTrackCurrentX;
+            pressPosition.y = -1.3f;
+            pressButton.transform.localPosition = pressPosition;
+            _buttonsList.Add(pressButton);
             _lowerTrackCurrentX += _horizontalSpacing;
 
-            GameObject btn2 = Instantiate(_releaseButtonPrefab);
-            btn2.transform.parent = _mover.transform;
-            Vector3 position2 = Vector3.zero;
-            position2.x = _upperTrackCurrentX;
-            position2.y = 2.6f;
-            btn2.transform.localPosition = position2;
-            _buttonsList.Add(btn2);
+            GameObject releaseButton = Instantiate(_releaseButtonPrefab);
+            releaseButton.transform.parent = _mover.transform;
+            Vector3 releasePosition = Vector3.zero;
+            releasePosition.x = _upperTrackCurrentX;
+            releasePosition.y = 2.6f;
+            releaseButton.transform.localPosition = releasePosition;
+            _buttonsList.Add(releaseButton);
             _upperTrackCurrentX += _horizontalSpacing;
         }
     }
